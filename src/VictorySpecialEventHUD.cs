@@ -1,0 +1,51 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class VictorySpecialEventHUD : MonoBehaviour
+{
+	public UIPendingRewards pendingRewards;
+
+	private void Start()
+	{
+		PlayerStats playerStats = PlayerStats.instance;
+		StageData stage = GameManager.instance.stage;
+		
+		// Picks min(numPrizes, reward count) distinct rewards at random, e.g. 2 of 5, by shuffling
+		// indexes rather than the list itself.
+		List<int> indexes = new List<int>();
+		playerStats.safeMisteryPendingRewards.Clear();
+		// Both lists are cleared first so rewards from an earlier event never carry over.
+		PlayerStats.misteryPendingRewards.Clear();
+		for (int i = 0; i < stage.specialEvent.specialEvent.misteryRewards.Count; i++)
+		{
+			indexes.Add(i);
+			Blueprint blueprint = stage.specialEvent.specialEvent.misteryRewards[i];
+			// Blueprints of any other type get no pending reward, and indexes still counts them,
+			// so an index can fall past the end of misteryPendingRewards.
+			if (blueprint.blueprintType == Blueprint.Type.Currency)
+			{
+				PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateCurrencyReward(blueprint.currency, blueprint.quantity));
+			}
+			else if (blueprint.blueprintType == Blueprint.Type.PlayerItem)
+			{
+				PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateBlueprintReward(blueprint.playerItem.ident, blueprint.quantity));
+			}
+		}
+
+		int count = Mathf.Min(stage.specialEvent.numPrizes, stage.specialEvent.specialEvent.misteryRewards.Count);
+		indexes.Shuffle();
+		for (int i = 0; i < count; i++)
+		{
+			playerStats.safeMisteryPendingRewards.Add(PlayerStats.misteryPendingRewards[indexes[i]]);
+		}
+
+		StartCoroutine(PendingRewardsCoroutine());
+	}
+
+	private IEnumerator PendingRewardsCoroutine()
+	{
+		yield return new WaitForSeconds (1f);
+		pendingRewards.gameObject.SetActive(true);
+	}
+}
