@@ -311,7 +311,7 @@ public class Enemy : MonoBehaviour
                     //could be this vehicle flew to a place
                     bool spawnCoins = true;
                     // When flying, coins that would spawn below the terrain surface are skipped.
-                    if (_player.vehicle.navigation == Vehicle.Navigation.Flies)
+                    if (_player.vehicle.navigation == MamboVehicle.Navigation.Air)
                     {
                         Terrain2D terrain = Terrain2D.GetTerrain2D();
                         if (terrain.GetHeight(position.x) > position.y)

@@ -425,7 +425,7 @@ public class EnemyManager : MonoBehaviour
     /// <summary>
     /// Picks a random prefab of the type. Returns null for an unknown type or an empty prefab list.
     /// </summary>
-    public Transform InstantiateEnemy(Enemy.Type type, Enemy.ExtraData extraData)
+    public Transform InstantiateEnemy(Enemy.Type type, Enemy.ExtraData extraData = null)
     {
         EnemyData enemyData = InventoryData.instance.GetEnemyByType(type);
         if (enemyData != null)

@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour {
             if (GameObject.FindGameObjectWithTag("Parallax") == null) {
                 Instantiate(this.stage.parallax.parallax);
             }
-            Instantiate(this.stage.parallax.baseGoal);
+            EntityManager.instance.baseGoal = Instantiate(this.stage.parallax.baseGoal);
 
         } else if (instance != this) {
             // Destroys all duplicated instances
@@ -363,7 +363,7 @@ public class GameManager : MonoBehaviour {
             _playBulletTimeSound = playEffects;
             if (playEffects) {
                 AudioManager.instance.guiSource.PlayOneShot(AudioManager.instance.audioClipBulletTime);
-                EventManager.instance.onBulletTimeEffects();
+                EventManager.instance.onBulletTimeEffects.Invoke();
             }
         }
     }
@@ -395,7 +395,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void StartTutorial() {
-        EventManager.instance.onTutorialStart();
+        EventManager.instance.onTutorialStart.Invoke();
         _fsm.ChangeState(State.Tutorial);
         DeltaDNAManager.SendFTUE("Tutorial_Start");
     }
@@ -405,7 +405,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void StartGame() {
-        EventManager.instance.onGameStart();
+        EventManager.instance.onGameStart.Invoke();
         _fsm.ChangeState(State.Play);
         if (stage.IsCampaign() && stage.campaign.region == 1) {
             DeltaDNAManager.SendFTUELevelStart(stage.campaign.order);
@@ -437,7 +437,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void Victory() {
-        EventManager.instance.onGameVictory();
+        EventManager.instance.onGameVictory.Invoke();
         _fsm.ChangeState(State.Victory);
         if (stage.IsCampaign() && stage.campaign.region == 1) {
             DeltaDNAManager.SendFTUELevelCompleted(stage.campaign.order);
@@ -520,7 +520,7 @@ public class GameManager : MonoBehaviour {
 			// fails from then on.
 			_missionRemainingTime = Mathf.Max(0.0f, _missionRemainingTime - Time.deltaTime);
 			if (_missionRemainingTime == 0.0f) {
-				EventManager.instance.onMissionTimeExpired();
+				EventManager.instance.onMissionTimeExpired.Invoke();
 				
 				if (this.mainMission.data.mission.Type == typeof(MissionCompleteStageOnTime)) {
 					EnemyManager.instance.InstantiateEnemy(Enemy.Type.PlaneDoomsday, null);

@@ -791,7 +791,7 @@ public class PlayerStats
         return result.Values.ToList();
     }
 
-	public void Equip(PlayerItemData item, PlayerItemData.PlayerItemSkin skin)
+	public void Equip(PlayerItemData item, PlayerItemData.PlayerItemSkin skin = null)
 	{
         Equip(new PlayerEquipment(item, skin));
     }

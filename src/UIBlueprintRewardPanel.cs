@@ -136,7 +136,7 @@ public class UIBlueprintRewardPanel : MonoBehaviour
 					uiBlueprint.blueprint = Blueprint.CreateCurrencyBlueprint(r.currencyType, r.quantity);
 					uiBlueprint.transform.SetParent(scroll.content, false);
 				}
-				else if (r.type == PlayerStats.PendingReward.Type.PlayerItemBlueprint)
+				else if (r.type == PlayerStats.PendingReward.Type.Blueprint)
 				{
 					PlayerItemData playerItemData = InventoryData.instance.GetItemByIdent(r.itemIdent);
 

@@ -28,11 +28,19 @@ public class UIEvents : UIMenu
 		}
 
 		EventManager.instance.onStagePlayBought.AddListener(OnStagePlayBought);
+		EventManager.instance.onSpecialEventSelected.AddListener(OnSpecialEventSelected);
 	}
 
 	void OnDisable()
 	{
 		EventManager.instance.onStagePlayBought.RemoveListener(OnStagePlayBought);
+		EventManager.instance.onSpecialEventSelected.RemoveListener(OnSpecialEventSelected);
+	}
+
+	private void OnSpecialEventSelected(SpecialEventData data)
+	{
+		specialEventInfo.specialEventData = data;
+		specialEventInfo.PushForm();
 	}
 
 	private void OnStagePlayBought(StageData stage)

@@ -16,6 +16,7 @@ public class UITutorialWarehouseAskNotifications : MonoBehaviour
     {
         // Runs the finish animation once at start.
         canvasAnimationOnFinish.Starting();
+        StartCoroutine(CheckObject());
     }
 
     IEnumerator CheckObject()

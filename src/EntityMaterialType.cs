@@ -1,0 +1,7 @@
+/// <summary>
+/// What an enemy or vehicle is made of.
+/// </summary>
+public enum EntityMaterialType
+{
+    Metal = 10
+}

@@ -1,0 +1,124 @@
+// Stands in for the game's billing service, IAPManager (with its purchase result, IAPPurchase, and the
+// price it reports to analytics, RealCurrency). Plain stand-in written from the callers (UIShopItem,
+// UIPackShopInfo, UIFastShop, UISettings, UIBlueprintRewardPanel): no store is reached, so every
+// purchase answers unpaid (success false) and a restore cannot run (RestorePurchases answers false).
+// Only a test's own call, IAPManager.TestApprovePurchases = true, makes purchases succeed.
+// Results go out through the static event PurchaseFinished (EventManager passes them on as
+// onIAPPurchaseEvent). Prices come from the store's product list, `products` (empty: no price known).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class IAPManager : MonoBehaviour
+{
+	/// <summary>The result of a purchase of one product.</summary>
+	public class IAPPurchase
+	{
+		public string ident;
+		public bool success;
+
+		public IAPPurchase(string ident, bool success)
+		{
+			this.ident = ident;
+			this.success = success;
+		}
+	}
+
+	/// <summary>A product as the store lists it.</summary>
+	[Serializable]
+	public class Product
+	{
+		public string ident;
+		/// <summary>The price as shown to the player, e.g. "$0.99".</summary>
+		public string localizedPrice;
+		/// <summary>ISO 4217 code, e.g. "USD".</summary>
+		public string isoCurrencyCode;
+		/// <summary>The price in the currency's smallest unit (cents).</summary>
+		public int amount;
+	}
+
+	/// <summary>For tests only: while true, purchases succeed. Cleared when the engine stand-in resets.</summary>
+	public static bool TestApprovePurchases;
+
+	/// <summary>Every purchase result, successful or not.</summary>
+	public static event Action<IAPPurchase> PurchaseFinished;
+
+	private static IAPManager _instance;
+
+	public List<Product> products = new List<Product>();
+
+	static IAPManager()
+	{
+		EngineLoop.Resetting += () =>
+		{
+			TestApprovePurchases = false;
+			PurchaseFinished = null;
+		};
+	}
+
+	/// <summary>The billing service, made when first asked for; it lives across scenes.</summary>
+	public static IAPManager instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject service = new GameObject("IAPManager");
+				DontDestroyOnLoad(service);
+				_instance = service.AddComponent<IAPManager>();
+			}
+			return _instance;
+		}
+	}
+
+	private Product FindProduct(string ident)
+	{
+		return products.Find(product => product.ident == ident);
+	}
+
+	/// <summary>The price the store shows for the product; empty when the store does not list it.</summary>
+	public string GetProductLocalizedPrice(string ident)
+	{
+		Product product = FindProduct(ident);
+		return product != null ? product.localizedPrice : string.Empty;
+	}
+
+	/// <summary>The product's price for analytics; null when the store does not list it.</summary>
+	public RealCurrency GetDeltaDNACurrency(string ident)
+	{
+		Product product = FindProduct(ident);
+		return product != null ? new RealCurrency(product.isoCurrencyCode, product.amount) : null;
+	}
+
+	/// <summary>Buys the product: unpaid (fails) unless a test approved purchases. The result goes to PurchaseFinished.</summary>
+	public void BuyProductID(string ident)
+	{
+		IAPPurchase purchase = new IAPPurchase(ident, TestApprovePurchases);
+		Debug.Log("[IAPManager] Purchase of " + ident + (purchase.success ? " approved by the test" : " failed: unpaid"));
+		if (PurchaseFinished != null)
+		{
+			PurchaseFinished(purchase);
+		}
+	}
+
+	/// <summary>No store is reached, so nothing can be restored: answers false.</summary>
+	public bool RestorePurchases()
+	{
+		return false;
+	}
+}
+
+/// <summary>A real-money amount, as analytics records a purchase.</summary>
+public class RealCurrency
+{
+	/// <summary>ISO 4217 code, e.g. "USD".</summary>
+	public string realCurrencyType;
+	/// <summary>In the currency's smallest unit (cents).</summary>
+	public int realCurrencyAmount;
+
+	public RealCurrency(string realCurrencyType, int realCurrencyAmount)
+	{
+		this.realCurrencyType = realCurrencyType;
+		this.realCurrencyAmount = realCurrencyAmount;
+	}
+}

@@ -1,0 +1,84 @@
+// Stands in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0..T3>, UnityAction).
+// Listeners added at run time are kept in order and invoked by Invoke; there are no persistent
+// (inspector-set) listeners, so GetPersistentEventCount is always 0.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		readonly List<Delegate> listeners = new List<Delegate>();
+
+		protected void AddDelegate(Delegate call)
+		{
+			if (call != null)
+				listeners.Add(call);
+		}
+
+		protected void RemoveDelegate(Delegate call)
+		{
+			int index = listeners.FindIndex(d => d.Equals(call));
+			if (index >= 0)
+				listeners.RemoveAt(index);
+		}
+
+		// Invokes a copy of the list, so listeners may add or remove listeners while it runs.
+		protected void InvokeAll(Action<Delegate> invoke)
+		{
+			foreach (Delegate call in listeners.ToArray())
+				invoke(call);
+		}
+
+		public void RemoveAllListeners() { listeners.Clear(); }
+
+		public int GetPersistentEventCount() { return 0; }
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+		public void Invoke() { InvokeAll(d => ((UnityAction)d)()); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0) { InvokeAll(d => ((UnityAction<T0>)d)(arg0)); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(d => ((UnityAction<T0, T1>)d)(arg0, arg1)); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2) { InvokeAll(d => ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2)); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { InvokeAll(d => ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3)); }
+	}
+}

@@ -1,0 +1,205 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The start (job 1), the profile saved and loaded (job 2) and the currencies (job 4), through
+/// Startup, PlayerStats, SaveGameManager on local storage and CurrencyManager.
+/// </summary>
+public class SaveAndCurrencyTests
+{
+	class Spender : ICurrencySpender
+	{
+		public bool? result;
+		public void DidSpend(bool success) { result = success; }
+	}
+
+	/// <summary>
+	/// A new run of the first scene on an empty save folder: the managers kept across scenes and a
+	/// PlayerStats not loaded yet.
+	/// </summary>
+	static string FirstScene(string folder = null)
+	{
+		EngineLoop.Reset();
+		folder = folder ?? Path.Combine(Path.GetTempPath(), "services-tests", Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = folder;
+		new GameObject("EventManager").AddComponent<EventManager>();
+		new GameObject("SaveGameManager").AddComponent<SaveGameManager>();
+		new GameObject("CurrencyManager").AddComponent<CurrencyManager>();
+		return folder;
+	}
+
+	static PlayerStats NewProfile()
+	{
+		FirstScene();
+		PlayerStats.instance.ClearData();
+		PlayerStats.instance.Load();
+		return PlayerStats.instance;
+	}
+
+	static void RunUntilMenu()
+	{
+		for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "Menu"; i++)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+	}
+
+	static string SaveFile()
+	{
+		return Path.Combine(Application.persistentDataPath, "sd.dat");
+	}
+
+	[Fact]
+	public void StartupMakesANewProfileSavesItAndOpensTheMenu()
+	{
+		FirstScene();
+		PlayerStats.instance.ClearData();
+		new GameObject("Startup").AddComponent<Startup>();
+
+		RunUntilMenu();
+
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		PlayerStats stats = PlayerStats.instance;
+		Assert.True(stats.isInitialized);
+		Assert.Equal(stats.maxEnergy, stats.currencyEnergy);
+		Assert.Equal(InventoryData.instance.defaultWeapon, stats.equippedWeapon.item);
+		Assert.Contains("\"currencyEnergy\":" + stats.maxEnergy, File.ReadAllText(SaveFile()));
+	}
+
+	[Fact]
+	public void StartupLoadsTheSavedProfile()
+	{
+		PlayerStats stats = NewProfile();
+		string folder = Application.persistentDataPath;
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 321);
+		stats.Save();
+		stats.currencyMoney = 0;
+
+		FirstScene(folder);
+		new GameObject("Startup").AddComponent<Startup>();
+		RunUntilMenu();
+
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.True(PlayerStats.instance.isInitialized);
+		Assert.Equal(321, PlayerStats.instance.currencyMoney);
+	}
+
+	[Fact]
+	public void ProfileSurvivesASaveAndALoad()
+	{
+		PlayerStats stats = NewProfile();
+		WeaponData shotgun = InventoryData.instance.weapons.Find(w => w.ident == "WeaponShotgun");
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 250);
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Gold, 7);
+		stats.GetItemProgress(shotgun.ident).locked = false;
+		stats.GetItemProgress(shotgun.ident).blueprintsCollected = 2;
+		stats.GetStageCampaignProgress(1, 1).mission1Completed = true;
+		stats.Equip(shotgun, shotgun.GetDefaultSkin());
+		stats.Save();
+
+		// Everything changed after the save comes back from the file.
+		stats.currencyMoney = 0;
+		stats.currencyGold = 0;
+		stats.GetItemProgress(shotgun.ident).locked = true;
+		stats.GetItemProgress(shotgun.ident).blueprintsCollected = 0;
+		stats.GetStageCampaignProgress(1, 1).mission1Completed = false;
+		stats.Equip(InventoryData.instance.defaultWeapon, InventoryData.instance.defaultWeapon.GetDefaultSkin());
+		stats.Load();
+
+		Assert.True(stats.isInitialized);
+		Assert.Equal(250, stats.currencyMoney);
+		Assert.Equal(7, stats.currencyGold);
+		Assert.False(stats.GetItemProgress(shotgun.ident).locked);
+		Assert.Equal(2, stats.GetItemProgress(shotgun.ident).blueprintsCollected);
+		Assert.True(stats.GetStageCampaignProgress(1, 1).mission1Completed);
+		Assert.Equal(shotgun, stats.equippedWeapon.item);
+	}
+
+	[Fact]
+	public void StaleItemsFallBackToDefaults()
+	{
+		PlayerStats stats = NewProfile();
+		WeaponData shotgun = InventoryData.instance.weapons.Find(w => w.ident == "WeaponShotgun");
+		stats.GetItemProgress(shotgun.ident).locked = false;
+		stats.GetItemProgress(shotgun.ident).blueprintsCollected = 2;
+		stats.Equip(shotgun, shotgun.GetDefaultSkin());
+		stats.Save();
+		// The saved weapon is one this version of the game no longer has.
+		File.WriteAllText(SaveFile(), File.ReadAllText(SaveFile()).Replace("\"WeaponShotgun\"", "\"WeaponRemoved\""));
+
+		stats.Load();
+
+		Assert.Equal(InventoryData.instance.defaultWeapon, stats.equippedWeapon.item);
+		Assert.False(stats.ExistsItemProgress("WeaponRemoved"));
+		Assert.True(stats.GetItemProgress(shotgun.ident).locked);
+		Assert.Equal(0, stats.GetItemProgress(shotgun.ident).blueprintsCollected);
+	}
+
+	[Fact]
+	public void CurrenciesAreAddedSpentAndTraded()
+	{
+		PlayerStats stats = NewProfile();
+		CurrencyManager currencies = CurrencyManager.instance;
+		int changes = 0;
+		EventManager.instance.onCurrencyChanged.AddListener(t => changes++);
+
+		currencies.AddCurrency(CurrencyData.Type.Gold, 10);
+		currencies.AddCurrency(CurrencyData.Type.Scrap, 4);
+		Spender spender = new Spender();
+		Assert.True(currencies.SpendCurrency(spender, CurrencyData.Type.Gold, 3));
+		int goldConversion = InventoryData.instance.GetCurrencyByType(CurrencyData.Type.Money).goldConversion;
+		Assert.True(currencies.TradeCurrency(CurrencyData.Type.Money, 5));
+
+		Assert.True(spender.result);
+		Assert.Equal(2, stats.currencyGold);
+		Assert.Equal(5 * goldConversion, stats.currencyMoney);
+		Assert.Equal(4, currencies.GetCurrency(CurrencyData.Type.Scrap));
+		Assert.Equal(10, stats.currencyGoldAccum);
+		Assert.Equal(4, stats.currencyScrapAccum);
+		Assert.Equal(5, changes);
+	}
+
+	[Fact]
+	public void SpendingMoreThanHeldIsRefused()
+	{
+		PlayerStats stats = NewProfile();
+		CurrencyManager currencies = CurrencyManager.instance;
+		currencies.AddCurrency(CurrencyData.Type.Gold, 4);
+		Spender spender = new Spender();
+
+		Assert.False(currencies.SpendCurrency(spender, new CurrencyPrice(CurrencyData.Type.Gold, 5)));
+		Assert.False(currencies.TradeCurrency(CurrencyData.Type.Money, 5));
+
+		Assert.False(spender.result);
+		Assert.Equal(4, stats.currencyGold);
+		Assert.Equal(0, stats.currencyMoney);
+	}
+
+	[Fact]
+	public void EnergyRefillsOneUnitPerPeriodUpToTheMaximum()
+	{
+		PlayerStats stats = NewProfile();
+		CurrencyManager currencies = CurrencyManager.instance;
+		int period = currencies.energyReloadMinutes;
+		Assert.True(currencies.SpendCurrency(CurrencyData.Type.Energy, stats.maxEnergy - 2));
+		EngineLoop.Step(1f / 30f);
+		TimeSpan remaining = currencies.GetRemainingTimeForNextEnergyReload();
+		Assert.InRange(remaining.TotalMinutes, period - 1, period);
+
+		// The game was closed for two periods and a quarter past the next unit: three units.
+		stats.SetDateTrigger("EnergyReload", DateTime.Now.AddMinutes(-(2 * period + period / 4f)));
+		EngineLoop.Step(1f / 30f);
+
+		Assert.Equal(5, stats.currencyEnergy);
+		Assert.InRange(currencies.GetRemainingTimeForNextEnergyReload().TotalMinutes, period * 0.75 - 1, period * 0.75);
+
+		stats.SetDateTrigger("EnergyReload", DateTime.Now.AddMinutes(-100 * period));
+		EngineLoop.Step(1f / 30f);
+
+		Assert.Equal(stats.maxEnergy, stats.currencyEnergy);
+		Assert.Equal(TimeSpan.Zero, currencies.GetRemainingTimeForNextEnergyReload());
+	}
+}
