@@ -48,7 +48,7 @@ public class UIButtonPlay : MonoBehaviour, ICurrencySpender
             AudioManager.instance.guiSource.PlayOneShot(AudioManager.instance.audioClipUIButtonOpen);
             EventManager.instance.onStagePlayNotMetRestrictions.Invoke(stage);
         }
-        else if (showDpsPanel && dpsDifficulty.type > StageData.DPSDifficulty.Type.Respectable)
+        else if (showDpsPanel && dpsDifficulty.type > StageData.DPSDifficultyType.Normal)
         {
             // Show dps warning
             AudioManager.instance.guiSource.PlayOneShot(AudioManager.instance.audioClipUIButtonOpen);

@@ -1,4 +1,5 @@
 using System.Collections;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -60,7 +61,7 @@ public class UICraftingPanel : UIForm
             // never started on a short balance.
             bool enoughCoins = price.quantity <= CurrencyManager.instance.GetCurrency(CurrencyData.Type.Scrap);
             buttonBuy.button.interactable = enoughCoins;
-            buttonBuy.type = enoughCoins ? UIFormButton.ButtonType.GreenButton : UIFormButton.ButtonType.GrayButton;
+            buttonBuy.type = enoughCoins ? UIFormButton.ButtonType.TextAndPriceVerticalFeatured : UIFormButton.ButtonType.TextAndPriceVertical;
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using SmartLocalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

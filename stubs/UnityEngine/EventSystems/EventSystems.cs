@@ -15,6 +15,9 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
+		// The pointer's movement since the last event, in pixels.
+		public Vector2 delta { get; set; }
+
 		public Vector2 position { get; set; }
 	}
 
