@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -136,6 +138,57 @@ public class SaveAndCurrencyTests
 		Assert.False(stats.ExistsItemProgress("WeaponRemoved"));
 		Assert.True(stats.GetItemProgress(shotgun.ident).locked);
 		Assert.Equal(0, stats.GetItemProgress(shotgun.ident).blueprintsCollected);
+	}
+
+	static UISaveGameConflict ConflictPanel()
+	{
+		GameObject go = new GameObject("SaveGameConflict");
+		go.SetActive(false);
+		UISaveGameConflict panel = go.AddComponent<UISaveGameConflict>();
+		panel.imageLocalLevel = go.AddComponent<Image>();
+		panel.imageRemoteLevel = new GameObject("RemoteLevelImage").AddComponent<Image>();
+		panel.textLocalLevel = new GameObject("LocalLevel").AddComponent<Text>();
+		panel.textLocalMoney = new GameObject("LocalMoney").AddComponent<Text>();
+		panel.textLocalGold = new GameObject("LocalGold").AddComponent<Text>();
+		panel.textRemoteLevel = new GameObject("RemoteLevel").AddComponent<Text>();
+		panel.textRemoteMoney = new GameObject("RemoteMoney").AddComponent<Text>();
+		panel.textRemoteGold = new GameObject("RemoteGold").AddComponent<Text>();
+		return panel;
+	}
+
+	[Fact]
+	public void ANewerCloudSaveIsOfferedAndTheChosenOneIsKept()
+	{
+		PlayerStats stats = NewProfile();
+		PlayGamesPlatform.TestSignIn();
+		UISaveGameConflict conflict = ConflictPanel();
+		SaveGameManager.instance.conflictPanel = conflict;
+		// The profile goes to the cloud (its answer comes on later frames)...
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 100);
+		stats.Save(true);
+		EngineLoop.Run(0.5f);
+		// ...while the device keeps an older save with other progress.
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 400);
+		stats.Save(false);
+		File.SetLastWriteTime(SaveFile(), DateTime.Now.AddHours(-1));
+
+		stats.Load();
+		for (int i = 0; i < 60 && !conflict.gameObject.activeSelf; i++)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+
+		Assert.True(conflict.gameObject.activeSelf);
+		Assert.False(stats.isInitialized);
+		Assert.Equal("500", conflict.textLocalMoney.text);
+		Assert.Equal("100", conflict.textRemoteMoney.text);
+
+		conflict.OnRemoteButtonClicked();
+		EngineLoop.Step(1f / 30f);
+
+		Assert.True(stats.isInitialized);
+		Assert.Equal(100, stats.currencyMoney);
+		Assert.Contains("\"currencyMoney\":100,", File.ReadAllText(SaveFile()));
 	}
 
 	[Fact]

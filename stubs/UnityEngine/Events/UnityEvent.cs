@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0..T3>, UnityAction).
-// Listeners added at run time are kept in order and invoked by Invoke; there are no persistent
-// (inspector-set) listeners, so GetPersistentEventCount is always 0.
+// Listeners added at run time are kept in order and invoked by Invoke, after the persistent
+// (inspector-set) ones, which a scene builder adds with UnityEditor.Events.UnityEventTools.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,13 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		readonly List<Delegate> listeners = new List<Delegate>();
+		readonly List<Delegate> persistentListeners = new List<Delegate>();
+
+		internal void AddPersistentDelegate(Delegate call)
+		{
+			if (call != null)
+				persistentListeners.Add(call);
+		}
 
 		protected void AddDelegate(Delegate call)
 		{
@@ -33,13 +40,15 @@ namespace UnityEngine.Events
 		// Invokes a copy of the list, so listeners may add or remove listeners while it runs.
 		protected void InvokeAll(Action<Delegate> invoke)
 		{
+			foreach (Delegate call in persistentListeners.ToArray())
+				invoke(call);
 			foreach (Delegate call in listeners.ToArray())
 				invoke(call);
 		}
 
 		public void RemoveAllListeners() { listeners.Clear(); }
 
-		public int GetPersistentEventCount() { return 0; }
+		public int GetPersistentEventCount() { return persistentListeners.Count; }
 	}
 
 	[Serializable]
