@@ -12,7 +12,9 @@ public class UIStageButton : MonoBehaviour
 
     public Button button;
     public Text textStageNumber;
-    public Image[] stars;
+    public Image star1;
+    public Image star2;
+    public Image star3;
     public Sprite starOnSprite;
     public Sprite starOffSprite;
     public Transform lockedRoot;
@@ -40,11 +42,9 @@ public class UIStageButton : MonoBehaviour
             textStageNumber.text = stage.campaign.order.ToString();
 
             PlayerStats.StageCampaignProgress progress = stage.GetCampaignProgress();
-            bool[] completed = new bool[] { progress.mission1Completed, progress.mission2Completed, progress.mission3Completed };
-            for (int i = 0; i < stars.Length && i < completed.Length; i++)
-            {
-                stars[i].sprite = completed[i] ? starOnSprite : starOffSprite;
-            }
+            star1.sprite = progress.mission1Completed ? starOnSprite : starOffSprite;
+            star2.sprite = progress.mission2Completed ? starOnSprite : starOffSprite;
+            star3.sprite = progress.mission3Completed ? starOnSprite : starOffSprite;
 
             button.interactable = !locked;
             lockedRoot.gameObject.SetActive(locked);

@@ -173,10 +173,10 @@ public class UIUnlockItemPanel : MonoBehaviour
             _readyToUnlockItems.RemoveAt(0);
 
             PlayerStats.PlayerItemProgress progress = item.GetProgress();
-            progress.locked     = false;
-            progress.isNew      = true;
             // Blueprints beyond the requirement remain with the item.
             progress.RemoveBlueprints(progress.GetUpgradeBlueprintsRequired());
+            progress.locked     = false;
+            progress.isNew      = true;
 
             EventManager.instance.onPlayerItemUnlockedEvent.Invoke(item);
         }

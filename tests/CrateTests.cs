@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using UnityEditor.Events;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Crates (job 21): UIWarehouse with UICrateShowroom, UICrateOpening and the blueprint reward
+/// panel of the pending rewards.
+/// </summary>
+public class CrateTests
+{
+	static UIWarehouse Warehouse()
+	{
+		UIWarehouse warehouse = MenuScene.Build<UIWarehouse>("Warehouse", false);
+		warehouse.crateShowroom.crateOpening = warehouse.crateOpening;
+		UIFormButton buy = warehouse.crateShowroom.buyButton;
+		buy.type = UIFormButton.ButtonType.TextAndPriceVertical;
+		UnityEventTools.AddPersistentListener(buy.spendCallback, warehouse.crateShowroom.OnBuyCrate);
+		return warehouse;
+	}
+
+	static MenuManager Menus(UIWarehouse warehouse)
+	{
+		return MenuScene.MenuCanvas(
+			(MenuManager.Type.Warehouse, warehouse),
+			(MenuManager.Type.WarehouseCrateShowroom, warehouse),
+			(MenuManager.Type.WarehouseCrateShowroomClassic, warehouse),
+			(MenuManager.Type.WarehouseCrateOpening, warehouse));
+	}
+
+	static int BlueprintsCollected()
+	{
+		int total = 0;
+		foreach (PlayerItemData item in InventoryData.instance.GetAllPlayerItems())
+		{
+			total += item.GetProgress().blueprintsCollected;
+		}
+		return total;
+	}
+
+	[Fact]
+	public void ACrateIsPaidForAndItsBlueprintsAreAdded()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = 2;
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 600);
+		CrateData classic = InventoryData.instance.GetCrateByType(CrateData.Type.Classic);
+		classic.ResetTimeForNextFreeCrate();
+		UIWarehouse warehouse = Warehouse();
+		MenuManager manager = Menus(warehouse);
+		UICrateShowroom showroom = warehouse.crateShowroom;
+
+		manager.Push(MenuManager.Type.WarehouseCrateShowroomClassic);
+		Assert.True(showroom.gameObject.activeSelf);
+		Assert.Equal(new CrateLoot(classic).GetAvailableItemList().Count, showroom.scroll.scroll.content.childCount);
+		Assert.Equal(500, showroom.buyButton.textAndPriceVerticalPrice.price.quantity);
+
+		int blueprintsBefore = BlueprintsCollected();
+		MenuScene.Press(showroom.buyButton.button);
+		Assert.Equal(100, stats.currencyMoney);
+		Assert.Equal(classic.numBlueprints, stats.GetBlueprintPendingRewards().Count);
+		Assert.Equal(MenuManager.Type.WarehouseCrateOpening, manager.GetCurrentMenu());
+		Assert.True(warehouse.crateOpening.gameObject.activeSelf);
+		Assert.Equal(0f, UIHeader.instance.canvasGroup.alpha);
+
+		// The opening animation's flash hands the cards out face down; each tap discovers one.
+		EventManager.instance.onCrateAnimationFlash.Invoke();
+		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
+		Assert.True(rewards.gameObject.activeSelf);
+		foreach (UIBlueprint card in rewards.scroll.content.GetComponentsInChildren<UIBlueprint>())
+		{
+			Assert.True(card.secretRoot.gameObject.activeSelf);
+			card.OnClick();
+			Assert.False(card.secretRoot.gameObject.activeSelf);
+		}
+		MenuScene.Frames(1.6f);
+		MenuScene.OnClick(rewards.closeButton, rewards.OnClickButtonClose);
+		MenuScene.Press(rewards.closeButton);
+		MenuScene.Frames(1f);
+
+		Assert.Empty(stats.pendingRewards);
+		Assert.Equal(classic.numBlueprints, BlueprintsCollected() - blueprintsBefore + stats.currencyScrap);
+		Assert.False(UIPendingRewards.instance.gameObject.activeSelf);
+		Assert.Equal(MenuManager.Type.WarehouseCrateShowroomClassic, manager.GetCurrentMenu());
+		Assert.True(showroom.gameObject.activeSelf);
+		Assert.Equal(1f, UIHeader.instance.canvasGroup.alpha);
+	}
+
+	[Fact]
+	public void ACrateRollsOneBlueprintOfTheGuaranteedRarityAndNoOtherRepeats()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = 2;
+		CrateData classic = InventoryData.instance.GetCrateByType(CrateData.Type.Classic);
+		UIWarehouse warehouse = Warehouse();
+		MenuManager manager = Menus(warehouse);
+		manager.Push(MenuManager.Type.WarehouseCrateShowroomClassic);
+
+		for (int seed = 0; seed < 20; seed++)
+		{
+			Random.InitState(seed);
+			stats.pendingRewards.Clear();
+			warehouse.crateShowroom.OnBuyCrate();
+
+			// An item comes twice only when it is the one item of the guaranteed rarity.
+			HashSet<string> idents = new HashSet<string>();
+			bool guaranteed = false;
+			Assert.Equal(classic.numBlueprints, stats.pendingRewards.Count);
+			foreach (PlayerStats.PendingReward reward in stats.pendingRewards)
+			{
+				bool rare = InventoryData.instance.GetItemByIdent(reward.itemIdent).rarity >= classic.rarityGuaranteed;
+				Assert.True(idents.Add(reward.itemIdent) || rare);
+				guaranteed |= rare;
+			}
+			Assert.True(guaranteed);
+		}
+	}
+
+	[Fact]
+	public void TheFreeCrateCostsNothingAndRestartsItsTimer()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = 2;
+		CrateData classic = InventoryData.instance.GetCrateByType(CrateData.Type.Classic);
+		UIWarehouse warehouse = Warehouse();
+		MenuManager manager = Menus(warehouse);
+		manager.Push(MenuManager.Type.WarehouseCrateShowroomClassic);
+		Assert.Equal(0, warehouse.crateShowroom.buyButton.textAndPriceVerticalPrice.price.quantity);
+
+		MenuScene.Press(warehouse.crateShowroom.buyButton.button);
+
+		Assert.Equal(classic.numBlueprints, stats.GetBlueprintPendingRewards().Count);
+		Assert.False(classic.IsFreeCrateAvailable());
+		Assert.Equal(MenuManager.Type.WarehouseCrateOpening, manager.GetCurrentMenu());
+	}
+}
