@@ -29,7 +29,7 @@ public class UIArmoryCategoryPanel : MonoBehaviour
 
         fullPreview.gameObject.SetActive(true);
         grenadePreview.gameObject.SetActive(false);
-        fullPreview.GetComponentInChildren<UIPreview>().UpdateAllEquipmentSet();
+        fullPreview.GetComponentInChildren<UIPreview>(true).UpdateAllEquipmentSet();
     }
 
     public void ShowCategoryInfo()

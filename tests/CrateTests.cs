@@ -133,4 +133,39 @@ public class CrateTests
 		Assert.False(classic.IsFreeCrateAvailable());
 		Assert.Equal(MenuManager.Type.WarehouseCrateOpening, manager.GetCurrentMenu());
 	}
+
+	[Fact]
+	public void MysteryCardsBeyondTheFreePicksCostGold()
+	{
+		PlayerStats stats = MenuScene.Services();
+		PlayerStats.misteryPendingRewards.Clear();
+		PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateMoneyReward(100));
+		PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateMoneyReward(200));
+		PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateMoneyReward(300));
+		stats.safeMisteryPendingRewards.Add(PlayerStats.PendingReward.CreateMoneyReward(100));
+
+		// The mystery prize: three cards shuffled face down, one of them free to pick.
+		MenuScene.MenuCanvas();
+		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
+		Assert.True(rewards.gameObject.activeSelf);
+		MenuScene.Frames(4f);
+		UIBlueprint[] cards = rewards.scroll.content.GetComponentsInChildren<UIBlueprint>();
+		Assert.Equal(3, cards.Length);
+		cards[0].OnClick();
+		int firstPick = stats.currencyMoney;
+		Assert.True(firstPick > 0);
+
+		// The others now cost 20 gold each: without it the fast shop is offered instead.
+		Assert.True(cards[1].discoverPriceRoot.gameObject.activeSelf);
+		cards[1].OnClick();
+		Assert.True(cards[1].secretRoot.gameObject.activeSelf);
+		Assert.True(rewards.fastShop.gameObject.activeSelf);
+		Assert.Equal(firstPick, stats.currencyMoney);
+
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Gold, 20);
+		cards[1].OnClick();
+		Assert.False(cards[1].secretRoot.gameObject.activeSelf);
+		Assert.Equal(0, stats.currencyGold);
+		Assert.Equal(firstPick + cards[1].blueprint.quantity, stats.currencyMoney);
+	}
 }

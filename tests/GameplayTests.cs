@@ -85,4 +85,49 @@ public class GameplayTests
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 		Assert.Equal("", GameScene.Errors());
 	}
+
+	/// <summary>
+	/// Combos, streaks and bullet time (job 9).
+	/// </summary>
+	[Fact]
+	public void KillsMakeStreaksAndCombosAndBulletTimeSlowsTimeForItsLength()
+	{
+		GameScene.Open();
+		GameManager game = GameScene.game;
+		GameScene.Play();
+		EnemyKill kill = new EnemyKill(Enemy.Type.SoldierPistol, VehicleData.Type.OnFoot, false);
+
+		// Two kills in one frame are a streak of two.
+		game.AddDamage(30);
+		game.AddKill(kill);
+		game.AddDamage(20);
+		game.AddKill(kill);
+		Assert.Equal(2, game.killsInARow);
+		EngineLoop.Run(1f);
+		game.AddKill(kill);
+		Assert.Equal(1, game.killsInARow);
+		Assert.Equal(2, game.maxKillsInARow);
+		// Within two seconds of each other the three kills are one combo; the damage counts up to
+		// the last kill.
+		Assert.Equal(3, game.combo);
+		Assert.Equal(3, game.maxCombo);
+		Assert.Equal(50, game.comboDamage);
+		Assert.Equal(50, game.totalDamage);
+		EngineLoop.Run(2.1f);
+		Assert.Equal(0, game.combo);
+		Assert.Equal(3, game.maxCombo);
+
+		game.EnableBulletTime(1f);
+		Assert.True(game.IsBulletTimeEnabled());
+		Assert.Equal(0.1f, Time.timeScale);
+		// A shorter request does not shorten it.
+		game.EnableBulletTime(0.2f);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(0.1f, Time.timeScale);
+		// Counted in real time: it ends after one second although only a tenth has passed in game.
+		EngineLoop.Run(0.6f);
+		Assert.False(game.IsBulletTimeEnabled());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("", GameScene.Errors());
+	}
 }

@@ -40,7 +40,7 @@ static class MenuScene
 	{
 		Build<UIHeader>("Header");
 		UICanvasMenu canvas = Build<UICanvasMenu>("CanvasMenu", false);
-		canvas.pendingRewards = PendingRewards();
+		HidePanels(canvas.pendingRewards);
 		canvas.gameObject.SetActive(true);
 		MenuManager manager = Build<MenuManager>("MenuManager", false);
 		manager.menus.Add(new MenuManager.MenuEntry { type = MenuManager.Type.Home, menu = Build<UIMenu>("Home", false) });
@@ -59,6 +59,13 @@ static class MenuScene
 	public static UIPendingRewards PendingRewards()
 	{
 		UIPendingRewards pending = Build<UIPendingRewards>("PendingRewards", false);
+		HidePanels(pending);
+		return pending;
+	}
+
+	static void HidePanels(UIPendingRewards pending)
+	{
+		pending.gameObject.SetActive(false);
 		pending.levelExperienceRewardPanel.gameObject.SetActive(false);
 		pending.currencyRewardPanel.gameObject.SetActive(false);
 		pending.blueprintRewardPanel.gameObject.SetActive(false);
@@ -68,7 +75,6 @@ static class MenuScene
 		pending.hideAnimation = pending.gameObject.AddComponent<CanvasAnimation>();
 		pending.hideAnimation.enabled = false;
 		pending.hideAnimation.isActive = false;
-		return pending;
 	}
 
 	/// <summary>
@@ -138,9 +144,12 @@ static class MenuScene
 	/// </summary>
 	static void Wire(Component component, GameObject prefab, int depth)
 	{
-		if (component is ScrollRect scroll && scroll.content == null)
+		foreach (ScrollRect scroll in component.GetComponents<ScrollRect>())
 		{
-			scroll.content = (RectTransform)Child(component, "Content", typeof(RectTransform), prefab, depth).transform;
+			if (scroll.content == null)
+			{
+				scroll.content = (RectTransform)Child(component, "Content", typeof(RectTransform), prefab, depth).transform;
+			}
 		}
 		if (depth >= MaxDepth || component.GetType().Assembly != typeof(UIForm).Assembly)
 		{

@@ -43,7 +43,7 @@ public class MissionTests
 	[Fact]
 	public void ATimedStageFailsWhenItsTimeRunsOutAndTimePickupsExtendIt()
 	{
-		GameScene.Open("Data/Stages/Stage1-2");
+		GameScene.Open("Data/Stages/Stage1-2", GameScene.GiveEnemyPrefabs);
 		GameManager game = GameScene.game;
 		Assert.Equal(120f, game.missionRemainingTime);
 		bool expired = false;
@@ -58,12 +58,14 @@ public class MissionTests
 		EngineLoop.Run(116f);
 		Assert.Equal(0f, game.missionRemainingTime);
 		Assert.True(expired);
-		// Enemies were still to come, so the main mission failed.
+		// Enemies were still about, so the main mission failed.
+		Assert.NotEmpty(EnemyManager.instance.GetEnemiesInScene());
 		Assert.True(game.mainMission.isFailed);
 		Assert.False(game.mainMission.isComplete);
 		// An expired timer is not started again.
 		game.AddMissionRemainingTime(5f);
 		Assert.Equal(0f, game.missionRemainingTime);
+		Assert.Equal("", GameScene.Errors());
 	}
 
 	[Fact]

@@ -41,8 +41,15 @@ public class ShopTests
 		MenuScene.Frames(0.1f);
 		Assert.True(info.gameObject.activeSelf);
 		Assert.Equal("$4.99", info.buyButton.normalText.text);
-		// One row per blueprint, then the gold and the money.
+		// One row per blueprint, then the gold and the money; a blueprint row explains its item.
 		Assert.Equal(pack.pack.blueprints.Count + 2, info.packRowsContainer.childCount);
+		UIItemBlueprintHelp help = MenuScene.Build<UIItemBlueprintHelp>("BlueprintHelp");
+		UIPackShopRow row = info.packRowsContainer.GetChild(0).GetComponent<UIPackShopRow>();
+		MenuScene.OnClick(row.rowButton, row.OnButtonClicked);
+		MenuScene.Press(row.rowButton);
+		Assert.True(help.panel.gameObject.activeSelf);
+		Assert.Equal(pack.pack.blueprints[0].playerItem.GetLocalizedNameTaggedWithRarityColor(), help.textItemName.text);
+		Assert.Same(pack.pack.blueprints[0], help.uiBlueprint.blueprint);
 
 		int money = stats.currencyMoney;
 		info.OnBuyButtonClicked();

@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Messages and notifications (job 26): the header's UIMessagesScroll with UIMessage entries, and
+/// UIAllowNotifications.
+/// </summary>
+public class MessagesTests
+{
+	[Fact]
+	public void MessagesAreListedAndLeadToTheirMenus()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = 2;
+		InventoryData.instance.defaultWeapon.GetProgress().AddBlueprints(5);
+		UIMenu armory = MenuScene.Build<UIMenu>("Armory", false);
+		MenuManager manager = MenuScene.MenuCanvas((MenuManager.Type.ArmoryWeapon, armory));
+
+		// Shown once the pending rewards are done: the upgradable pistol and the free crate.
+		UIMessagesScroll messages = UIHeader.instance.messagesScroll;
+		Assert.Equal(2, messages.scroll.content.childCount);
+		UIMessage upgrade = messages.scroll.content.GetChild(0).GetComponent<UIMessage>();
+		UIMessage crate = messages.scroll.content.GetChild(1).GetComponent<UIMessage>();
+		Assert.Equal("Pistol - Upgrade", upgrade.textMessage.text);
+		Assert.Equal(MenuManager.Type.ArmoryWeapon, upgrade.menuRedirection);
+		Assert.Equal("Classic crate - Free", crate.textMessage.text);
+		Assert.Equal(MenuManager.Type.WarehouseCrateShowroomClassic, crate.menuRedirection);
+
+		// Each message stays messageDuration seconds; after the last the scroll starts over.
+		MenuScene.Frames(2 * messages.messageDuration + 0.5f);
+		Assert.Same(crate.transform, messages.scroll.content.GetChild(0));
+
+		upgrade.OnButtonClicked();
+		Assert.Equal(MenuManager.Type.ArmoryWeapon, manager.GetCurrentMenu());
+		Assert.True(armory.gameObject.activeSelf);
+
+		// Once upgraded the pistol's message goes.
+		InventoryData.instance.defaultWeapon.GetProgress().RemoveBlueprints(5);
+		UIHeader.instance.UpdateMessages();
+		MenuScene.Frames(0.1f);
+		Assert.Equal(1, messages.scroll.content.childCount);
+	}
+
+	[Fact]
+	public void RegisteringForNotificationsIsKept()
+	{
+		MenuScene.Services();
+		MenuScene.MenuCanvas();
+		UIAllowNotifications allow = MenuScene.Build<UIAllowNotifications>("AllowNotifications", false);
+		allow.PushForm();
+
+		allow.OnAllowNotificationsButtonClicked();
+
+		Assert.True(NotificationManager.IsRegisteredForNotifications());
+		Assert.False(allow.gameObject.activeSelf);
+		UIPlayerPrefToggleLocalNotification toggle = MenuScene.Build<UIPlayerPrefToggleLocalNotification>("Toggle");
+		Assert.True(toggle.GetComponent<Toggle>().isOn);
+	}
+}

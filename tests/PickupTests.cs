@@ -1,0 +1,129 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Pickups (job 14): what each item does to the player, the stage or the profile when picked up.
+/// </summary>
+public class PickupTests
+{
+	static T Spawn<T>(Transform prefab) where T : Item
+	{
+		T item = Object.Instantiate(prefab).GetComponent<T>();
+		item.transform.position = GameScene.player.transform.position + new Vector3(3f, 0f, 0f);
+		EngineLoop.Step(1f / 30f);
+		return item;
+	}
+
+	[Fact]
+	public void ASurpriseBoxDropsItsItemAndPickupsHealArmAndCountForTheStage()
+	{
+		GameScene.Open("Data/Stages/Stage2-1");
+		GameScene.Play();
+		GameManager game = GameScene.game;
+		HealthBar health = GameScene.onFoot.healthBar;
+		health.health -= 3;
+
+		// A box holding two points of health.
+		EnemyData boxData = Resources.Load<EnemyData>("Data/Enemies/SurpriseBoxWood");
+		EnemySurpriseBox box = Object.Instantiate(GameScene.EnemyPrefab<EnemySurpriseBox>("Box", boxData));
+		box.extraData = new Enemy.ExtraData { type = Enemy.ExtraData.Type.ItemHealth, value = "2" };
+		EngineLoop.Step(1f / 30f);
+		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
+		gun.firePower = 1000;
+		box.GunHit(gun);
+		ItemHealth healthItem = Object.FindObjectOfType<ItemHealth>();
+		Assert.Equal(2, healthItem.quantity);
+		Assert.Equal(box.transform.position, healthItem.transform.position);
+		EngineLoop.Step(1f / 30f);
+		GameScene.PlayerTouches(healthItem);
+		Assert.Equal(health.maxHealth - 1, health.health);
+		// Healing never goes over the maximum.
+		GameScene.PlayerTouches(Spawn<ItemHealth>(GameScene.entities.itemHealth));
+		Assert.Equal(health.maxHealth, health.health);
+
+		GrenadeSlot grenades = GameScene.player.vehicle.GetGrenadeSlot();
+		grenades.numGrenades = 0;
+		ItemGrenade grenadeItem = Spawn<ItemGrenade>(GameScene.entities.itemGrenade);
+		grenadeItem.quantity = 2;
+		GameScene.PlayerTouches(grenadeItem);
+		Assert.Equal(Mathf.Min(2, grenades.maxGrenades), grenades.numGrenades);
+
+		// Defusers count toward the stage's defuser mission.
+		GameScene.PlayerTouches(Spawn<ItemDefuser>(GameScene.entities.itemDefuser));
+		Assert.Equal(1, game.defusers);
+		EngineLoop.Step(1f / 30f);
+		Assert.EndsWith(": 1/2", game.mainMission.GetHUDString());
+		Assert.Empty(Object.FindObjectsOfType<Item>());
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void APowerUpWeaponServesUntilItsAmmoRunsOutAndInfiniteAmmoSavesBullets()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		GameScene.onFoot.isAutoMovementXEnabled = false;
+		MamboBody body = GameScene.player.body;
+		WeaponData pistol = body.weaponData;
+		WeaponPowerUpData flameThrower = Resources.Load<WeaponPowerUpData>("Data/Items/WeaponPowerUps/WeaponPowerUpFlameThrower");
+		int changes = 0;
+		EventManager.instance.onWeaponChange.AddListener(() => changes++);
+
+		ItemWeapon weaponItem = Object.Instantiate(GameScene.ItemPrefab<ItemWeapon>("ItemWeapon"));
+		weaponItem.weaponData = flameThrower;
+		EngineLoop.Step(1f / 30f);
+		GameScene.PlayerTouches(weaponItem);
+		Assert.Equal(flameThrower, body.weaponData);
+		Assert.Equal(flameThrower.ammo, body.magazine.ammo);
+		Assert.Equal(body.magazine.maxBullets, body.magazine.numBullets);
+		Assert.Equal(1, changes);
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(flameThrower.GetLocalizedName(), GameScene.hud.messageEntry.labelDescription.text);
+
+		// Shooting at an enemy until the power-up weapon is empty brings back the equipped one.
+		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/BossTank");
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Tank", data));
+		enemy.transform.position = GameScene.player.transform.position + new Vector3(2f, 0f, 0f);
+		EngineLoop.Run(0.1f);
+		Animator trunk = GameScene.onFoot.trunkAnimator.animator;
+		MamboStateTrunkAim aim = GameScene.State<MamboStateTrunkAim>(trunk);
+		body.magazine.numBullets = 2;
+		GameScene.Run(aim, trunk, 60);
+		Assert.Equal(pistol, body.weaponData);
+		// The equipped weapon comes back with a full magazine and fires on.
+		Assert.Equal(pistol.ammo, body.magazine.ammo);
+		Assert.InRange(body.magazine.numBullets, 1, body.magazine.maxBullets - 1);
+		Assert.Equal(2, changes);
+
+		ItemInfiniteAmmo ammoItem = Spawn<ItemInfiniteAmmo>(GameScene.entities.itemInfiniteAmmo);
+		body.magazine.numBullets = 1;
+		GameScene.PlayerTouches(ammoItem);
+		Assert.True(body.IsPowerUpEnabled(MamboBody.MamboBodyPowerUpType.InfiniteAmmo));
+		Assert.Equal(body.magazine.maxBullets, body.magazine.numBullets);
+		int shots = GameScene.game.numShots;
+		GameScene.Run(aim, trunk, 30);
+		Assert.True(GameScene.game.numShots > shots);
+		Assert.Equal(body.magazine.maxBullets, body.magazine.numBullets);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TimePicksExtendTheCountdownAndCoinsLeftAreCollectedAtVictory()
+	{
+		GameScene.Open("Data/Stages/Stage1-2");
+		GameScene.Play();
+		GameManager game = GameScene.game;
+		float remaining = game.missionRemainingTime;
+		GameScene.PlayerTouches(Spawn<ItemTime>(GameScene.entities.itemTime));
+		Assert.InRange(game.missionRemainingTime, remaining + 4.9f, remaining + 5f);
+
+		GameScene.entities.InstantiateMoney(3, new Vector3(12f, 4f, 0f));
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(3, Object.FindObjectsOfType<ItemCoin>().Length);
+		game.Victory();
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(3, game.money);
+		Assert.Empty(Object.FindObjectsOfType<ItemCoin>());
+		Assert.Equal("", GameScene.Errors());
+	}
+}
