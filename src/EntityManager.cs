@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the prefabs of the items, money and goal the stage spawns, and the goal base once it has
-/// been placed. The player is on the goal base once it has run up to the active base.
+/// Holds the prefabs of the items, money, convoy and goal the stage spawns, and the goal base once
+/// it has been placed. The player is on the goal base once it has run up to the active base.
 /// </summary>
 public class EntityManager : MonoBehaviour
 {
@@ -21,6 +21,7 @@ public class EntityManager : MonoBehaviour
 	public Transform itemTime;
 
 	[Header("Player extensions")]
+	public Convoy convoy;
 	public HealthBar playerExtensionHealthBar;
 
 	private Transform _baseGoal;

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public class MissionProtectConvoy : Mission
 {
+    private void Start()
+    {
+        Instantiate(EntityManager.instance.convoy);
+    }
+
     private void Update()
     {
         int numRemainingEnemies = EnemyManager.instance.GetNumRemainingEnemies();

@@ -7,8 +7,13 @@ using Xunit;
 /// Enemy waves (job 10) through EnemyManager, and enemies and their weapons (job 11): damage,
 /// death and its rewards, and a weapon source's shots reaching the player.
 /// </summary>
-public class EnemyTests
+public class EnemyTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	static void KillAll()
 	{
 		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();

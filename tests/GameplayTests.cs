@@ -6,8 +6,13 @@ using Xunit;
 /// Playing a stage (job 7): GameManager's states in their order, with the time scale and music
 /// each sets, and the scenes that Restart, GoHome and the end of a lost stage load.
 /// </summary>
-public class GameplayTests
+public class GameplayTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	static void RunUntilScene(string scene, int frames = 400)
 	{
 		for (int i = 0; i < frames && SceneManager.GetActiveScene().name != scene; i++)

@@ -5,8 +5,13 @@ using Xunit;
 /// <summary>
 /// The in-game HUD (job 15): health, ammo, reload, grenade and pause follow the game.
 /// </summary>
-public class HUDTests
+public class HUDTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	static ItemHUD ItemPrefab()
 	{
 		GameObject prefab = EngineLoop.CreatePrefab("ItemHUD", typeof(RectTransform), typeof(ItemHUD));

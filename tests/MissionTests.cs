@@ -5,8 +5,13 @@ using Xunit;
 /// Missions (job 8): the missions GameManager adds from the stage data, their texts and saved
 /// state, and the rule of each mission kind.
 /// </summary>
-public class MissionTests
+public class MissionTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	[Fact]
 	public void TheStageMissionsCountProgressAndSubMissionsKeepTheirSavedState()
 	{

@@ -4,8 +4,13 @@ using Xunit;
 /// <summary>
 /// Pickups (job 14): what each item does to the player, the stage or the profile when picked up.
 /// </summary>
-public class PickupTests
+public class PickupTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	static T Spawn<T>(Transform prefab) where T : Item
 	{
 		T item = Object.Instantiate(prefab).GetComponent<T>();

@@ -6,8 +6,13 @@ using Xunit;
 /// The player and the equipment (job 12): the body built from the equipped items, shooting,
 /// reloading, grenades, running, jumping and rolling, damage and death.
 /// </summary>
-public class PlayerTests
+public class PlayerTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	static Enemy EnemyNearPlayer(Vector2 offset)
 	{
 		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");

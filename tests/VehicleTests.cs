@@ -5,8 +5,13 @@ using Xunit;
 /// <summary>
 /// Vehicles (job 13): changing to the horse and back, its run and jump, and protecting the convoy.
 /// </summary>
-public class VehicleTests
+public class VehicleTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameScene.Leave();
+	}
+
 	/// <summary>
 	/// The horse as the player prefab holds it: inactive in the vehicle container.
 	/// </summary>
@@ -101,16 +106,19 @@ public class VehicleTests
 	public void TheConvoyComesInAndItsLossBlowsUpAroundIt()
 	{
 		GameScene.Open("Data/Stages/Stage2-2");
-		GameObject convoyObject = new GameObject("Convoy");
-		convoyObject.SetActive(false);
-		convoyObject.layer = LayerMask.NameToLayer("Convoy");
-		Convoy convoy = convoyObject.AddComponent<Convoy>();
-		convoy.effectSpawner = convoyObject.AddComponent<DamageEffectSpawner>();
-		convoy.onDestroyGunPrefab = GameScene.GunPrefab("ConvoyExplosion", 3f, true);
-		convoy.onDestroyGunPrefab.enemyGun = true;
-		convoy.onDestroyGunPrefab.canBeDodged = false;
-		convoyObject.SetActive(true);
+		GameObject convoyPrefab = EngineLoop.CreatePrefab("Convoy", typeof(BoxCollider2D), typeof(DamageEffectSpawner), typeof(Convoy));
+		convoyPrefab.layer = LayerMask.NameToLayer("Convoy");
+		Convoy prefab = convoyPrefab.GetComponent<Convoy>();
+		prefab.effectSpawner = convoyPrefab.GetComponent<DamageEffectSpawner>();
+		prefab.onDestroyGunPrefab = GameScene.GunPrefab("ConvoyExplosion", 3f, true);
+		prefab.onDestroyGunPrefab.enemyGun = true;
+		prefab.onDestroyGunPrefab.canBeDodged = false;
+		GameScene.entities.convoy = prefab;
+
+		// The protect-convoy mission brings the convoy in, at the left of the view.
 		EngineLoop.Step(1f / 30f);
+		EngineLoop.Step(1f / 30f);
+		Convoy convoy = Object.FindObjectOfType<Convoy>();
 		Assert.Equal(-4f, convoy.transform.position.x);
 
 		// It waits for the game to start, then comes to the middle of the view in five seconds.
@@ -129,7 +137,7 @@ public class VehicleTests
 		contact.weapon = ScriptableObject.CreateInstance<EnemyWeaponData>();
 		contact.weapon.firePower = 1;
 		int health = GameScene.onFoot.healthBar.health;
-		GameScene.Touch(contact, "OnTriggerEnter2D", convoy.gameObject.AddComponent<BoxCollider2D>());
+		GameScene.Touch(contact, "OnTriggerEnter2D", convoy.GetComponent<BoxCollider2D>());
 		Assert.Equal(0, bar.health);
 		EngineLoop.Run(0.5f);
 		Assert.True(convoy == null);
