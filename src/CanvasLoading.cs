@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The loading canvas shown over a scene change. It outlives the old scene, loads the new one and
-/// then removes itself.
+/// then removes itself. A profile not loaded (cleared by the developer tools) is loaded first, so
+/// the new scene reads a new one.
 /// </summary>
 public class CanvasLoading : MonoBehaviour
 {
@@ -19,6 +20,15 @@ public class CanvasLoading : MonoBehaviour
 
 	private IEnumerator LoadSceneCoroutine()
 	{
+		if (!PlayerStats.instance.isInitialized)
+		{
+			PlayerStats.instance.Load();
+			while (!PlayerStats.instance.isInitialized)
+			{
+				yield return null;
+			}
+		}
+
 		// One frame with the canvas up before the old scene goes.
 		yield return null;
 

@@ -242,6 +242,7 @@ public class EnemyManager : MonoBehaviour
                     newGroup.num = 1;
                     // Basic picks go into squadronGroup_1p.
                     squadronGroup_1p.Add(newGroup); //!
+                    enemyDatasAlreadyInSquadron.Add(InventoryData.instance.GetEnemyByType(currentCandidate.type));
                     currentCandidate.num -= 1;
                     if (currentCandidate.num <= 0)
                     {

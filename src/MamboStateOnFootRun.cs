@@ -3,13 +3,14 @@ using UnityEngine;
 /// <summary>
 /// Running on foot. Touching speeds the run up and letting go slows it down; on the floor a swipe
 /// up jumps, right jumps forward, left jumps backwards and down rolls, each only while the
-/// tutorial allows it. Once the main mission is complete, or failed with the goal base still
-/// shown, the run heads for the goal.
+/// tutorial allows it; with the double jump skill a swipe up jumps once more in the air. Once the
+/// main mission is complete, or failed with the goal base still shown, the run heads for the goal.
 /// </summary>
 public class MamboStateOnFootRun : MamboStateOnFootMachineBehaviour
 {
     private float _elapsedJump = 99999f;
     private float _rollRemaining;
+    private bool _doubleJumped;
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
@@ -37,6 +38,7 @@ public class MamboStateOnFootRun : MamboStateOnFootMachineBehaviour
 
         if (_vehicle.onFloor)
         {
+            _doubleJumped = false;
             ScreenTouchManager touch = ScreenTouchManager.instance;
             if (_vehicle.canJump && touch.UseSwipeUp())
             {
@@ -68,6 +70,12 @@ public class MamboStateOnFootRun : MamboStateOnFootMachineBehaviour
             {
                 UpdateVelocityX();
             }
+        }
+        else if (_vehicle.canDoubleJump && _vehicle.canJump && !_doubleJumped && ScreenTouchManager.instance.UseSwipeUp())
+        {
+            _doubleJumped = true;
+            _vehicle.JumpUp();
+            OnJump();
         }
 
         Mission mission = GameManager.instance.mainMission;

@@ -4,8 +4,9 @@ using UnityEngine;
 /// Aims at the nearest target that can be shot and fires at the weapon's rate: each shot spends a
 /// bullet (none with infinite ammo) and hits the target once per shot of the ammo, critically at
 /// the critical chance. Fast shots halve the interval and bullet time quarters it, as for the iron
-/// armor. An empty power-up weapon gives way to the equipped
-/// one; an empty magazine waits for a reload. With no target left the trunk stops aiming.
+/// armor. A pump-action weapon asks for a pump after each shot. An empty power-up weapon gives way
+/// to the equipped one; an empty magazine waits for a reload. With no target left the trunk stops
+/// aiming.
 /// </summary>
 public class MamboStateTrunkAim : MamboTrunkStateMachineBehaviour
 {
@@ -72,6 +73,10 @@ public class MamboStateTrunkAim : MamboTrunkStateMachineBehaviour
 		{
 			_elapsedFire = 0f;
 			Fire(target, aimAngle);
+			if (body.weaponData.fireAction == WeaponData.FireAction.Pump)
+			{
+				animator.SetBool("pump", true);
+			}
 		}
 	}
 

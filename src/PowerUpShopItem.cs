@@ -60,6 +60,7 @@ public class PowerUpShopItem : MonoBehaviour, ICurrencySpender
 	{
 		if (success)
 		{
+			Mambo.GetPlayer().body.AddPowerUp(_data.type);
 			button.enabled = false;
 		}
 	}

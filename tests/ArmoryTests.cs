@@ -90,10 +90,13 @@ public class ArmoryTests
 		Assert.False(shotgun.GetProgress().isNew);
 		Assert.False(shotgunEntry.notification.gameObject.activeSelf);
 
-		// Equipping (as the equip buttons do) changes the profile and the marks follow.
-		stats.Equip(shotgun);
-		stats.Save();
-		EventManager.instance.onItemEquipped.Invoke(shotgun);
+		// The list only selects; equipping is the restrictions pop-up's button, which changes the
+		// profile, and the marks follow.
+		UIRestrictionsPopUp popUp = MenuScene.Build<UIRestrictionsPopUp>("RestrictionsPopUp", false);
+		popUp.restrictions.Add(MenuScene.Load<RestrictionData>("Data/Restrictions/WeaponShotgun"));
+		popUp.PushForm();
+		MenuScene.OnClick(popUp.buttonEquip, popUp.OnEquipButtonClick);
+		MenuScene.Press(popUp.buttonEquip);
 		Assert.True(shotgunEntry.imageEquiped.gameObject.activeSelf);
 		Assert.False(pistolEntry.imageEquiped.gameObject.activeSelf);
 		stats.Load();
@@ -106,5 +109,40 @@ public class ArmoryTests
 		Assert.Equal(bandana.skins.Count, bandanaEntries.Length);
 		Assert.Same(bandana.skins[1], bandanaEntries[1].skin);
 		Assert.Equal(bandana.GetLocalizedName(), bandanaEntries[1].textName.text);
+	}
+
+	[Fact]
+	public void UnmetRestrictionsLeadToTheArmoryWhereTheSelectedItemIsCheckedAgainstThem()
+	{
+		MenuScene.Services();
+		PlayerItemData shotgun = InventoryData.instance.GetItemByIdent("WeaponShotgun");
+		UIArmory armory = Armory();
+		MenuManager manager = MenuScene.MenuCanvas((MenuManager.Type.Armory, armory));
+
+		// The restricted shotgun is locked: no quick equip, the armory instead, with the restrictions.
+		UIRestrictionsPopUp popUp = MenuScene.Build<UIRestrictionsPopUp>("RestrictionsPopUp", false);
+		popUp.restrictions.Add(MenuScene.Load<RestrictionData>("Data/Restrictions/WeaponShotgun"));
+		popUp.PushForm();
+		Assert.False(popUp.buttonEquip.gameObject.activeSelf);
+		MenuScene.OnClick(popUp.buttonArmory, popUp.OnArmoryButtonClick);
+		MenuScene.Press(popUp.buttonArmory);
+		MenuScene.Frames(0.2f);
+		Assert.False(popUp.gameObject.activeSelf);
+		Assert.Equal(MenuManager.Type.Armory, manager.GetCurrentMenu());
+		Assert.True(armory.restrictionsPanel.gameObject.activeSelf);
+		Transform rows = armory.restrictionsPanel.restrictionsContainer;
+		Assert.Equal(1, rows.childCount);
+		UIRestrictionRow row = rows.GetChild(0).GetComponent<UIRestrictionRow>();
+		Assert.True(row.crossIcon.gameObject.activeSelf);
+
+		// Selecting the shotgun meets the restriction, blinking as it is not the equipped weapon.
+		PressCategory(PlayerItemData.Type.Weapon);
+		UIScrollItem shotgunEntry = System.Array.Find(Entries(armory), e => e.item == shotgun);
+		MenuScene.OnClick(shotgunEntry.gameObject.AddComponent<Button>(), shotgunEntry.OnClick);
+		MenuScene.Press(shotgunEntry.GetComponent<Button>());
+		MenuScene.Frames(0.5f);
+		Assert.True(row.tickIcon.gameObject.activeSelf);
+		Assert.False(row.crossIcon.gameObject.activeSelf);
+		Assert.True(row.metBlinkAnimation.enabled);
 	}
 }

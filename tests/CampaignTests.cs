@@ -75,6 +75,8 @@ public class CampaignTests
 		Assert.False(stage3.button.interactable);
 		Assert.True(stage3.lockedRoot.gameObject.activeSelf);
 		Assert.Equal("3", stage3.textStageNumber.text);
+		Assert.Equal("2/9", campaign.regionsScroll.GetRegionExpandable(1).GetRegionButton().regionStarsText.textNumStars.text);
+		Assert.False(campaign.regionsScroll.GetRegionExpandable(2).GetRegionButton().button.interactable);
 
 		MenuScene.Press(stage2.button);
 		UIStageInfoPanel stageInfo = campaign.stageInfo;
@@ -109,5 +111,39 @@ public class CampaignTests
 		Assert.True(campaign.stageInfo.buttonPlay.energyPanel.gameObject.activeSelf);
 		Assert.Equal(0, stats.currencyEnergy);
 		Assert.NotEqual("Game", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void AWeakWeaponIsWarnedOfBeforePlayAndTheWarningCanPlayOn()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.GetStageCampaignProgress(1, 1).mission1Completed = true;
+		stats.GetStageCampaignProgress(1, 2).mission1Completed = true;
+		int energy = stats.currencyEnergy;
+		UICampaign campaign = CampaignMenu();
+		OpenRegion(campaign, 1);
+		UIStageInfoPanel stageInfo = campaign.stageInfo;
+		stageInfo.buttonPlay.showDpsPanel = true;
+
+		// Stage 3 asks 25 DPS; the pistol's 20 makes it hard: play is held back for free.
+		UIStageButton stage3 = StageButton(campaign, 1, 3);
+		MenuScene.Press(stage3.button);
+		PressPlay(stageInfo);
+		UIDpsPopup popup = stageInfo.dpsPopup;
+		Assert.True(popup.gameObject.activeSelf);
+		Assert.Equal(energy, stats.currencyEnergy);
+		Assert.Equal("Hard", popup.dpsDifficultyText.text);
+		Assert.Equal("20", popup.dps.valueText.text);
+
+		// The warning's own play button plays on at the energy price.
+		Button play = popup.buttonPlay.button.GetComponent<Button>();
+		MenuScene.OnClick(play, popup.buttonPlay.OnClick);
+		MenuScene.Press(play);
+		Assert.Equal(energy - 1, stats.currencyEnergy);
+		for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "Game"; i++)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+		Assert.Same(stage3.stage, GameManager.loadingStage);
 	}
 }

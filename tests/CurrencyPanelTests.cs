@@ -28,6 +28,8 @@ public class CurrencyPanelTests
 		Assert.Equal("2/10", energyScore.currencyQuantity.text);
 		Assert.True(panel.buyButton.gameObject.activeSelf);
 		Assert.True(panel.timeRoot.gameObject.activeSelf);
+		// The price shows the gold's icon: the blank sprite named in the currency's data.
+		Assert.Equal("CurrencyGoldIcon", panel.buyButton.textAndPriceVerticalPrice.icon.sprite.name);
 
 		// Without the gold the fill is refused and nothing changes.
 		MenuScene.Press(panel.buyButton.button);

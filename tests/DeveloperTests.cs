@@ -58,11 +58,14 @@ public class DeveloperTests
 		MenuScene.Frames(1.1f);
 		Assert.Contains("console check", console.textConsole.text);
 
+		// Clearing also resets the settings; the reloaded menu reads a new profile.
+		MenuScene.PrefToggle(PlayerPrefsHelper.PrefType.Music).isOn = false;
 		developer.gameObject.SetActive(true);
 		developer.OnClearDataButtonClicked();
 		RunUntilMenuLoads();
-		PlayerStats.instance.Load();
 		Assert.NotSame(stats, PlayerStats.instance);
+		Assert.True(PlayerStats.instance.isInitialized);
 		Assert.Equal(0, PlayerStats.instance.currencyMoney);
+		Assert.True(MenuScene.PrefToggle(PlayerPrefsHelper.PrefType.Music).isOn);
 	}
 }

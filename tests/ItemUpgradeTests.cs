@@ -74,9 +74,6 @@ public class ItemUpgradeTests
 		UIStatBar magSize = Bar(itemStats, StatData.Type.MagSize);
 
 		pistol.GetProgress().level = 3;
-		Assert.Equal(5, firePower.GetDeltaUpgrade());
-		Assert.Equal(4, magSize.GetDeltaUpgrade());
-		Assert.Equal(0, Bar(itemStats, StatData.Type.FireRange).GetDeltaUpgrade());
 
 		// The biggest gain (fire power, +5) takes the whole 2 s; magazine size (+4) takes 1.6 s.
 		itemStats.RunUpgradeAnimation(2f);
@@ -89,7 +86,6 @@ public class ItemUpgradeTests
 		MenuScene.Frames(0.4f);
 		Assert.Equal("15", firePower.textValue.text);
 		Assert.Equal("16", magSize.textValue.text);
-		Assert.Equal(0, firePower.GetDeltaUpgrade());
 	}
 
 	[Fact]

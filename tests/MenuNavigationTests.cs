@@ -120,6 +120,23 @@ public class MenuNavigationTests
 	}
 
 	[Fact]
+	public void AFullScreenTransitionCrossesTheScreenSlowlyAndThenGoes()
+	{
+		EngineLoop.Reset();
+		GameObject camera = new GameObject("Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		UIFullScreenTransition transition = new GameObject("Transition").AddComponent<UIFullScreenTransition>();
+
+		// From the left edge: in by a quarter of a second, then across the middle quarter of the
+		// 1920 px screen in four seconds, then out to the right edge.
+		EngineLoop.Run(2.25f);
+		Assert.InRange(transition.transform.position.x, 950f, 970f);
+		EngineLoop.Run(2.5f);
+		Assert.True(transition == null);
+	}
+
+	[Fact]
 	public void AfterAWonStageTheMenuAsksForAReview()
 	{
 		MenuScene();

@@ -120,6 +120,17 @@ static class MenuScene
 		}
 	}
 
+	/// <summary>
+	/// A settings toggle of the preference, which reads it as it wakes.
+	/// </summary>
+	public static Toggle PrefToggle(PlayerPrefsHelper.PrefType pref)
+	{
+		UIPlayerPrefToggle toggle = Build<UIPlayerPrefToggle>(pref + "Toggle", false);
+		toggle.pref = pref;
+		toggle.gameObject.SetActive(true);
+		return toggle.GetComponent<Toggle>();
+	}
+
 	public static void Frames(float seconds)
 	{
 		EngineLoop.Run(seconds);

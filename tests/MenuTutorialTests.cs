@@ -3,11 +3,16 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Menu tutorials (job 18): the campaign steps, UITutorial with UITutorialCampaignRegion and
-/// UITutorialCampaignStage.
+/// Menu tutorials (job 18): UITutorial with UITutorialCampaignRegion and UITutorialCampaignStage,
+/// UITutorialScrapsScroll and UITutorialWarehouseAskNotifications.
 /// </summary>
-public class MenuTutorialTests
+public class MenuTutorialTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		SaveGameManager.isTutorialActive = false;
+	}
+
 	/// <summary>
 	/// A tutorial step as the scene holds it: the step off until its helper has found the target.
 	/// </summary>
@@ -69,5 +74,65 @@ public class MenuTutorialTests
 		Assert.True(stage1.button.interactable);
 		Assert.False(SaveGameManager.isTutorialActive);
 		Assert.True(campaign.stageInfo.gameObject.activeSelf);
+	}
+
+	/// <summary>
+	/// The scraps step, off, and its finder on its own object, started over the armory's list.
+	/// </summary>
+	static UITutorialScrapsScroll ScrapsStep(UIItemsScroll items)
+	{
+		UITutorial step = MenuScene.Build<UITutorial>("StepScraps", false);
+		step.enabled = false;
+		step.gameObject.SetActive(true);
+		UITutorialScrapsScroll finder = MenuScene.Build<UITutorialScrapsScroll>("StepScrapsFinder", false);
+		finder.tutorial = step;
+		finder.scroll = items;
+		finder.gameObject.SetActive(true);
+		MenuScene.Frames(0.2f);
+		return finder;
+	}
+
+	[Fact]
+	public void TheScrapsStepPointsAtTheWeaponThatNeedsBlueprints()
+	{
+		MenuScene.Services();
+		PlayerItemData pistol = InventoryData.instance.defaultWeapon;
+		PlayerItemData shotgun = InventoryData.instance.GetItemByIdent("WeaponShotgun");
+		UIItemsScroll items = MenuScene.Build<UIItemsScroll>("Items", false);
+		new GameObject("Entry").transform.SetParent(items.scroll.content, false);
+
+		// Short of blueprints, the equipped pistol is the target: the step starts at once.
+		UITutorialScrapsScroll finder = ScrapsStep(items);
+		Assert.True(finder.tutorial.enabled);
+		Assert.False(finder.gameObject.activeSelf);
+
+		// With the pistol's blueprints in, the step waits for the locked shotgun to be picked.
+		pistol.GetProgress().AddBlueprints(5);
+		finder = ScrapsStep(items);
+		Assert.False(finder.tutorial.enabled);
+		EventManager.instance.onItemScrollSelected.Invoke(pistol);
+		Assert.False(finder.tutorial.enabled);
+		EventManager.instance.onItemScrollSelected.Invoke(shotgun);
+		Assert.True(finder.tutorial.enabled);
+		Assert.False(finder.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheNotificationsQuestionComesOnceTheWarehouseShowsAfterASecond()
+	{
+		MenuScene.Services();
+		UITutorialWarehouseAskNotifications ask = MenuScene.Build<UITutorialWarehouseAskNotifications>("AskNotifications", false);
+		ask.formAskNotifications.gameObject.SetActive(false);
+		ask.gameObject.SetActive(true);
+
+		MenuScene.Frames(0.8f);
+		Assert.False(ask.formAskNotifications.gameObject.activeSelf);
+		MenuScene.Frames(0.4f);
+		Assert.True(ask.formAskNotifications.gameObject.activeSelf);
+
+		// Once only.
+		ask.formAskNotifications.gameObject.SetActive(false);
+		MenuScene.Frames(2f);
+		Assert.False(ask.formAskNotifications.gameObject.activeSelf);
 	}
 }

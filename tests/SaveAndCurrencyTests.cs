@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -68,7 +67,15 @@ public class SaveAndCurrencyTests
 		Assert.True(stats.isInitialized);
 		Assert.Equal(stats.maxEnergy, stats.currencyEnergy);
 		Assert.Equal(InventoryData.instance.defaultWeapon, stats.equippedWeapon.item);
-		Assert.Contains("\"currencyEnergy\":" + stats.maxEnergy, File.ReadAllText(SaveFile()));
+		// Saved as JsonUtility writes: public and [SerializeField] fields, not properties, private
+		// fields (the dictionaries) or statics.
+		string json = File.ReadAllText(SaveFile());
+		Assert.Contains("\"currencyEnergy\":" + stats.maxEnergy, json);
+		Assert.Contains("\"_equippedWeapon\":{\"itemIdent\":\"" + stats.equippedWeapon.item.ident + "\"", json);
+		Assert.Contains("\"_json_itemsProgressArray\":[{\"itemIdent\":", json);
+		Assert.DoesNotContain("\"equippedWeapon\"", json);
+		Assert.DoesNotContain("\"_itemsProgress\"", json);
+		Assert.DoesNotContain("\"misteryPendingRewards\"", json);
 	}
 
 	[Fact]
@@ -79,6 +86,9 @@ public class SaveAndCurrencyTests
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 321);
 		stats.Save();
 		stats.currencyMoney = 0;
+		// The player also turned the music off in the settings.
+		MenuScene.Build<AudioManager>("AudioManager");
+		MenuScene.PrefToggle(PlayerPrefsHelper.PrefType.Music).isOn = false;
 
 		FirstScene(folder);
 		new GameObject("Startup").AddComponent<Startup>();
@@ -87,6 +97,7 @@ public class SaveAndCurrencyTests
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 		Assert.True(PlayerStats.instance.isInitialized);
 		Assert.Equal(321, PlayerStats.instance.currencyMoney);
+		Assert.False(MenuScene.PrefToggle(PlayerPrefsHelper.PrefType.Music).isOn);
 	}
 
 	[Fact]
@@ -140,28 +151,16 @@ public class SaveAndCurrencyTests
 		Assert.Equal(0, stats.GetItemProgress(shotgun.ident).blueprintsCollected);
 	}
 
-	static UISaveGameConflict ConflictPanel()
-	{
-		GameObject go = new GameObject("SaveGameConflict");
-		go.SetActive(false);
-		UISaveGameConflict panel = go.AddComponent<UISaveGameConflict>();
-		panel.imageLocalLevel = go.AddComponent<Image>();
-		panel.imageRemoteLevel = new GameObject("RemoteLevelImage").AddComponent<Image>();
-		panel.textLocalLevel = new GameObject("LocalLevel").AddComponent<Text>();
-		panel.textLocalMoney = new GameObject("LocalMoney").AddComponent<Text>();
-		panel.textLocalGold = new GameObject("LocalGold").AddComponent<Text>();
-		panel.textRemoteLevel = new GameObject("RemoteLevel").AddComponent<Text>();
-		panel.textRemoteMoney = new GameObject("RemoteMoney").AddComponent<Text>();
-		panel.textRemoteGold = new GameObject("RemoteGold").AddComponent<Text>();
-		return panel;
-	}
-
-	[Fact]
-	public void ANewerCloudSaveIsOfferedAndTheChosenOneIsKept()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ANewerCloudSaveIsOfferedAndTheChosenOneIsKept(bool chooseRemote)
 	{
 		PlayerStats stats = NewProfile();
 		PlayGamesPlatform.TestSignIn();
-		UISaveGameConflict conflict = ConflictPanel();
+		UISaveGameSync sync = MenuScene.Build<UISaveGameSync>("SaveGameSync", false);
+		UISaveGameConflict conflict = MenuScene.Build<UISaveGameConflict>("SaveGameConflict", false);
+		SaveGameManager.instance.syncPanel = sync;
 		SaveGameManager.instance.conflictPanel = conflict;
 		// The profile goes to the cloud (its answer comes on later frames)...
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 100);
@@ -173,22 +172,42 @@ public class SaveAndCurrencyTests
 		File.SetLastWriteTime(SaveFile(), DateTime.Now.AddHours(-1));
 
 		stats.Load();
+		Assert.True(sync.spinner.gameObject.activeSelf);
 		for (int i = 0; i < 60 && !conflict.gameObject.activeSelf; i++)
 		{
 			EngineLoop.Step(1f / 30f);
 		}
 
+		Assert.True(sync.ok.gameObject.activeSelf);
+		Assert.False(sync.spinner.gameObject.activeSelf);
 		Assert.True(conflict.gameObject.activeSelf);
 		Assert.False(stats.isInitialized);
 		Assert.Equal("500", conflict.textLocalMoney.text);
 		Assert.Equal("100", conflict.textRemoteMoney.text);
 
-		conflict.OnRemoteButtonClicked();
-		EngineLoop.Step(1f / 30f);
+		if (chooseRemote)
+		{
+			conflict.OnRemoteButtonClicked();
+		}
+		else
+		{
+			conflict.OnLocalButtonClicked();
+		}
+		EngineLoop.Run(1.1f);
 
+		int kept = chooseRemote ? 100 : 500;
+		Assert.False(conflict.gameObject.activeSelf);
+		Assert.False(sync.gameObject.activeSelf);
 		Assert.True(stats.isInitialized);
-		Assert.Equal(100, stats.currencyMoney);
-		Assert.Contains("\"currencyMoney\":100,", File.ReadAllText(SaveFile()));
+		Assert.Equal(kept, stats.currencyMoney);
+		Assert.Contains("\"currencyMoney\":" + kept + ",", File.ReadAllText(SaveFile()));
+
+		// The cloud keeps the same: a device without a save gets it back from there.
+		EngineLoop.Run(0.5f);
+		File.Delete(SaveFile());
+		stats.Load();
+		EngineLoop.Run(0.5f);
+		Assert.Equal(kept, stats.currencyMoney);
 	}
 
 	[Fact]
