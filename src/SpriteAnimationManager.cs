@@ -61,11 +61,6 @@ public class SpriteAnimationManager : MonoBehaviour
 		return _loop;
 	}
 
-	public int GetCurrentFrame()
-	{
-		return _frame;
-	}
-
 	public bool IsPlaying()
 	{
 		return _playing;

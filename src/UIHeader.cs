@@ -104,21 +104,6 @@ public class UIHeader : MonoBehaviour
         }
     }
 
-    public void OnBackButtonClicked()
-    {
-        MenuManager.instance.Pop();
-    }
-
-    public void OnHomeButtonClicked()
-    {
-        MenuManager.instance.ReplaceAll(MenuManager.Type.Home);
-    }
-
-    public void OnAddGoldButtonClicked()
-    {
-        MenuManager.instance.Push(MenuManager.Type.Shop);
-    }
-
     private void Fade(float alpha, float duration)
     {
         canvasGroup.DOKill();

@@ -37,11 +37,6 @@ public class UIItemBlueprintHelp : MonoBehaviour
         }
     }
 
-    public void OnCloseClicked()
-    {
-        panel.gameObject.SetActive(false);
-    }
-
     private void Show(Blueprint blueprint, RectTransform anchor)
     {
         PlayerItemData item = blueprint.playerItem;

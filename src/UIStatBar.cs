@@ -16,8 +16,6 @@ public class UIStatBar : MonoBehaviour
     public Image fill;
     public Image fillNextUpgrade;
     public Button helpButton;
-    public Transform helpRoot;
-    public Text textHelp;
 
     public StatData.Type statType;
     public bool showNextUpgradeValue;
@@ -77,11 +75,6 @@ public class UIStatBar : MonoBehaviour
         }
     }
 
-    public void OnHelpButtonClicked()
-    {
-        helpRoot.gameObject.SetActive(!helpRoot.gameObject.activeSelf);
-    }
-
     private IEnumerator UpgradeAnimation(int fromValue, int toValue, float duration)
     {
         float elapsed = 0.0f;
@@ -102,7 +95,6 @@ public class UIStatBar : MonoBehaviour
     private void UpdateInfo()
     {
         helpButton.gameObject.SetActive(enableHelp);
-        helpRoot.gameObject.SetActive(false);
 
         if (_item == null)
         {
@@ -112,7 +104,6 @@ public class UIStatBar : MonoBehaviour
         StatData stat = InventoryData.instance.GetStatByType(statType);
         icon.sprite = stat.icon;
         textName.text = stat.GetLocalizedName();
-        textHelp.text = stat.GetLocalizedDescription();
 
         PlayerItemData.PlayerItemStatValue maxStat = PlayerStats.instance.GetMaxStatValueByTypeAndItem(statType, _item.GetItemType());
         _maxValue = Mathf.Max(1, maxStat != null ? maxStat.value : GetValueAtLevel(_item.maxLevel));

@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Armory (job 19): UIArmory with UIArmoryCategoryButton, UIItemsScroll on its ScrollPool and
-/// ScrollRectSnap, UIScrollItem and UIPreview.
+/// ScrollRectSnap, UIScrollItem, UIPreview and UIArmoryRestrictions; equipping through
+/// UIRestrictionsPopUp.
 /// </summary>
 public class ArmoryTests
 {

@@ -135,6 +135,33 @@ public class CrateTests
 	}
 
 	[Fact]
+	public void AVideoCrateGivesOneBlueprintOnlyForAWatchedVideo()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = 2;
+		InventoryData.instance.GetCrateByType(CrateData.Type.Classic).ResetTimeForNextFreeCrate();
+		UIWarehouse warehouse = Warehouse();
+		MenuManager manager = Menus(warehouse);
+		manager.Push(MenuManager.Type.WarehouseCrateShowroomClassic);
+		UICrateShowroom showroom = warehouse.crateShowroom;
+		Assert.True(showroom.videoButton.gameObject.activeSelf);
+
+		// The ad is asked for, but no video is watched: nothing is given.
+		showroom.OnPlayVideoButtonClick();
+		MenuScene.Frames(0.5f);
+		Assert.Empty(stats.pendingRewards);
+		Assert.False(UIPendingRewards.instance.gameObject.activeSelf);
+
+		// A watched video gives one blueprint card, and the next video must wait.
+		Assert.True(VideoRewardManager.TestReportVideoWatched());
+		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
+		Assert.True(rewards.gameObject.activeSelf);
+		Assert.Equal(1, rewards.scroll.content.childCount);
+		Assert.False(showroom.videoButton.gameObject.activeSelf);
+		Assert.True(showroom.nextVideo.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void MysteryCardsBeyondTheFreePicksCostGold()
 	{
 		PlayerStats stats = MenuScene.Services();

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Enemy waves (job 10) through EnemyManager, and enemies and their weapons (job 11): damage,
-/// death and its rewards, and a weapon source's shots reaching the player.
+/// Enemy waves (job 10) through EnemyManager, fixed or random with the affinity matrix, and enemies
+/// and their weapons (job 11): damage, death and its rewards, each weapon source's aim and bursts,
+/// and the bosses' phases.
 /// </summary>
 public class EnemyTests : System.IDisposable
 {
@@ -28,6 +30,66 @@ public class EnemyTests : System.IDisposable
 	static void SetField(object target, string name, object value)
 	{
 		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	/// <summary>
+	/// A weapon firing bursts of the given shots, 0.1 s apart, the first burst after firstBurst
+	/// seconds and the next ten seconds later. Its shots (named after the gun) crawl, so they stay
+	/// where they were fired.
+	/// </summary>
+	static EnemyWeaponData Weapon(string gunName, int shots, float firstBurst, bool autoFire = true)
+	{
+		Gun gun = GameScene.GunPrefab(gunName, 0f, false);
+		gun.speed = 0.01f;
+		EnemyWeaponData weapon = ScriptableObject.CreateInstance<EnemyWeaponData>();
+		weapon.autoFire = autoFire;
+		weapon.gun = gun.transform;
+		weapon.fireRange = new RangeFloat(0f, 30f);
+		SetField(weapon, "shotsPerBurst", new RangeInt(shots, shots));
+		SetField(weapon, "burstRate", new RangeFloat(10f, 10f));
+		SetField(weapon, "firstBurstRate", new RangeFloat(firstBurst, firstBurst));
+		return weapon;
+	}
+
+	static T Source<T>(Transform parent, Vector3 position, EnemyWeaponData weapon, System.Action<T> setUp = null) where T : EnemyWeaponSource
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(parent, false);
+		go.transform.position = position;
+		T source = go.AddComponent<T>();
+		source.weaponData = weapon;
+		if (setUp != null)
+		{
+			setUp(source);
+		}
+		go.SetActive(true);
+		return source;
+	}
+
+	static List<Vector2> Shots(string gunName)
+	{
+		List<Vector2> shots = new List<Vector2>();
+		foreach (Gun gun in Object.FindObjectsOfType<Gun>())
+		{
+			if (gun.name.StartsWith(gunName))
+			{
+				shots.Add(gun.transform.position);
+			}
+		}
+		shots.Sort((a, b) => a.x.CompareTo(b.x));
+		return shots;
+	}
+
+	/// <summary>
+	/// The stage begun with the player held still at the position.
+	/// </summary>
+	static void PlayHeldAt(Vector3 position)
+	{
+		GameScene.Open();
+		GameScene.Play();
+		GameScene.onFoot.isAutoMovementXEnabled = false;
+		GameScene.player.transform.position = position;
 	}
 
 	[Fact]
@@ -185,6 +247,268 @@ public class EnemyTests : System.IDisposable
 		Assert.Equal(full - 2, health.health);
 		EngineLoop.Run(0.2f);
 		Assert.Equal(full - 4, health.health);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void RandomSquadronsKeepApartEnemiesWithNoAffinity()
+	{
+		// Helicopters and submarines never go together; each goes well with its own kind.
+		List<StageEnemyGroup> stageGroups = null;
+		int stageSquadrons = 0;
+		StageData stage = GameScene.Open("Data/Stages/Stage2-3", s =>
+		{
+			stageGroups = s.randomEnemies;
+			stageSquadrons = s.numRandomSquadrons;
+			s.randomEnemies = new List<StageEnemyGroup>
+			{
+				new StageEnemyGroup { type = Enemy.Type.HelicopterApache, num = 4, length = 8 },
+				new StageEnemyGroup { type = Enemy.Type.SubmarineRocket, num = 4, length = 8 }
+			};
+			s.numRandomSquadrons = 4;
+		});
+		EngineLoop.Step(1f / 30f);
+		stage.randomEnemies = stageGroups;
+		stage.numRandomSquadrons = stageSquadrons;
+
+		List<EnemyManager.EnemyInterval> intervals = GameScene.enemies.enemyIntervals;
+		Assert.Equal(4, GameScene.enemies.numSquadrons);
+		Assert.Equal(8, intervals.Count);
+		for (int i = 0; i < intervals.Count; i += 2)
+		{
+			Assert.True(intervals[i].group.isNewSquadron);
+			Assert.Equal(intervals[i].group.type, intervals[i + 1].group.type);
+		}
+	}
+
+	[Fact]
+	public void AimingSourcesTurnToThePlayerWithinTheirArcs()
+	{
+		PlayHeldAt(new Vector3(6f, 9f, 0f));
+		// A gun pivot at rest pointing left, turning up to 45 degrees either way.
+		EnemyWeaponSourceAim aim = Source<EnemyWeaponSourceAim>(null, new Vector3(12f, 3f, 0f), Weapon("AimShot", 1, 100f), s =>
+		{
+			s.startAngle = 180f;
+			s.minAngle = -45f;
+			s.maxAngle = 45f;
+			s.angleSpeed = 3600f;
+			s.weaponStartOffset = new Vector2(-1f, 0f);
+		});
+		// Three frames clockwise from straight down to straight left, each with its own muzzle; it
+		// sets its own target.
+		EnemyWeaponSourceSpriteAim sprite = Source<EnemyWeaponSourceSpriteAim>(null, new Vector3(12f, 8f, 0f), Weapon("SpriteShot", 1, 100f), s =>
+		{
+			s.autoTargetType = EnemyWeaponSource.AutoTargetType.None;
+			s.spriteRenderer = s.gameObject.AddComponent<SpriteRenderer>();
+			s.sprites = new List<Sprite> { Resources.Load<Sprite>("Down"), Resources.Load<Sprite>("DownLeft"), Resources.Load<Sprite>("Left") };
+			s.fromAngle = 90f;
+			s.toAngle = 180f;
+			s.burstOffsets = new List<Vector2> { new Vector2(0f, -1f), new Vector2(-0.7f, -0.7f), new Vector2(-1f, 0f) };
+			s.burstDirections = new List<Vector2> { Vector2.down, new Vector2(-1f, -1f), Vector2.left };
+		});
+		EngineLoop.Step(1f / 30f);
+		EngineLoop.Step(1f / 30f);
+
+		// Up and to the left: the pivot turns 45 degrees clockwise and its muzzle aims at him.
+		Assert.Equal(11.29f, aim.weaponStartPosition.x, 2);
+		Assert.Equal(3.71f, aim.weaponStartPosition.y, 2);
+		Assert.Equal(6f, aim.weaponTargetPosition.x, 1);
+		Assert.Equal(9f, aim.weaponTargetPosition.y, 1);
+		// Straight above the pivot, past its arc: it stays at the limit and shoots along it. Above
+		// the sprite source, outside its arc, that shows the nearer end frame and holds fire.
+		GameScene.player.transform.position = new Vector3(12f, 9f, 0f);
+		EngineLoop.Step(1f / 30f);
+		Vector2 aimDirection = (aim.weaponTargetPosition - aim.weaponStartPosition).normalized;
+		Assert.Equal(-0.707f, aimDirection.x, 2);
+		Assert.Equal(0.707f, aimDirection.y, 2);
+		Assert.Equal(2, sprite.GetAimIndex());
+		Assert.False(sprite.canAutoFire);
+
+		// Below, down-left and left of the sprite source: one frame each, fired from its muzzle
+		// within the fire cone of its direction.
+		Vector3[] places = { new Vector3(12f, 3f, 0f), new Vector3(6f, 3f, 0f), new Vector3(6f, 8f, 0f) };
+		for (int i = 0; i < places.Length; i++)
+		{
+			GameScene.player.transform.position = places[i];
+			EngineLoop.Step(1f / 30f);
+			Assert.Equal(i, sprite.GetAimIndex());
+			Assert.Equal(sprite.sprites[i], sprite.spriteRenderer.sprite);
+			Assert.True(sprite.canAutoFire);
+			Assert.Equal(new Vector2(12f, 8f) + sprite.burstOffsets[i], sprite.weaponStartPosition);
+			Assert.InRange(Vector2.Angle(sprite.burstDirections[i], sprite.weaponTargetPosition - sprite.weaponStartPosition), 0f, 5.01f);
+		}
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void EachSourceFiresTheShotsOfABurstFromItsOwnPoints()
+	{
+		PlayHeldAt(new Vector3(6f, 3f, 0f));
+		// Two muzzles fired in turn, after a half-second warning.
+		Transform warning = new GameObject("Warning").transform;
+		EnemyWeaponSourceFixedDouble pair = Source<EnemyWeaponSourceFixedDouble>(null, new Vector3(12f, 6f, 0f), Weapon("PairShot", 3, 0.2f), s =>
+		{
+			s.sourcePosition1 = new Vector2(-1f, 0f);
+			s.sourcePosition2 = new Vector2(1f, 0f);
+			s.warningSignal = warning;
+			s.warningDuration = 0.5f;
+		});
+		// The muzzle nearest the player, and one of two at random.
+		Source<EnemyWeaponSourceNearest>(null, new Vector3(3f, 7f, 0f), Weapon("NearShot", 2, 0.2f), s => s.offsets = new List<Vector2> { new Vector2(-2f, 0f), new Vector2(2f, 0f) });
+		Source<EnemyWeaponSourceRandom>(null, new Vector3(15f, 5f, 0f), Weapon("RandomShot", 4, 0.2f), s => s.randomOffsets = new List<Vector2> { new Vector2(0f, 1f), new Vector2(0f, -1f) });
+
+		EngineLoop.Run(0.3f);
+		Assert.True(warning.gameObject.activeSelf);
+		Assert.True(pair.isFiringBurst);
+		Assert.Empty(Shots("PairShot"));
+		EngineLoop.Run(0.8f);
+		Assert.False(warning.gameObject.activeSelf);
+		Assert.False(pair.isFiringBurst);
+
+		List<Vector2> pairShots = Shots("PairShot");
+		Assert.Equal(3, pairShots.Count);
+		Assert.Equal(11f, pairShots[0].x, 1);
+		Assert.Equal(11f, pairShots[1].x, 1);
+		Assert.Equal(13f, pairShots[2].x, 1);
+		List<Vector2> nearShots = Shots("NearShot");
+		Assert.Equal(2, nearShots.Count);
+		Assert.All(nearShots, shot => Assert.Equal(5f, shot.x, 1));
+		List<Vector2> randomShots = Shots("RandomShot");
+		Assert.Equal(4, randomShots.Count);
+		Assert.All(randomShots, shot => Assert.Equal(1f, Mathf.Abs(shot.y - 5f), 1));
+		// The next burst waits for the burst rate.
+		EngineLoop.Run(2f);
+		Assert.Equal(3, Shots("PairShot").Count);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void KillsOnAnEventPayNoCoinsAndEnemiesNotKilledAreMercies()
+	{
+		GameScene.Open("Data/Stages/Event1Easy");
+		GameScene.Play();
+		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		Enemy killed = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
+		Enemy scenery = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Scenery", data));
+		scenery.countAsKill = false;
+		EngineLoop.Step(1f / 30f);
+
+		KillAll();
+		EngineLoop.Run(0.5f);
+		// Only the one counted as a kill is; events pay no coins.
+		Assert.Equal(1, GameScene.game.GetNumKills());
+		Assert.Empty(Object.FindObjectsOfType<ItemCoin>());
+		Assert.Equal(0, GameScene.game.GetNumMercies());
+
+		// One that leaves the field without being killed is spared.
+		Enemy spared = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Spared", data));
+		EngineLoop.Step(1f / 30f);
+		Object.Destroy(spared.gameObject);
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(1, GameScene.game.GetNumMercies());
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	/// <summary>
+	/// A boss as its prefab holds it, to the right of the view, with its weapon sources.
+	/// </summary>
+	static T Boss<T>(string name, Vector3 position) where T : Enemy
+	{
+		GameObject go = new GameObject(name, typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(Animator));
+		go.SetActive(false);
+		go.tag = "Enemy";
+		go.transform.position = position;
+		T boss = go.AddComponent<T>();
+		boss.data = Resources.Load<EnemyData>("Data/Enemies/BossTank");
+		boss.autoTargetColliderOffset = false;
+		return boss;
+	}
+
+	[Fact]
+	public void TheDroidComesInFiresThreeWarnedBurstsJumpsAndWalksBackLobbingMortars()
+	{
+		PlayHeldAt(new Vector3(6f, 3f, 0f));
+		EnemyBossDroid droid = Boss<EnemyBossDroid>("Droid", new Vector3(20f, 3f, 0f));
+		droid.skeletonAnimation = droid.gameObject.AddComponent<SkeletonAnimation>();
+		droid.skeletonAnimation.loop = true;
+		droid.skeletonAnimation.AnimationName = "walking";
+		droid.droidRigidBody2D = droid.GetComponent<Rigidbody2D>();
+		droid.footFrontNode = GameScene.Child<Transform>(droid.transform, "FootFront");
+		droid.footBackNode = GameScene.Child<Transform>(droid.transform, "FootBack");
+		droid.footFrontAudioSource = GameScene.Child<AudioSource>(droid.transform, "StepFront");
+		droid.footFrontAudioSource.clip = Resources.Load<AudioClip>("DroidStep");
+		droid.footBackAudioSource = GameScene.Child<AudioSource>(droid.transform, "StepBack");
+		droid.weaponSourceMachineGun = Source<EnemyWeaponSourceFixedDouble>(droid.transform, droid.transform.position, Weapon("DroidGun", 3, 100f, false));
+		droid.weaponSourceMortar = Source<EnemyWeaponSourceFixed>(droid.transform, droid.transform.position, Weapon("DroidMortar", 1, 100f, false));
+		droid.horizontalStayMovement = droid.gameObject.AddComponent<HorizontalStayMovement>();
+		droid.horizontalStayMovement.movementX = 13f;
+		droid.horizontalStayMovement.speed = 10f;
+		droid.gameObject.SetActive(true);
+		Animator animator = droid.GetComponent<Animator>();
+
+		// It walks in to its place and starts aiming.
+		EnemyBossDroidEntry entry = GameScene.State<EnemyBossDroidEntry>(animator);
+		for (int i = 0; i < 60 && !animator.GetBool("aim"); i++)
+		{
+			GameScene.Run(entry, animator, 1);
+		}
+		Assert.Equal(13f, droid.transform.position.x);
+		Assert.False(droid.horizontalStayMovement.enabled);
+
+		// Three machine-gun bursts, each warned of a second before, then the jump.
+		EnemyBossDroidAim aim = GameScene.State<EnemyBossDroidAim>(animator);
+		float warning = 0f;
+		for (int i = 0; i < 450 && !animator.GetBool("jump"); i++)
+		{
+			GameScene.Run(aim, animator, 1);
+			warning = Mathf.Max(warning, droid.skeletonAnimation.skeleton.FindSlot("warningAttack").A);
+		}
+		Assert.True(animator.GetBool("jump"));
+		Assert.Equal(9, Shots("DroidGun").Count);
+		Assert.True(warning > 0.5f);
+
+		// Landed further on, it walks back to its place, lobbing a mortar every second or so
+		// after the first two.
+		droid.transform.position = new Vector3(19f, 3f, 0f);
+		animator.ResetTrigger("aim");
+		EnemyBossDroidBack back = GameScene.State<EnemyBossDroidBack>(animator);
+		for (int i = 0; i < 120 && !animator.GetBool("aim"); i++)
+		{
+			GameScene.Run(back, animator, 1);
+		}
+		Assert.Equal(13f, droid.transform.position.x);
+		Assert.Single(Shots("DroidMortar"));
+		Assert.Equal("walking", droid.skeletonAnimation.AnimationName);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TheAirbusOpensItsRampDropsThreeBarrelsAndClosesIt()
+	{
+		PlayHeldAt(new Vector3(6f, 3f, 0f));
+		EnemyBossAirbus airbus = Boss<EnemyBossAirbus>("Airbus", new Vector3(12f, 8f, 0f));
+		airbus.ramp = GameScene.Child<Transform>(airbus.transform, "Ramp");
+		airbus.weaponBarrel = Source<EnemyWeaponSourceFixed>(airbus.transform, airbus.transform.position, Weapon("Barrel", 1, 100f, false));
+		airbus.weaponMachineGun = Source<EnemyWeaponSourceFixed>(airbus.transform, airbus.transform.position, Weapon("AirbusGun", 1, 100f));
+		airbus.gameObject.SetActive(true);
+		float start = Time.time;
+
+		// The ramp opens 3 s in, after a wait of 5 to 8 s, in 3 s; the machine gun then holds fire.
+		while (airbus.weaponMachineGun.canAutoFire && Time.time - start < 20f)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+		Assert.InRange(Time.time - start, 11f, 14.2f);
+		Assert.Equal(60f, airbus.ramp.eulerAngles.z, 1);
+		Assert.Empty(Shots("Barrel"));
+
+		// Three barrels 2 to 3.5 s apart, then it closes, and the machine gun fires again.
+		while (!airbus.weaponMachineGun.canAutoFire && Time.time - start < 40f)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+		Assert.Equal(3, Shots("Barrel").Count);
+		Assert.Equal(0f, airbus.ramp.eulerAngles.z, 1);
 		Assert.Equal("", GameScene.Errors());
 	}
 }

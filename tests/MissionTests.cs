@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,18 @@ public class MissionTests : System.IDisposable
 	public void Dispose()
 	{
 		GameScene.Leave();
+	}
+
+	/// <summary>
+	/// A mission of the kind added to the game beside the stage's own, with its data and arguments.
+	/// </summary>
+	static T Add<T>(int arg1, int arg2 = 0) where T : Mission
+	{
+		T mission = GameScene.game.gameObject.AddComponent<T>();
+		mission.data = Resources.Load<MissionData>("Data/Missions/" + typeof(T).Name);
+		mission.arg1 = arg1;
+		mission.arg2 = arg2;
+		return mission;
 	}
 
 	[Fact]
@@ -124,5 +137,111 @@ public class MissionTests : System.IDisposable
 		GameScene.onFoot.healthBar.health = GameScene.onFoot.healthBar.maxHealth;
 		EngineLoop.Step(1f / 30f);
 		Assert.True(game.subMission2.isComplete);
+	}
+
+	[Fact]
+	public void KillMissionsCountOnlyTheKillsOfTheirKind()
+	{
+		// Stage 1-3: 500 damage dealt, 3 kills by grenade.
+		GameScene.Open("Data/Stages/Stage1-3");
+		GameManager game = GameScene.game;
+		Mission damage = game.subMission1;
+		Mission byGrenade = game.subMission2;
+		Mission byType = Add<MissionKillEnemiesByType>((int)Enemy.Type.HelicopterApache, 2);
+		Mission onVehicle = Add<MissionKillEnemiesOnVehicle>((int)VehicleData.Type.Horse, 1);
+		Mission inARow = Add<MissionKillEnemiesInARow>(2);
+		GameScene.Play();
+
+		// A helicopter brought down by a grenade on foot.
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", Resources.Load<EnemyData>("Data/Enemies/HelicopterApache")));
+		EngineLoop.Step(1f / 30f);
+		Gun grenade = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
+		grenade.firePower = enemy.healthBar.maxHealth;
+		grenade.isGrenadeGun = true;
+		enemy.GunHit(grenade);
+		EngineLoop.Step(1f / 30f);
+		Assert.EndsWith(": 1/3", byGrenade.GetHUDString());
+		Assert.EndsWith(": 1/2", byType.GetHUDString());
+		Assert.EndsWith(": 0/1", onVehicle.GetHUDString());
+		Assert.False(inARow.isComplete);
+
+		// Two soldiers at once make a streak but are not of the type.
+		game.AddKill(new EnemyKill(Enemy.Type.SoldierPistol, VehicleData.Type.OnFoot, true));
+		game.AddKill(new EnemyKill(Enemy.Type.SoldierPistol, VehicleData.Type.OnFoot, true));
+		EngineLoop.Step(1f / 30f);
+		Assert.True(inARow.isComplete);
+		Assert.True(byGrenade.isComplete);
+		Assert.False(byType.isComplete);
+
+		// A helicopter from the horse.
+		game.AddKill(new EnemyKill(Enemy.Type.HelicopterApache, VehicleData.Type.Horse, false));
+		EngineLoop.Step(1f / 30f);
+		Assert.True(byType.isComplete);
+		Assert.True(onVehicle.isComplete);
+		Assert.Equal(byType.GetBaseString(), byType.GetHUDString());
+
+		Assert.False(damage.isComplete);
+		game.AddDamage(500 - game.totalDamage);
+		EngineLoop.Step(1f / 30f);
+		Assert.True(damage.isComplete);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TimeAttackFailsWhenItsTimeRunsOutAndVehicleTimeAddsUpOnThatVehicle()
+	{
+		GameScene.Open();
+		GameManager game = GameScene.game;
+		Mission quick = Add<MissionTimeAttack>(3);
+		Mission slow = Add<MissionTimeAttack>(60);
+		Mission onFoot = Add<MissionVehicleDuration>((int)VehicleData.Type.OnFoot, 2);
+		Mission onHorse = Add<MissionVehicleDuration>((int)VehicleData.Type.Horse, 2);
+		GameScene.Play();
+
+		EngineLoop.Run(1f);
+		Assert.EndsWith(": 2s", quick.GetHUDString());
+		Assert.False(onFoot.isComplete);
+		EngineLoop.Run(2.2f);
+		Assert.True(quick.isFailed);
+		Assert.True(onFoot.isComplete);
+		Assert.False(onHorse.isComplete);
+
+		// Victory completes a time attack only within its time.
+		game.Victory();
+		EngineLoop.Step(1f / 30f);
+		Assert.False(quick.isComplete);
+		Assert.True(slow.isComplete);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void ADefuserStageShortOfDefusersFailsOnceNoneAreLeftAndHeadsForTheGoal()
+	{
+		// Stage 2-1 needs 2 defusers; here its enemies are all gone.
+		List<StageEnemyGroup> stageEnemies = null;
+		StageData stage = GameScene.Open("Data/Stages/Stage2-1", s =>
+		{
+			stageEnemies = s.enemies;
+			s.enemies = new List<StageEnemyGroup>();
+		});
+		stage.enemies = stageEnemies;
+		ItemDefuser first = Object.Instantiate(GameScene.entities.itemDefuser).GetComponent<ItemDefuser>();
+		ItemDefuser last = Object.Instantiate(GameScene.entities.itemDefuser).GetComponent<ItemDefuser>();
+		MamboStateOnFootRun run = GameScene.Play();
+		GameManager game = GameScene.game;
+		Animator animator = GameScene.onFoot.animator;
+
+		GameScene.PlayerTouches(first);
+		GameScene.Run(run, animator, 1);
+		// The other defuser is still lying about.
+		Assert.False(game.mainMission.isFailed);
+		Assert.False(animator.GetBool("preVictory"));
+
+		Object.Destroy(last.gameObject);
+		GameScene.Run(run, animator, 2);
+		Assert.True(game.mainMission.isFailed);
+		Assert.False(game.mainMission.isComplete);
+		Assert.True(animator.GetBool("preVictory"));
+		Assert.Equal("", GameScene.Errors());
 	}
 }

@@ -3,8 +3,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The player and the equipment (job 12): the body built from the equipped items, shooting,
-/// reloading, grenades, running, jumping and rolling, damage and death.
+/// The player and the equipment (job 12): the body built from the equipped items and skills,
+/// shooting, pumping, reloading, grenades, running, jumping and rolling, dodging, damage and death.
 /// </summary>
 public class PlayerTests : System.IDisposable
 {
@@ -13,9 +13,9 @@ public class PlayerTests : System.IDisposable
 		GameScene.Leave();
 	}
 
-	static Enemy EnemyNearPlayer(Vector2 offset)
+	static Enemy EnemyNearPlayer(Vector2 offset, string type = "HelicopterApache")
 	{
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/" + type);
 		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
 		enemy.transform.position = GameScene.player.transform.position + (Vector3)offset;
 		return enemy;
@@ -168,6 +168,12 @@ public class PlayerTests : System.IDisposable
 		gun.firePower = 1;
 		EngineLoop.Run(1f);
 
+		// With luck at 99 every hit that can be dodged is.
+		GameScene.player.body.equippedStats.luck.value = 99;
+		GameScene.player.GunHit(gun);
+		Assert.Equal(onFoot.healthBar.maxHealth, onFoot.healthBar.health);
+		EngineLoop.Run(0.3f);
+		GameScene.player.body.equippedStats.luck.value = 0;
 		GameScene.player.GunHit(gun);
 		Assert.Equal(onFoot.healthBar.maxHealth - 1, onFoot.healthBar.health);
 		// A second hit straight after is ignored.
@@ -201,6 +207,87 @@ public class PlayerTests : System.IDisposable
 			EngineLoop.Step(1f / 30f);
 		}
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void AShotgunHitsFiveTimesAShotPumpsAfterEachAndReloadsOneCartridgeAtATime()
+	{
+		PlayerStats stats = GameScene.NewProfile();
+		WeaponData shotgun = InventoryData.instance.weapons.Find(w => w.ident == "WeaponShotgun");
+		stats.Equip(shotgun, shotgun.GetDefaultSkin());
+		GameScene.Open();
+		GameScene.Play();
+		GameScene.onFoot.isAutoMovementXEnabled = false;
+		MamboBody body = GameScene.player.body;
+		Magazine magazine = body.magazine;
+		Enemy enemy = EnemyNearPlayer(new Vector2(3f, 1f), "BossTank");
+		EngineLoop.Step(1f / 30f);
+		EngineLoop.Step(1f / 30f);
+
+		// One cartridge, five hits, then the pump is asked for.
+		Animator trunk = GameScene.onFoot.trunkAnimator.animator;
+		MamboStateTrunkAim aim = GameScene.State<MamboStateTrunkAim>(trunk);
+		GameScene.Run(aim, trunk, 1);
+		Assert.Equal(1, GameScene.game.numShots);
+		Assert.Equal(magazine.maxBullets - 1, magazine.numBullets);
+		Assert.InRange(enemy.healthBar.maxHealth - enemy.healthBar.health, 5 * body.equippedStats.firePower.value, 10 * body.equippedStats.firePower.value);
+		Assert.True(trunk.GetBool("pump"));
+
+		// The pump is pulled back and pushed forward, each in its own clip.
+		MamboStateTrunkPumpBegin pumpBegin = GameScene.State<MamboStateTrunkPumpBegin>(trunk);
+		Assert.False(trunk.GetBool("pump"));
+		GameScene.Run(pumpBegin, trunk, 7);
+		Assert.True(trunk.GetBool("animationEnd"));
+		MamboStateTrunkPumpEnd pumpEnd = GameScene.State<MamboStateTrunkPumpEnd>(trunk);
+		Assert.False(trunk.GetBool("animationEnd"));
+		GameScene.Run(pumpEnd, trunk, 7);
+		Assert.True(trunk.GetBool("animationEnd"));
+
+		// Cartridges go in one by one, picking another while the magazine is not full.
+		magazine.numBullets = magazine.maxBullets - 2;
+		trunk.SetBool("reload", true);
+		MamboStateTrunkReload reload = GameScene.State<MamboStateTrunkReload>(trunk);
+		for (int i = 0; i < 30 && magazine.numBullets < magazine.maxBullets - 1; i++)
+		{
+			GameScene.Run(reload, trunk, 1);
+		}
+		Assert.Equal(magazine.maxBullets - 1, magazine.numBullets);
+		Assert.True(trunk.GetBool("putAnotherOne"));
+		GameScene.Run(reload, trunk, 40);
+		Assert.Equal(magazine.maxBullets, magazine.numBullets);
+		Assert.False(trunk.GetBool("putAnotherOne"));
+		Assert.False(trunk.GetBool("reload"));
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TheArmorsSkillsEnlargeTheMagazineSpeedTheReloadAndGiveAJumpInTheAir()
+	{
+		PlayerStats stats = GameScene.NewProfile();
+		ArmorData armor = Resources.Load<ArmorData>("Data/Items/Armors/ArmorHeavy");
+		stats.Equip(armor, armor.GetDefaultSkin());
+		GameScene.Open();
+		MamboBody body = GameScene.player.body;
+		// Half as many bullets again, and a reload 1.6 times as fast.
+		Assert.Equal(Mathf.RoundToInt(body.equippedStats.magSize.value * 1.5f), body.magazine.maxBullets);
+		Assert.Equal(1.6f, GameScene.player.reloadSpeed);
+		Assert.True(GameScene.onFoot.canDoubleJump);
+
+		MamboStateOnFootRun run = GameScene.Play();
+		Animator animator = GameScene.onFoot.animator;
+		int jumps = 0;
+		EventManager.instance.onVehicleJump.AddListener(() => jumps++);
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 1);
+		GameScene.Touch(GameScene.onFoot.terrainCollider, "OnTriggerExit2D", GameScene.terrainSurface.GetComponent<Collider2D>());
+		// In the air one more swipe up jumps again; a third does not.
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 1);
+		Assert.Equal(2, jumps);
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 1);
+		Assert.Equal(2, jumps);
 		Assert.Equal("", GameScene.Errors());
 	}
 }

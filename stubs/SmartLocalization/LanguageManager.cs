@@ -5,19 +5,14 @@
 // copied beside the build output and read, like Resources.Load's assets, from Resources/Localization/English.json
 // beside the running program (AppContext.BaseDirectory) or beside the Game assembly.
 // A key the file does not hold gives null.
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 
 namespace SmartLocalization
 {
 	public class LanguageManager
 	{
-		private const string LanguageFilePath = "Resources/Localization/English.json";
-
 		private static LanguageManager _instance;
 
 		private readonly Dictionary<string, string> _texts = new Dictionary<string, string>();
@@ -28,21 +23,10 @@ namespace SmartLocalization
 			{
 				if (_instance == null)
 				{
-					_instance = new LanguageManager(FindLanguageFile());
+					_instance = new LanguageManager(UnityEngine.Resources.FindFile("Localization/English.json"));
 				}
 				return _instance;
 			}
-		}
-
-		private static string FindLanguageFile()
-		{
-			string file = Path.Combine(AppContext.BaseDirectory, LanguageFilePath);
-			Assembly game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Game");
-			if (!File.Exists(file) && game != null && !string.IsNullOrEmpty(game.Location))
-			{
-				file = Path.Combine(Path.GetDirectoryName(game.Location), LanguageFilePath);
-			}
-			return file;
 		}
 
 		private LanguageManager(string path)

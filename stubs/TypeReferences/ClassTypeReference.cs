@@ -25,11 +25,6 @@ namespace TypeReferences
 			classRef = className;
 		}
 
-		public ClassTypeReference(Type type)
-		{
-			Type = type;
-		}
-
 		/// <summary>The class referred to; null when there is none or no loaded assembly has it.</summary>
 		public Type Type
 		{
@@ -64,16 +59,6 @@ namespace TypeReferences
 				}
 			}
 			return null;
-		}
-
-		public static implicit operator Type(ClassTypeReference reference)
-		{
-			return reference != null ? reference.Type : null;
-		}
-
-		public static implicit operator ClassTypeReference(Type type)
-		{
-			return new ClassTypeReference(type);
 		}
 
 		public override string ToString()

@@ -42,12 +42,6 @@ namespace UnityEngine
 			return bools.TryGetValue(name, out value) && value;
 		}
 
-		public float GetFloat(string name)
-		{
-			float value;
-			return floats.TryGetValue(name, out value) ? value : 0f;
-		}
-
 		// Without a normalizedTime, a state already playing goes on and another starts at its start.
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{

@@ -66,7 +66,6 @@ namespace UnityEngine
 
 		// Plays the clip over whatever is playing, without changing the source's state.
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }
 

@@ -51,12 +51,6 @@ namespace UnityEngine
 			EngineLoop.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsAlive(obj)) return;
-			EngineLoop.DestroyNow(obj);
-		}
-
 		/// <summary>Keeps a root GameObject (or the one holding a component) through scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -73,15 +67,11 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return ObjectCopier.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Transform parent) { return ObjectCopier.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return ObjectCopier.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return ObjectCopier.Instantiate(original, null, true, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return ObjectCopier.Instantiate(original, parent, true, true, position, rotation); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		/// <summary>The first component of the type on an active GameObject, or null.</summary>
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

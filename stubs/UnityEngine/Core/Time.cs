@@ -20,14 +20,7 @@ namespace UnityEngine
 
 		public static float unscaledDeltaTime { get { return frameUnscaledDeltaTime; } }
 
-		public static float unscaledTime { get { return (float)unscaledTimeValue; } }
-
-		/// <summary>Unscaled time stepped by the frame loop (the stand-in has no wall clock).</summary>
-		public static float realtimeSinceStartup { get { return (float)unscaledTimeValue; } }
-
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-
-		public static int frameCount { get { return frame; } }
 
 		public static float timeScale
 		{

@@ -1,11 +1,10 @@
 // Stands in for the Unity engine: Transform (hierarchy and local/world position, rotation and scale).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -211,23 +210,6 @@ namespace UnityEngine
 		{
 			Vector3 direction = worldPosition - position;
 			if (direction != Vector3.zero) rotation = Quaternion.LookRotation(direction, Vector3.up);
-		}
-
-		/// <summary>Enumerates the children by index, as Unity does.</summary>
-		public IEnumerator GetEnumerator() { return new ChildEnumerator(this); }
-
-		sealed class ChildEnumerator : IEnumerator
-		{
-			readonly Transform outer;
-			int currentIndex = -1;
-
-			public ChildEnumerator(Transform outer) { this.outer = outer; }
-
-			public object Current { get { return outer.GetChild(currentIndex); } }
-
-			public bool MoveNext() { return ++currentIndex < outer.childCount; }
-
-			public void Reset() { currentIndex = -1; }
 		}
 	}
 

@@ -41,22 +41,6 @@ namespace UnityEngine
 			return System.Text.Encoding.UTF8.GetString(stream.ToArray());
 		}
 
-		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-
-		// A new object of the type with the JSON's fields; an empty text gives null.
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json))
-				return null;
-			if (type == null)
-				throw new ArgumentNullException("type");
-			if (typeof(Object).IsAssignableFrom(type))
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			object obj = UnitySerializer.CreateInstance(type);
-			Read(json, obj);
-			return obj;
-		}
-
 		// Sets the object's fields named in the JSON; the others keep their values.
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{

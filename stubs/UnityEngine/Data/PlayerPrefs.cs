@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: PlayerPrefs. Keys hold an int, a float or a string; they are
+// Stands in for the Unity engine: PlayerPrefs. Keys hold an int or a string; they are
 // kept in PlayerPrefs.json under Application.persistentDataPath, written at each change, so they
 // survive a restart of the program or of the frame loop. The file is read again after
 // EngineLoop.Reset and whenever persistentDataPath points elsewhere.
@@ -13,7 +13,6 @@ namespace UnityEngine
 		sealed class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -46,18 +45,12 @@ namespace UnityEngine
 		{
 			Store s = Current;
 			s.ints.Remove(key);
-			s.floats.Remove(key);
 			s.strings.Remove(key);
 			return s;
 		}
 
 		public static void SetInt(string key, int value) { Clear(key).ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Clear(key).floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Clear(key).strings[key] = value; Save(); }
-
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static string GetString(string key) { return GetString(key, ""); }
 
 		// A key that is missing, or holds another kind of value, gives the default.
 		public static int GetInt(string key, int defaultValue)
@@ -66,31 +59,16 @@ namespace UnityEngine
 			return Current.ints.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float value;
-			return Current.floats.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue)
 		{
 			string value;
 			return Current.strings.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static bool HasKey(string key)
-		{
-			Store s = Current;
-			return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key) { Clear(key); Save(); }
-
 		public static void DeleteAll()
 		{
 			Store s = Current;
 			s.ints.Clear();
-			s.floats.Clear();
 			s.strings.Clear();
 			Save();
 		}

@@ -68,7 +68,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		static string FindFile(string relativePath)
+		// The file under Resources/ beside the running program or the Game assembly; null if neither has it.
+		internal static string FindFile(string relativePath)
 		{
 			var folders = new List<string> { AppContext.BaseDirectory };
 			Assembly game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Game");

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0..T3>, UnityAction).
+// Stands in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0> and <T0, T1>, UnityAction).
 // Listeners added at run time are kept in order and invoked by Invoke, after the persistent
 // (inspector-set) ones, which a scene builder adds with UnityEditor.Events.UnityEventTools.
 using System;
@@ -9,8 +9,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -46,8 +44,6 @@ namespace UnityEngine.Events
 				invoke(call);
 		}
 
-		public void RemoveAllListeners() { listeners.Clear(); }
-
 		public int GetPersistentEventCount() { return persistentListeners.Count; }
 	}
 
@@ -73,21 +69,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
 		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(d => ((UnityAction<T0, T1>)d)(arg0, arg1)); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2) { InvokeAll(d => ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2)); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveDelegate(call); }
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { InvokeAll(d => ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3)); }
 	}
 }

@@ -10,10 +10,5 @@ namespace UnityEditor.Events
 		{
 			unityEvent.AddPersistentDelegate(call);
 		}
-
-		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
-		{
-			unityEvent.AddPersistentDelegate(call);
-		}
 	}
 }

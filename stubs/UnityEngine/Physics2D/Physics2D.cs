@@ -10,12 +10,9 @@ namespace UnityEngine
 	[System.Flags]
 	public enum RigidbodyConstraints2D
 	{
-		None = 0,
 		FreezePositionX = 1,
 		FreezePositionY = 2,
-		FreezePosition = 3,
-		FreezeRotation = 4,
-		FreezeAll = 7
+		FreezeRotation = 4
 	}
 
 	public static class Physics2D

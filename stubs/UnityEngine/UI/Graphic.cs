@@ -43,8 +43,6 @@ namespace UnityEngine.UI
 		}
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-
-		public virtual void SetNativeSize() { }
 	}
 
 	public abstract class MaskableGraphic : Graphic
@@ -62,7 +60,7 @@ namespace UnityEngine.UI
 		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 
 		// Sizes the RectTransform to the sprite's size in pixels.
-		public override void SetNativeSize()
+		public void SetNativeSize()
 		{
 			if (m_Sprite == null || rectTransform == null)
 				return;

@@ -92,9 +92,6 @@ namespace UnityEngine.UI
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		// Clamped to [minValue, maxValue]; a change raises onValueChanged.
 		public virtual float value { get { return m_Value; } set { Set(value); } }
