@@ -15,14 +15,6 @@ public class BezierSpline : MonoBehaviour
 	public bool Loop
 	{
 		get { return _loop; }
-		set
-		{
-			_loop = value;
-			if (value)
-			{
-				points[points.Length - 1] = points[0];
-			}
-		}
 	}
 
 	public int CurveCount

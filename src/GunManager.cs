@@ -6,28 +6,28 @@ using UnityEngine;
 /// </summary>
 public class GunManager : MonoBehaviour
 {
-	public static GunManager instance = null;
+    public static GunManager instance = null;
 
-	public Transform gunDummy;
-	public Transform gunExplosionBig;
+    public Transform gunDummy;
+    public Transform gunExplosionBig;
 
-	private void Awake()
-	{
-		if (instance == null)
-		{
-			instance = this;
-		}
-		else if (instance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+        }
+    }
 
-	private void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
+    private void OnDestroy()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
 }

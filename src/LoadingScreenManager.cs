@@ -6,37 +6,37 @@ using UnityEngine;
 /// </summary>
 public class LoadingScreenManager : MonoBehaviour
 {
-	public static LoadingScreenManager instance = null;
+    public static LoadingScreenManager instance = null;
 
-	public Transform loadingScreen;
+    public Transform loadingScreen;
 
-	void Awake()
-	{
-		if (instance == null)
-		{
-			instance = this;
-		}
-		else if (instance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
+    void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+        }
+    }
 
-	void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
+    void OnDestroy()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
 
-	public void ShowLoading()
-	{
-		loadingScreen.gameObject.SetActive(true);
-	}
+    public void ShowLoading()
+    {
+        loadingScreen.gameObject.SetActive(true);
+    }
 
-	public void HideLoading()
-	{
-		loadingScreen.gameObject.SetActive(false);
-	}
+    public void HideLoading()
+    {
+        loadingScreen.gameObject.SetActive(false);
+    }
 }

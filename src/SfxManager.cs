@@ -6,67 +6,67 @@ using UnityEngine;
 /// </summary>
 public class SfxManager : MonoBehaviour
 {
-	public static SfxManager instance = null;
+    public static SfxManager instance = null;
 
-	[Header("Explosions")]
-	public Transform compositeBloodExplosion;
-	public Transform compositeAirExplosionSmall;
-	public Transform compositeAirExplosionBig;
-	public Transform compositeAirExplosionHuge;
-	public Transform compositeAirMetalExplosionBig;
-	public Transform compositeAirWoodExplosionSmall;
-	public Transform compositeTerrainExplosionSmall;
-	public Transform compositeTerrainExplosionBig;
-	public Transform compositeTerrainExplosionDustBig;
-	public Transform compositeTerrainMetalExplosionSmall;
-	public Transform compositeTerrainMetalExplosionBig;
-	public Transform compositeWaterExplosionSmall;
-	public Transform compositeWaterExplosionBig;
-	public Transform sfxDustExplosionBig;
+    [Header("Explosions")]
+    public Transform compositeBloodExplosion;
+    public Transform compositeAirExplosionSmall;
+    public Transform compositeAirExplosionBig;
+    public Transform compositeAirExplosionHuge;
+    public Transform compositeAirMetalExplosionBig;
+    public Transform compositeAirWoodExplosionSmall;
+    public Transform compositeTerrainExplosionSmall;
+    public Transform compositeTerrainExplosionBig;
+    public Transform compositeTerrainExplosionDustBig;
+    public Transform compositeTerrainMetalExplosionSmall;
+    public Transform compositeTerrainMetalExplosionBig;
+    public Transform compositeWaterExplosionSmall;
+    public Transform compositeWaterExplosionBig;
+    public Transform sfxDustExplosionBig;
 
-	[Header("Damage")]
-	public Transform compositeDamageFireSmall;
-	public Transform compositeDamageFireBig;
-	public Transform compositeDamageElectroSmall;
-	public Transform compositeDamageElectroBig;
-	public Transform compositeDamageElectroNoHoleSmall;
-	public Transform compositeDamageElectroNoHoleBig;
-	public Material materialEnemyDestroyed;
+    [Header("Damage")]
+    public Transform compositeDamageFireSmall;
+    public Transform compositeDamageFireBig;
+    public Transform compositeDamageElectroSmall;
+    public Transform compositeDamageElectroBig;
+    public Transform compositeDamageElectroNoHoleSmall;
+    public Transform compositeDamageElectroNoHoleBig;
+    public Material materialEnemyDestroyed;
 
-	[Header("Player")]
-	public Transform compositeGunMiss;
-	public Transform compositeDodge;
-	public Transform compositeWaterSplashSmall;
-	public Transform sfxJump;
-	public Transform sfxLanding;
-	public Transform sfxGunLightingBlue;
-	public Transform sfxHaloHuge;
-	public Transform sfxVehicleTransformation;
-	public Transform sfxVehicleReverseTransformation;
+    [Header("Player")]
+    public Transform compositeGunMiss;
+    public Transform compositeDodge;
+    public Transform compositeWaterSplashSmall;
+    public Transform sfxJump;
+    public Transform sfxLanding;
+    public Transform sfxGunLightingBlue;
+    public Transform sfxHaloHuge;
+    public Transform sfxVehicleTransformation;
+    public Transform sfxVehicleReverseTransformation;
 
-	[Header("Items")]
-	public Transform particlesStar;
-	public Transform particlesPickUp;
-	public Transform sfxHaloPick;
-	public Transform sfxPickCoin;
+    [Header("Items")]
+    public Transform particlesStar;
+    public Transform particlesPickUp;
+    public Transform sfxHaloPick;
+    public Transform sfxPickCoin;
 
-	void Awake()
-	{
-		if (instance == null)
-		{
-			instance = this;
-		}
-		else if (instance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
+    void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+        }
+    }
 
-	void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
+    void OnDestroy()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
 }

@@ -8,92 +8,92 @@ using UnityEngine;
 /// </summary>
 public class SpriteAnimationManager : MonoBehaviour
 {
-	public float framesPerSecond = 30f;
-	public string spriteName = string.Empty;
-	public float timeScale = 1f;
+    public float framesPerSecond = 30f;
+    public string spriteName = string.Empty;
+    public float timeScale = 1f;
 
-	private Dictionary<string, int> _clipFrames = new Dictionary<string, int>();
-	private string _animationName = string.Empty;
-	private bool _loop;
-	private float _speed = 1f;
-	private float _time;
-	private int _frame;
-	private bool _playing;
+    private Dictionary<string, int> _clipFrames = new Dictionary<string, int>();
+    private string _animationName = string.Empty;
+    private bool _loop;
+    private float _speed = 1f;
+    private float _time;
+    private int _frame;
+    private bool _playing;
 
-	public void SetClips(Dictionary<string, int> clipFrames)
-	{
-		_clipFrames = clipFrames;
-	}
+    public void SetClips(Dictionary<string, int> clipFrames)
+    {
+        _clipFrames = clipFrames;
+    }
 
-	public void PlayAnimation(string name, bool loop, float speed)
-	{
-		_animationName = name;
-		_loop = loop;
-		_speed = speed;
-		_time = 0f;
-		_frame = 0;
-		_playing = true;
-	}
+    public void PlayAnimation(string name, bool loop, float speed)
+    {
+        _animationName = name;
+        _loop = loop;
+        _speed = speed;
+        _time = 0f;
+        _frame = 0;
+        _playing = true;
+    }
 
-	/// <summary>
-	/// Holds one frame of a clip, as aiming does.
-	/// </summary>
-	public void ShowFrame(string name, int frame)
-	{
-		_animationName = name;
-		_loop = false;
-		_frame = Mathf.Clamp(frame, 0, GetNumFrames(name) - 1);
-		_playing = false;
-	}
+    /// <summary>
+    /// Holds one frame of a clip, as aiming does.
+    /// </summary>
+    public void ShowFrame(string name, int frame)
+    {
+        _animationName = name;
+        _loop = false;
+        _frame = Mathf.Clamp(frame, 0, GetNumFrames(name) - 1);
+        _playing = false;
+    }
 
-	public void StopAnimation()
-	{
-		_playing = false;
-	}
+    public void StopAnimation()
+    {
+        _playing = false;
+    }
 
-	public string GetCurrentAnimationName()
-	{
-		return _animationName;
-	}
+    public string GetCurrentAnimationName()
+    {
+        return _animationName;
+    }
 
-	public bool GetCurrentAnimationLoop()
-	{
-		return _loop;
-	}
+    public bool GetCurrentAnimationLoop()
+    {
+        return _loop;
+    }
 
-	public bool IsPlaying()
-	{
-		return _playing;
-	}
+    public bool IsPlaying()
+    {
+        return _playing;
+    }
 
-	public int GetNumFrames(string name)
-	{
-		int frames;
-		if (_clipFrames.TryGetValue(name, out frames))
-		{
-			return frames;
-		}
-		return 1;
-	}
+    public int GetNumFrames(string name)
+    {
+        int frames;
+        if (_clipFrames.TryGetValue(name, out frames))
+        {
+            return frames;
+        }
+        return 1;
+    }
 
-	private void Update()
-	{
-		if (!_playing)
-		{
-			return;
-		}
-		_time += Time.deltaTime * _speed * timeScale;
-		int frames = GetNumFrames(_animationName);
-		int frame = Mathf.FloorToInt(_time * framesPerSecond);
-		if (_loop)
-		{
-			frame %= frames;
-		}
-		else if (frame >= frames)
-		{
-			frame = frames - 1;
-			_playing = false;
-		}
-		_frame = frame;
-	}
+    private void Update()
+    {
+        if (!_playing)
+        {
+            return;
+        }
+        _time += Time.deltaTime * _speed * timeScale;
+        int frames = GetNumFrames(_animationName);
+        int frame = Mathf.FloorToInt(_time * framesPerSecond);
+        if (_loop)
+        {
+            frame %= frames;
+        }
+        else if (frame >= frames)
+        {
+            frame = frames - 1;
+            _playing = false;
+        }
+        _frame = frame;
+    }
 }

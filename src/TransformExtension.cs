@@ -3,32 +3,32 @@ using UnityEngine;
 
 public static class TransformExtension
 {
-	/// <summary>
-	/// Destroys every child object. Like any Destroy, the children go at the end of the frame.
-	/// </summary>
-	public static void DestroyChildren(this Transform transform)
-	{
-		for (int i = transform.childCount - 1; i >= 0; i--)
-		{
-			Object.Destroy(transform.GetChild(i).gameObject);
-		}
-	}
+    /// <summary>
+    /// Destroys every child object. Like any Destroy, the children go at the end of the frame.
+    /// </summary>
+    public static void DestroyChildren(this Transform transform)
+    {
+        for (int i = transform.childCount - 1; i >= 0; i--)
+        {
+            Object.Destroy(transform.GetChild(i).gameObject);
+        }
+    }
 
-	/// <summary>
-	/// Every object under this one, at any depth, whose layer is the given one.
-	/// </summary>
-	public static List<Transform> GetChildrenByLayerIndex(this Transform transform, int layerIndex)
-	{
-		List<Transform> result = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform child = transform.GetChild(i);
-			if (child.gameObject.layer == layerIndex)
-			{
-				result.Add(child);
-			}
-			result.AddRange(child.GetChildrenByLayerIndex(layerIndex));
-		}
-		return result;
-	}
+    /// <summary>
+    /// Every object under this one, at any depth, whose layer is the given one.
+    /// </summary>
+    public static List<Transform> GetChildrenByLayerIndex(this Transform transform, int layerIndex)
+    {
+        List<Transform> result = new List<Transform>();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform child = transform.GetChild(i);
+            if (child.gameObject.layer == layerIndex)
+            {
+                result.Add(child);
+            }
+            result.AddRange(child.GetChildrenByLayerIndex(layerIndex));
+        }
+        return result;
+    }
 }

@@ -156,7 +156,7 @@ public class EnemyTests : System.IDisposable
 		foreach (List<Enemy.Type> squadron in squadrons)
 		{
 			Assert.Equal(2, squadron.FindAll(t => t == Enemy.Type.SoldierPistol).Count);
-			Assert.Equal(1, squadron.FindAll(t => t == Enemy.Type.HelicopterApache).Count);
+			Assert.Single(squadron.FindAll(t => t == Enemy.Type.HelicopterApache));
 		}
 		Assert.Equal(20, manager.enemyIntervals[0].fromDistance);
 		// The stage's own groups are left as they were.

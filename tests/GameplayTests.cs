@@ -92,7 +92,7 @@ public class GameplayTests : System.IDisposable
 	}
 
 	/// <summary>
-	/// Combos, streaks and bullet time (job 9).
+	/// Combos, streaks and bullet time (job 9), and the combo's pop-up.
 	/// </summary>
 	[Fact]
 	public void KillsMakeStreaksAndCombosAndBulletTimeSlowsTimeForItsLength()
@@ -101,6 +101,13 @@ public class GameplayTests : System.IDisposable
 		GameManager game = GameScene.game;
 		GameScene.Play();
 		EnemyKill kill = new EnemyKill(Enemy.Type.SoldierPistol, VehicleData.Type.OnFoot, false);
+		GameObject comboObject = new GameObject("Combo", typeof(RectTransform));
+		comboObject.SetActive(false);
+		ComboHUD comboHUD = comboObject.AddComponent<ComboHUD>();
+		comboHUD.comboText = GameScene.Child<UnityEngine.UI.Text>(comboObject.transform, "Combo");
+		comboHUD.damageText = GameScene.Child<UnityEngine.UI.Text>(comboObject.transform, "Damage");
+		comboHUD.fadeAnimation = GameScene.Child<CanvasAnimation>(comboObject.transform, "Fade");
+		comboObject.SetActive(true);
 
 		// Two kills in one frame are a streak of two.
 		game.AddDamage(30);
@@ -118,6 +125,10 @@ public class GameplayTests : System.IDisposable
 		Assert.Equal(3, game.maxCombo);
 		Assert.Equal(50, game.comboDamage);
 		Assert.Equal(50, game.totalDamage);
+		// The combo pops up with its count and damage.
+		EngineLoop.Step(1f / 30f);
+		Assert.StartsWith("3<", comboHUD.comboText.text);
+		Assert.StartsWith("50 ", comboHUD.damageText.text);
 		EngineLoop.Run(2.1f);
 		Assert.Equal(0, game.combo);
 		Assert.Equal(3, game.maxCombo);

@@ -3,7 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The in-game HUD (job 15): health, ammo, reload, grenade and pause follow the game.
+/// The in-game HUD (job 15): health, ammo, reload, grenade, pause and special-action buttons
+/// follow the game.
 /// </summary>
 public class HUDTests : System.IDisposable
 {
@@ -114,5 +115,43 @@ public class HUDTests : System.IDisposable
 		GameScene.onFoot.healthBar.health = 0;
 		GameScene.State<MamboStateOnFootPreDie>(GameScene.onFoot.animator);
 		Assert.False(pause.button.interactable);
+	}
+
+	[Fact]
+	public void TheSpecialActionButtonFiresTheLaserAtTheTargetAndCoolsDown()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		GameScene.onFoot.isAutoMovementXEnabled = false;
+		SpecialActionButtonHUD button = GameScene.Child<SpecialActionButtonHUD>(GameScene.hud.transform, "SpecialAction");
+		button.icon = GameScene.Child<Image>(button.transform, "Icon");
+		button.button = GameScene.Child<Button>(button.transform, "Button");
+		button.cooldownImage = GameScene.Child<Image>(button.transform, "Cooldown");
+		button.glowImage = GameScene.Child<Image>(button.transform, "Glow");
+		button.glowImage.gameObject.SetActive(false);
+		GameScene.hud.specialActionButton = button;
+		// The Ciclops special action on the player, firing a laser that strikes where it is aimed.
+		MamboSpecialActionCiclops action = GameScene.player.gameObject.AddComponent<MamboSpecialActionCiclops>();
+		action.laserBeamPrefab = GameScene.GunPrefab("Laser", 0.5f, false);
+		action.buttonIcon = Resources.Load<Sprite>("CiclopsIcon");
+		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
+		enemy.transform.position = GameScene.player.transform.position + new Vector3(3f, 1f, 0f);
+		EngineLoop.Step(1f / 30f);
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(action.buttonIcon, button.icon.sprite);
+		Assert.True(button.gameObject.activeSelf);
+
+		button.OnClick();
+		EngineLoop.Step(1f / 30f);
+		EngineLoop.Step(1f / 30f);
+		Assert.Equal(enemy.healthBar.maxHealth - 1, enemy.healthBar.health);
+		Assert.True(button.isCooldown);
+		EngineLoop.Run(1.5f);
+		Assert.InRange(button.cooldownImage.fillAmount, 0.4f, 0.6f);
+		EngineLoop.Run(1.6f);
+		Assert.False(button.isCooldown);
+		Assert.True(button.glowImage.gameObject.activeSelf);
+		Assert.Equal("", GameScene.Errors());
 	}
 }

@@ -224,10 +224,10 @@ public class MissionTests : System.IDisposable
 			stageEnemies = s.enemies;
 			s.enemies = new List<StageEnemyGroup>();
 		});
-		stage.enemies = stageEnemies;
 		ItemDefuser first = Object.Instantiate(GameScene.entities.itemDefuser).GetComponent<ItemDefuser>();
 		ItemDefuser last = Object.Instantiate(GameScene.entities.itemDefuser).GetComponent<ItemDefuser>();
 		MamboStateOnFootRun run = GameScene.Play();
+		stage.enemies = stageEnemies;
 		GameManager game = GameScene.game;
 		Animator animator = GameScene.onFoot.animator;
 

@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Pickups (job 14): what each item does to the player, the stage or the profile when picked up.
+/// Pickups (job 14): what each item does to the player, the stage or the profile when picked up,
+/// and the magnet drawing them in.
 /// </summary>
 public class PickupTests : System.IDisposable
 {
@@ -129,6 +130,41 @@ public class PickupTests : System.IDisposable
 		EngineLoop.Step(1f / 30f);
 		Assert.Equal(3, game.money);
 		Assert.Empty(Object.FindObjectsOfType<ItemCoin>());
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void FastShotsDoubleTheRateOfFireAndTheMagnetDrawsNearItemsIn()
+	{
+		PlayerStats stats = GameScene.NewProfile();
+		GlassesData glasses = Resources.Load<GlassesData>("Data/Items/Glasses/GlassesCiclops");
+		stats.Equip(glasses, glasses.GetDefaultSkin());
+		GameScene.Open();
+		GameScene.Play();
+		GameScene.onFoot.isAutoMovementXEnabled = false;
+		Mambo player = GameScene.player;
+
+		// With the magnet, a coin within five units flies to the player; one further off stays.
+		ItemCoin near = Object.Instantiate(GameScene.entities.itemCoin, player.transform.position + new Vector3(4f, 0f, 0f), Quaternion.identity).GetComponent<ItemCoin>();
+		ItemCoin far = Object.Instantiate(GameScene.entities.itemCoin, player.transform.position + new Vector3(8f, 0f, 0f), Quaternion.identity).GetComponent<ItemCoin>();
+		EngineLoop.Run(1f);
+		Assert.Equal(player.transform.position, near.transform.position);
+		Assert.Equal(player.transform.position.x + 8f, far.transform.position.x, 3);
+
+		// Fast shots halve the time between shots.
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Tank", Resources.Load<EnemyData>("Data/Enemies/BossTank")));
+		enemy.transform.position = player.transform.position + new Vector3(2f, 0f, 0f);
+		player.body.magazine.maxBullets = 1000;
+		player.body.magazine.numBullets = 1000;
+		EngineLoop.Run(0.1f);
+		Animator trunk = GameScene.onFoot.trunkAnimator.animator;
+		MamboStateTrunkAim aim = GameScene.State<MamboStateTrunkAim>(trunk);
+		GameScene.Run(aim, trunk, 60);
+		int shots = GameScene.game.numShots;
+		GameScene.PlayerTouches(Spawn<ItemFastShots>(GameScene.entities.itemFastShots));
+		Assert.True(player.body.IsPowerUpEnabled(MamboBody.MamboBodyPowerUpType.FastShots));
+		GameScene.Run(aim, trunk, 60);
+		Assert.InRange(GameScene.game.numShots - shots, 2 * shots - 1, 2 * shots + 1);
 		Assert.Equal("", GameScene.Errors());
 	}
 }

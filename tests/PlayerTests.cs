@@ -45,8 +45,11 @@ public class PlayerTests : System.IDisposable
 		GameScene.Play();
 		GameScene.onFoot.isAutoMovementXEnabled = false;
 		Enemy enemy = EnemyNearPlayer(new Vector2(3f, 1f));
+		// A full magazine is not reloaded.
+		EventManager.instance.onReloadButtonClick.Invoke();
 		EngineLoop.Step(1f / 30f);
 		EngineLoop.Step(1f / 30f);
+		Assert.False(GameScene.onFoot.trunkAnimator.animator.GetBool("reload"));
 		Assert.Contains(enemy, GameScene.player.shootingTargets);
 		int enemyHealth = enemy.healthBar.health;
 

@@ -104,4 +104,85 @@ public class TutorialTests : System.IDisposable
 		Assert.Null(GameScene.hud.GetComponentInChildren<TutorialHUD>());
 		Assert.Equal("", GameScene.Errors());
 	}
+
+	[Fact]
+	public void BullseyeGrenadeAndRollStepsEachWaitForTheirTargetOrMove()
+	{
+		GameScene.Open();
+		GameManager game = GameScene.game;
+		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/SurpriseBoxWood");
+		GameObject prefab = EngineLoop.CreatePrefab("Tutorial", typeof(RectTransform), typeof(TutorialHUD));
+		// A bullseye to shoot at the right of the screen.
+		TutorialStepBullseye bullseye = Step<TutorialStepBullseye>(prefab.transform, "Bullseye");
+		bullseye.bullseyePrefab = GameScene.EnemyPrefab<EnemyTutorialBullseye>("Bullseye", data);
+		bullseye.bullseyePrefab.crosshairSR = GameScene.Child<SpriteRenderer>(bullseye.bullseyePrefab.transform, "Crosshair");
+		bullseye.bullseyePrefab.crosshairSR.sprite = Resources.Load<Sprite>("Crosshair");
+		bullseye.horizontalOffsetType = TutorialStepBullseye.OffsetHorizontalType.ScreenRight;
+		bullseye.offset = new Vector2(3f, 1f);
+		// A truck to blow up with the grenade button.
+		TutorialStepGrenade grenade = Step<TutorialStepGrenade>(prefab.transform, "Grenade");
+		grenade.enemyPrefab = GameScene.EnemyPrefab<EnemyTutorialTruck>("Truck", data);
+		GrenadeButtonHUD button = GameScene.Child<GrenadeButtonHUD>(GameScene.hud.transform, "GrenadeButton");
+		button.button = GameScene.Child<UnityEngine.UI.Button>(button.transform, "Button");
+		button.icon = GameScene.Child<UnityEngine.UI.Image>(button.transform, "Icon");
+		button.tutorial = GameScene.Child<Transform>(button.transform, "Hint");
+		GameScene.hud.grenadeButton = button;
+		// A shooter whose shot is rolled under.
+		TutorialStepRoll roll = Step<TutorialStepRoll>(prefab.transform, "Roll");
+		roll.textRoot = GameScene.Child<Transform>(roll.transform, "Text");
+		roll.textRoot.gameObject.SetActive(false);
+		EnemyTutorialShooter shooter = EngineLoop.CreatePrefab("Shooter", typeof(EnemyTutorialShooter)).GetComponent<EnemyTutorialShooter>();
+		shooter.gunSource = GameScene.Child<Transform>(shooter.transform, "GunSource");
+		shooter.tutorialGunPrefab = EngineLoop.CreatePrefab("TutorialGun", typeof(BoxCollider2D), typeof(TutorialGun)).transform;
+		roll.shooterPrefab = shooter.transform;
+		roll.waitTextPrefab = EngineLoop.CreatePrefab("WaitText", typeof(RectTransform)).transform;
+		TutorialStepFinish finish = Step<TutorialStepFinish>(prefab.transform, "Finish");
+		bullseye.nextStep = grenade;
+		grenade.nextStep = roll;
+		roll.nextStep = finish;
+		bullseye.gameObject.SetActive(true);
+		game.stage.tutorial = prefab.GetComponent<TutorialHUD>();
+
+		game.StartTutorial();
+		MamboStateOnFootRun run = GameScene.ComeDown();
+		Animator animator = GameScene.onFoot.animator;
+		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>().transform;
+		GameScene.Run(run, animator, 1);
+		EnemyTutorialBullseye target = Object.FindObjectOfType<EnemyTutorialBullseye>();
+		Assert.Equal(Camera.main.GetOrtographicSizeWidth() * 2f - 3f, target.transform.position.x, 3);
+		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
+		gun.firePower = 1000;
+		target.GunHit(gun);
+		Assert.True(tutorial.Find("Grenade").gameObject.activeSelf);
+
+		// The grenade button shows its hint and rests three seconds after each press.
+		GameScene.Run(run, animator, 1);
+		Assert.True(button.tutorial.gameObject.activeSelf);
+		button.OnClick();
+		Assert.False(button.button.interactable);
+		EngineLoop.Run(3.1f);
+		Assert.True(button.button.interactable);
+		GameScene.player.body.grenadeSlot.numGrenades = 0;
+		Object.FindObjectOfType<EnemyTutorialTruck>().GunHit(gun);
+		// The step over, the grenades spent in it are given back.
+		Assert.True(tutorial.Find("Roll").gameObject.activeSelf);
+		Assert.False(button.gameObject.activeSelf);
+		Assert.Equal(GameScene.player.body.grenadeSlot.maxGrenades, GameScene.player.body.grenadeSlot.numGrenades);
+
+		// The shooter fires two seconds in; its shot reaching the player slows time until a roll.
+		GameScene.Run(run, animator, 1);
+		Assert.False(tutorial.Find("Roll/Text").gameObject.activeSelf);
+		EngineLoop.Run(2.1f);
+		GameScene.Touch(Object.FindObjectOfType<TutorialGun>(), "OnTriggerEnter2D", GameScene.player.GetComponent<Collider2D>());
+		Assert.True(tutorial.Find("Roll/Text").gameObject.activeSelf);
+		Assert.True(game.IsBulletTimeEnabled());
+		GameScene.Swipe(new Vector2(0f, -200f));
+		GameScene.Run(run, animator, 1);
+		Assert.False(game.IsBulletTimeEnabled());
+		EngineLoop.Run(0.8f);
+		Assert.True(tutorial.Find("Finish").gameObject.activeSelf);
+		EngineLoop.Run(3.1f);
+		Assert.Equal(GameManager.State.Play, game.GetCurrentState());
+		Assert.Equal("", GameScene.Errors());
+	}
 }

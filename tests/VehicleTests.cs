@@ -1,9 +1,11 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Vehicles (job 13): changing to the horse and back, its run and jump, and protecting the convoy.
+/// Vehicles (job 13): changing to the horse and back, each vehicle's run, jump and dive, and
+/// protecting the convoy.
 /// </summary>
 public class VehicleTests : System.IDisposable
 {
@@ -13,42 +15,57 @@ public class VehicleTests : System.IDisposable
 	}
 
 	/// <summary>
-	/// The horse as the player prefab holds it: inactive in the vehicle container.
+	/// A vehicle as the player prefab holds it: inactive in the vehicle container, with its
+	/// animator, trunk, a three-point health bar, blank art and sound, and the parts setUp gives it.
 	/// </summary>
-	static MamboVehicleHorse AddHorse()
+	static T AddVehicle<T>(string dataName, System.Action<T> setUp) where T : MamboVehicle
 	{
 		Mambo player = GameScene.player;
-		GameObject horseObject = new GameObject("Horse");
-		horseObject.SetActive(false);
-		horseObject.transform.SetParent(player.vehicleContainer, false);
-		MamboVehicleHorse horse = horseObject.AddComponent<MamboVehicleHorse>();
-		horse.data = Resources.Load<VehicleData>("Data/Vehicles/Horse");
-		horse.player = player;
-		horse.navigation = MamboVehicle.Navigation.Terrain;
-		horse.secureNavigationHeight = false;
-		horse.acceleration = 4f;
-		horse.decceleration = -4f;
-		horse.jumpVelocityY = 14f;
-		horse.autoMovementMinVelocityX = -3f;
-		horse.autoMovementMaxVelocityX = 6f;
-		horse.autoParallaxMinSpeed = 2f;
-		horse.autoParallaxMaxSpeed = 8f;
-		horse.animator = horseObject.AddComponent<Animator>();
-		horse.healthBar = GameScene.HealthBarPrefab("HorseHealth");
-		horse.healthBar = Object.Instantiate(horse.healthBar, horseObject.transform);
-		horse.healthBar.maxHealth = 3;
-		horse.horse = GameScene.Child<Horse>(horseObject.transform, "HorseBody");
-		horse.horse.animator = horse.horse.gameObject.AddComponent<Animator>();
-		horse.trunkAnimator = GameScene.Child<MamboTrunkAnimator>(horseObject.transform, "Trunk");
-		horse.trunkAnimator.animator = horse.trunkAnimator.gameObject.AddComponent<Animator>();
-		horse.runningDust1 = GameScene.Child<SpriteRenderer>(horseObject.transform, "Dust1");
-		horse.runningDust2 = GameScene.Child<SpriteRenderer>(horseObject.transform, "Dust2");
-		horse.gunCollider = GameScene.Child<BoxCollider2D>(horseObject.transform, "GunCollider");
-		horse.terrainCollider = GameScene.Child<MamboTerrainCollider>(horseObject.transform, "TerrainCollider");
-		horse.terrainCollider.rigidBody = player.rigidBody;
-		horse.audioSourceFootSteps = horseObject.AddComponent<AudioSource>();
-		GameScene.FillBlanks(horse);
-		return horse;
+		GameObject go = new GameObject(dataName);
+		go.SetActive(false);
+		go.transform.SetParent(player.vehicleContainer, false);
+		T vehicle = go.AddComponent<T>();
+		vehicle.data = Resources.Load<VehicleData>("Data/Vehicles/" + dataName);
+		vehicle.player = player;
+		vehicle.secureNavigationHeight = false;
+		vehicle.autoMovementMinVelocityX = -3f;
+		vehicle.autoMovementMaxVelocityX = 6f;
+		vehicle.autoParallaxMinSpeed = 2f;
+		vehicle.autoParallaxMaxSpeed = 8f;
+		HealthBar bar = Object.Instantiate(GameScene.HealthBarPrefab(dataName + "Health"), go.transform);
+		bar.maxHealth = 3;
+		MamboTrunkAnimator trunk = GameScene.Child<MamboTrunkAnimator>(go.transform, "Trunk");
+		trunk.animator = trunk.gameObject.AddComponent<Animator>();
+		object[] common = { "healthBar", bar, "trunkAnimator", trunk, "animator", go.AddComponent<Animator>(), "acceleration", 4f, "decceleration", -4f, "jumpVelocityY", 14f };
+		for (int i = 0; i < common.Length; i += 2)
+		{
+			FieldInfo field = typeof(T).GetField((string)common[i]);
+			if (field != null)
+			{
+				field.SetValue(vehicle, common[i + 1]);
+			}
+		}
+		setUp(vehicle);
+		GameScene.FillBlanks(vehicle);
+		return vehicle;
+	}
+
+	static MamboTerrainCollider TerrainCollider(MamboVehicle vehicle)
+	{
+		MamboTerrainCollider collider = GameScene.Child<MamboTerrainCollider>(vehicle.transform, "TerrainCollider");
+		collider.rigidBody = GameScene.player.rigidBody;
+		return collider;
+	}
+
+	static MamboVehicleHorse AddHorse()
+	{
+		return AddVehicle<MamboVehicleHorse>("Horse", horse =>
+		{
+			horse.horse = GameScene.Child<Horse>(horse.transform, "HorseBody");
+			horse.horse.animator = horse.horse.gameObject.AddComponent<Animator>();
+			horse.gunCollider = GameScene.Child<BoxCollider2D>(horse.transform, "GunCollider");
+			horse.terrainCollider = TerrainCollider(horse);
+		});
 	}
 
 	[Fact]
@@ -143,6 +160,171 @@ public class VehicleTests : System.IDisposable
 		Assert.True(convoy == null);
 		// The convoy's explosion reaches the player beside it.
 		Assert.True(GameScene.onFoot.healthBar.health < health);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	/// <summary>
+	/// The player, playing, changes to the vehicle; the change's bullet time is let go at once.
+	/// </summary>
+	static void RideOn(MamboVehicle vehicle)
+	{
+		GameScene.player.ChangeVehicle(vehicle.data.type);
+		Assert.Equal(vehicle, GameScene.player.vehicle);
+		GameScene.game.StopBulletTime();
+	}
+
+	[Fact]
+	public void TheJetskiJumpsOffTheWaterAndDivesUnderItUntilItComesUp()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		Mambo player = GameScene.player;
+		MamboVehicleJetski jetski = AddVehicle<MamboVehicleJetski>("Jetski", j =>
+		{
+			j.waterCollider = GameScene.Child<MamboWaterCollider>(j.transform, "WaterCollider");
+			j.waterCollider.rigidBody = player.rigidBody;
+			j.frontCollider = GameScene.Child<BoxCollider2D>(j.transform, "Front");
+			j.frontCollider.transform.localPosition = new Vector3(1f, 0f, 0f);
+			j.rearCollider = GameScene.Child<BoxCollider2D>(j.transform, "Rear");
+			j.rearCollider.transform.localPosition = new Vector3(-1f, 0f, 0f);
+			j.gunCollider = GameScene.Child<BoxCollider2D>(j.transform, "GunCollider");
+		});
+		Collider2D water = new GameObject("WaterSurface", typeof(BoxCollider2D)).GetComponent<Collider2D>();
+		water.gameObject.tag = "Water";
+		player.rigidBody.freezeRotation = true;
+		float gravity = player.rigidBody.gravityScale;
+		RideOn(jetski);
+		Assert.Equal(2f, player.rigidBody.gravityScale);
+		Assert.False(player.rigidBody.freezeRotation);
+
+		// On the water a swipe up jumps with a spin.
+		player.transform.position = new Vector3(6f, GameScene.water.waterHeight + 1.5f, 0f);
+		player.rigidBody.velocity = Vector2.zero;
+		GameScene.Touch(jetski.waterCollider, "OnTriggerEnter2D", water);
+		Animator animator = jetski.animator;
+		MamboStateJetskiRun run = GameScene.State<MamboStateJetskiRun>(animator);
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 1);
+		Assert.Equal(jetski.jumpVelocityY, player.rigidBody.velocity.y);
+		Assert.Equal(30f, player.rigidBody.angularVelocity);
+
+		// A swipe down dives: the body is held and sinks, then rises until both ends are out.
+		GameScene.Swipe(new Vector2(0f, -200f));
+		GameScene.Run(run, animator, 1);
+		Assert.True(animator.GetBool("dive"));
+		MamboStateJetskiDive dive = GameScene.State<MamboStateJetskiDive>(animator);
+		Assert.Equal(RigidbodyType2D.Static, player.rigidBody.bodyType);
+		Assert.False(player.canAdquireShootingTargets);
+		float top = player.transform.position.y;
+		GameScene.Touch(jetski.waterCollider, "OnTriggerExit2D", water);
+		GameScene.Run(dive, animator, 18);
+		Assert.True(player.transform.position.y < top - 3f);
+		for (int i = 0; i < 40 && !animator.GetBool("run"); i++)
+		{
+			GameScene.Run(dive, animator, 1);
+		}
+		Assert.True(animator.GetBool("run"));
+		dive.OnStateExit(animator, new AnimatorStateInfo(), 0);
+		Assert.Equal(RigidbodyType2D.Dynamic, player.rigidBody.bodyType);
+		Assert.True(player.canAdquireShootingTargets);
+		Assert.True(player.rigidBody.velocity.y > 0f);
+
+		// Back on foot the player's own gravity and rotation lock return.
+		player.ChangeVehicle(VehicleData.Type.OnFoot);
+		Assert.Equal(gravity, player.rigidBody.gravityScale);
+		Assert.True(player.rigidBody.freezeRotation);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TheMotorbikeJumpsOnlyFromTheGroundAndDrivesOnItsFrontWheel()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		Mambo player = GameScene.player;
+		MamboVehicleMotorbike bike = AddVehicle<MamboVehicleMotorbike>("Motorbike", b =>
+		{
+			b.terrainCollider = TerrainCollider(b);
+			b.frontWheelRigidBody = GameScene.Child<Rigidbody2D>(b.transform, "FrontWheel");
+			b.frontWheelConstantForce = b.frontWheelRigidBody.gameObject.AddComponent<ConstantForce2D>();
+			b.gunCollider = GameScene.Child<BoxCollider2D>(b.transform, "GunCollider");
+		});
+		RideOn(bike);
+		Animator animator = bike.animator;
+		MamboStateMotorbikeRun run = GameScene.State<MamboStateMotorbikeRun>(animator);
+		int jumps = 0;
+		EventManager.instance.onVehicleJump.AddListener(() => jumps++);
+
+		// A swipe in the air is left unused and runs out.
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 12);
+		Assert.Equal(0, jumps);
+
+		GameScene.Touch(bike.terrainCollider, "OnTriggerEnter2D", GameScene.terrainSurface.GetComponent<Collider2D>());
+		GameScene.Swipe(new Vector2(0f, 200f));
+		GameScene.Run(run, animator, 2);
+		Assert.Equal(1, jumps);
+		Assert.Equal(bike.jumpVelocityY, player.rigidBody.velocity.y);
+		Assert.Equal(bike.jumpVelocityY * 0.35f, bike.frontWheelRigidBody.velocity.y, 3);
+
+		// Holding a finger down on the ground pushes the front wheel.
+		Assert.False(bike.frontWheelConstantForce.enabled);
+		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+		GameScene.Run(run, animator, 2);
+		Assert.True(bike.frontWheelConstantForce.enabled);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void TheIronArmorFliesAtThreeHeightsAndChargesOneLaserBeamAtATime()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		Mambo player = GameScene.player;
+		MamboVehicleIronArmor armor = AddVehicle<MamboVehicleIronArmor>("IronArmor", a =>
+		{
+			a.grenadeSlot = new GrenadeSlot { data = player.body.grenadeData, maxGrenades = 2 };
+			a.laserBeamCharge = GameScene.Child<Transform>(a.transform, "Charge");
+			a.laserBeamCharge.gameObject.SetActive(false);
+			a.thruster = GameScene.Child<Transform>(a.transform, "Thruster");
+			a.bodySpriteRenderer = GameScene.Child<SpriteRenderer>(a.transform, "Body");
+			a.aimingSprites = new Sprite[8];
+			a.flyUpSprites = new Sprite[2];
+			a.flyDownSprites = new Sprite[2];
+		});
+		RideOn(armor);
+		// The body is hidden inside and the slot is filled.
+		Assert.False(player.body.gameObject.activeSelf);
+		Assert.True(player.rigidBody.isKinematic);
+		Assert.Equal(2, armor.GetGrenadeSlot().numGrenades);
+
+		// It starts at the middle height, four above the water, and swipes move it a level.
+		float water = GameScene.water.waterHeight;
+		Animator animator = armor.GetComponent<Animator>();
+		MamboStateIronArmorFly fly = GameScene.State<MamboStateIronArmorFly>(animator);
+		Assert.Equal(water + 4f, player.transform.position.y);
+		float[] heights = { 7f, 7f, 4f, 1f, 1f };
+		Vector2[] swipes = { Vector2.up, Vector2.up, Vector2.down, Vector2.down, Vector2.down };
+		for (int i = 0; i < heights.Length; i++)
+		{
+			GameScene.Swipe(swipes[i] * 200f);
+			GameScene.Run(fly, animator, 32);
+			Assert.Equal(water + heights[i], player.transform.position.y, 2);
+		}
+
+		// The grenade button charges the laser for half a second, then spends a grenade; pressing
+		// during the charge costs nothing.
+		EventManager.instance.onGrenadeButtonClick.Invoke();
+		Assert.True(armor.laserBeamCharge.gameObject.activeSelf);
+		EngineLoop.Run(0.2f);
+		EventManager.instance.onGrenadeButtonClick.Invoke();
+		EngineLoop.Run(0.4f);
+		Assert.False(armor.laserBeamCharge.gameObject.activeSelf);
+		Assert.Equal(1, armor.GetGrenadeSlot().numGrenades);
+
+		player.ChangeVehicle(VehicleData.Type.OnFoot);
+		Assert.True(player.body.gameObject.activeSelf);
+		Assert.False(player.rigidBody.isKinematic);
 		Assert.Equal("", GameScene.Errors());
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -76,6 +77,24 @@ public class VictoryTests : System.IDisposable
 		return campaign;
 	}
 
+	/// <summary>
+	/// The player, playing, falls with no health left and is offered the second chance.
+	/// </summary>
+	static SecondChanceHUD FallToSecondChance()
+	{
+		GameObject secondChanceObject = new GameObject("SecondChance", typeof(RectTransform));
+		secondChanceObject.SetActive(false);
+		secondChanceObject.transform.SetParent(GameScene.hud.transform, false);
+		SecondChanceHUD secondChance = secondChanceObject.AddComponent<SecondChanceHUD>();
+		secondChance.slider = GameScene.Child<Slider>(secondChanceObject.transform, "Slider");
+		GameScene.hud.secondChanceHUD = secondChance;
+
+		GameScene.onFoot.healthBar.health = 0;
+		GameScene.State<MamboStateOnFootPreDie>(GameScene.onFoot.animator);
+		GameScene.State<MamboStateOnFootSecondChance>(GameScene.onFoot.animator);
+		return secondChance;
+	}
+
 	[Fact]
 	public void ReachingTheGoalBaseWinsTheStageAndItsRewardsReachTheProfile()
 	{
@@ -147,16 +166,7 @@ public class VictoryTests : System.IDisposable
 		GameScene.Play();
 		MamboVehicleOnFoot onFoot = GameScene.onFoot;
 		Animator animator = onFoot.animator;
-		GameObject secondChanceObject = new GameObject("SecondChance", typeof(RectTransform));
-		secondChanceObject.SetActive(false);
-		secondChanceObject.transform.SetParent(GameScene.hud.transform, false);
-		SecondChanceHUD secondChance = secondChanceObject.AddComponent<SecondChanceHUD>();
-		secondChance.slider = GameScene.Child<Slider>(secondChanceObject.transform, "Slider");
-		GameScene.hud.secondChanceHUD = secondChance;
-
-		onFoot.healthBar.health = 0;
-		GameScene.State<MamboStateOnFootPreDie>(animator);
-		GameScene.State<MamboStateOnFootSecondChance>(animator);
+		SecondChanceHUD secondChance = FallToSecondChance();
 		Assert.True(game.diedOnce);
 		Assert.Equal(GameManager.State.SecondChance, game.GetCurrentState());
 		Assert.True(secondChance.gameObject.activeSelf);
@@ -183,6 +193,49 @@ public class VictoryTests : System.IDisposable
 		GameScene.State<MamboStateOnFootSecondChance>(animator);
 		Assert.True(animator.GetBool("die"));
 		Assert.Equal(GameManager.State.Play, game.GetCurrentState());
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void ASecondChanceLeftToRunOutLeadsOnToDeath()
+	{
+		GameScene.Open();
+		GameScene.Play();
+		SecondChanceHUD secondChance = FallToSecondChance();
+		Animator animator = GameScene.onFoot.animator;
+		EngineLoop.Run(4.8f);
+		Assert.True(secondChance.gameObject.activeSelf);
+		Assert.False(animator.GetBool("die"));
+		EngineLoop.Run(0.3f);
+		Assert.False(secondChance.gameObject.activeSelf);
+		Assert.True(animator.GetBool("die"));
+		GameScene.State<MamboStateOnFootDie>(animator);
+		Assert.True(GameScene.game.IsPlayerDead());
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void AnEventWonDrawsItsNumberOfDistinctMysteryRewardsIntoTheProfile()
+	{
+		StageData stage = GameScene.Open("Data/Stages/Event1Hard");
+		BuildVictoryHUD();
+		VictoryHUD victory = GameScene.hud.victoryHUD;
+		VictorySpecialEventHUD eventHUD = victory.victorySpecialEventHUD.gameObject.AddComponent<VictorySpecialEventHUD>();
+		eventHUD.pendingRewards = GameScene.Child<UIPendingRewards>(eventHUD.transform, "PendingRewards");
+		eventHUD.pendingRewards.gameObject.SetActive(false);
+		GameScene.Play();
+		victory.gameObject.SetActive(true);
+		victory.OnFlashFinished();
+		EngineLoop.Step(1f / 30f);
+
+		// The event screen, not the campaign one, draws three of the event's four rewards.
+		Assert.True(eventHUD.gameObject.activeSelf);
+		Assert.False(victory.victoryCampaignHUD.gameObject.activeSelf);
+		List<PlayerStats.PendingReward> rewards = PlayerStats.instance.safeMisteryPendingRewards;
+		Assert.Equal(3, rewards.Count);
+		List<int> quantities = rewards.ConvertAll(r => r.quantity);
+		Assert.Equal(3, new HashSet<int>(quantities).Count);
+		Assert.All(quantities, q => Assert.Contains(stage.specialEvent.specialEvent.misteryRewards, b => b.quantity == q));
 		Assert.Equal("", GameScene.Errors());
 	}
 }

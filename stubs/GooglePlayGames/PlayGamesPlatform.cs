@@ -74,11 +74,5 @@ namespace GooglePlayGames
 			_instance._signedIn = true;
 			Social.Active = _instance;
 		}
-
-		/// <summary>For tests only: the player signs out (the saved games stay in the cloud).</summary>
-		public static void TestSignOut()
-		{
-			_instance._signedIn = false;
-		}
 	}
 }

@@ -36,11 +36,6 @@ namespace TypeReferences
 				}
 				return _type;
 			}
-			set
-			{
-				_type = value;
-				classRef = value != null ? value.FullName : string.Empty;
-			}
 		}
 
 		private static Type Resolve(string name)

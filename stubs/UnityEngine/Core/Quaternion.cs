@@ -52,7 +52,6 @@ namespace UnityEngine
 				}
 				return new Vector3(PositiveDegrees(ex), PositiveDegrees(ey), PositiveDegrees(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float PositiveDegrees(double radians)

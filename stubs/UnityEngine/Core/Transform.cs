@@ -157,7 +157,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles
 		{
 			get { return localRotationValue.eulerAngles; }
-			set { localRotationValue = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
@@ -175,7 +174,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		/// <summary>The world scale, the product of the scales up the hierarchy.</summary>

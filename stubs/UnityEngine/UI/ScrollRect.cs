@@ -16,16 +16,15 @@ namespace UnityEngine.UI
 		Vector2 m_Velocity;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
+		public bool horizontal { get { return m_Horizontal; } }
 		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+		public Vector2 velocity { get { return m_Velocity; } }
 
 		// With no viewport set, the scroll's own rect is the viewport, as in Unity.
 		public RectTransform viewport
 		{
 			get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }
-			set { m_Viewport = value; }
 		}
 
 		public Vector2 normalizedPosition { get { return m_NormalizedPosition; } set { m_NormalizedPosition = value; } }
