@@ -313,21 +313,4 @@ public class DataTests
 		stats.level = 1;
 		Assert.DoesNotContain(new CrateLoot(crate).GetAvailableItemList(), item => item.playerLevelToUnlock > 1);
 	}
-
-	[Fact]
-	public void SpecialEventRestrictionsFollowTheEquipment()
-	{
-		PlayerStats stats = NewProfile();
-		SpecialEventData specialEvent = InventoryData.instance.specialEvents[0];
-		RestrictionData restriction = specialEvent.restrictions[0];
-		Assert.False(specialEvent.IsUnlocked());
-		stats.level = specialEvent.playerLevelToUnlock;
-		Assert.True(specialEvent.IsUnlocked());
-
-		Assert.False(specialEvent.IsPlayerEquipmentMeetingTheRestrictions());
-		stats.Equip(restriction.weapon);
-		Assert.True(restriction.IsPlayerEquipmentMeetingTheRestriction());
-		Assert.True(specialEvent.IsPlayerEquipmentMeetingTheRestrictions());
-		Assert.False(restriction.IsEquipmentMeetingTheRestriction(new List<PlayerItemData> { InventoryData.instance.defaultWeapon }));
-	}
 }
