@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -64,13 +65,14 @@ public class CrateTests
 		Assert.Equal(0f, UIHeader.instance.canvasGroup.alpha);
 
 		// The opening animation's flash hands the cards out face down; each tap discovers one.
-		EventManager.instance.onCrateAnimationFlash.Invoke();
 		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
+		MenuScene.OnClick(rewards.blueprintPrefab.gameObject.AddComponent<Button>(), rewards.blueprintPrefab.OnClick);
+		EventManager.instance.onCrateAnimationFlash.Invoke();
 		Assert.True(rewards.gameObject.activeSelf);
 		foreach (UIBlueprint card in rewards.scroll.content.GetComponentsInChildren<UIBlueprint>())
 		{
 			Assert.True(card.secretRoot.gameObject.activeSelf);
-			card.OnClick();
+			MenuScene.Press(card.GetComponent<Button>());
 			Assert.False(card.secretRoot.gameObject.activeSelf);
 		}
 		MenuScene.Frames(1.6f);

@@ -443,6 +443,7 @@ public class EnemyTests : System.IDisposable
 		droid.horizontalStayMovement = droid.gameObject.AddComponent<HorizontalStayMovement>();
 		droid.horizontalStayMovement.movementX = 13f;
 		droid.horizontalStayMovement.speed = 10f;
+		droid = Object.Instantiate(droid); // as EnemyManager.InstantiateEnemy makes it from its prefab
 		droid.gameObject.SetActive(true);
 		Animator animator = droid.GetComponent<Animator>();
 

@@ -1,6 +1,7 @@
 // Stands in for spine-unity (namespace Spine.Unity: SkeletonAnimation and the Bone, Slot and
 // PointAttachment extensions). Plain stand-in of a renderer, written from the game's calls
-// (EnemyBossDroid*): the component keeps the animation name, loop and time scale it is given and
+// (EnemyBossDroid*): the component keeps the animation name (in a serialized field, so a copy made by
+// Instantiate starts it as it wakes), loop and time scale it is given and
 // advances the animation's track time by Time.deltaTime * timeScale each frame; the extensions read and
 // write bone positions in skeleton space (the component's local space) and keep slot colours.
 using UnityEngine;
@@ -14,6 +15,7 @@ namespace Spine.Unity
 		/// <summary>Whether an animation set through AnimationName repeats.</summary>
 		public bool loop;
 		public float timeScale = 1f;
+		[SerializeField] string _animationName;
 
 		/// <summary>
 		/// The animation playing on track 0 (null when none). Setting another name starts it from the
@@ -32,6 +34,7 @@ namespace Spine.Unity
 				{
 					return;
 				}
+				_animationName = value;
 				if (string.IsNullOrEmpty(value))
 				{
 					state.ClearTrack(0);
@@ -40,6 +43,14 @@ namespace Spine.Unity
 				{
 					state.SetAnimation(0, value, loop);
 				}
+			}
+		}
+
+		void Awake()
+		{
+			if (!string.IsNullOrEmpty(_animationName))
+			{
+				state.SetAnimation(0, _animationName, loop);
 			}
 		}
 

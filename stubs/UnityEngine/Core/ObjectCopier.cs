@@ -1,7 +1,8 @@
 // Stands in for the Unity engine: the copy made by Object.Instantiate. A GameObject is copied with its
 // children and components; field values are copied (lists, arrays and [Serializable] classes deeply),
 // references to objects inside the copied hierarchy point at the copies, other engine objects
-// (assets such as ScriptableObjects) are shared. Delegates, dictionaries and other values Unity
+// (assets such as ScriptableObjects) are shared. A UnityEvent keeps its persistent listeners, pointed at
+// the copies of their targets inside the hierarchy. Other delegates, dictionaries and other values Unity
 // cannot serialize are not copied: the copy keeps what its constructor gave.
 using System;
 using System.Collections;
@@ -142,6 +143,8 @@ namespace UnityEngine
 				: RuntimeHelpers.GetUninitializedObject(type);
 			copies[value] = copy;
 			CopyFields(value, copy, stopAt, copies);
+			if (value is Events.UnityEventBase unityEvent)
+				unityEvent.CopyPersistentListeners((Events.UnityEventBase)copy, target => target is Object engineObject && copies.TryGetValue(engineObject, out object copyOfTarget) ? copyOfTarget : target);
 			return copy;
 		}
 	}

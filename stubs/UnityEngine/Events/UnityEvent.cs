@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0> and <T0, T1>, UnityAction).
 // Listeners added at run time are kept in order and invoked by Invoke, after the persistent
-// (inspector-set) ones, which a scene builder adds with UnityEditor.Events.UnityEventTools.
+// (inspector-set) ones, which a scene builder adds with UnityEditor.Events.UnityEventTools. A copy made by
+// Instantiate keeps the persistent listeners only, each pointed at the copy of its target.
 using System;
 using System.Collections.Generic;
 
@@ -42,6 +43,12 @@ namespace UnityEngine.Events
 				invoke(call);
 			foreach (Delegate call in listeners.ToArray())
 				invoke(call);
+		}
+
+		internal void CopyPersistentListeners(UnityEventBase to, Func<object, object> copyOf)
+		{
+			foreach (Delegate call in persistentListeners)
+				to.persistentListeners.Add(call.Target == null ? call : Delegate.CreateDelegate(call.GetType(), copyOf(call.Target), call.Method));
 		}
 
 		public int GetPersistentEventCount() { return persistentListeners.Count; }
