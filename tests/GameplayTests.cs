@@ -38,8 +38,12 @@ public class GameplayTests : System.IDisposable
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(AudioManager.instance.audioClipsMusicGame[(int)stage.music], AudioManager.instance.musicSource.clip);
 
-		game.PauseGame();
+		// Leaving the app pauses the stage in play.
+		game.pauseHUD = GameScene.Child<Transform>(GameScene.hud.transform, "PauseHUD");
+		game.pauseHUD.gameObject.SetActive(false);
+		EngineLoop.SetApplicationPaused(true);
 		Assert.Equal(0f, Time.timeScale);
+		Assert.True(game.pauseHUD.gameObject.activeSelf);
 		game.ResumeGame();
 		Assert.Equal(GameManager.State.Play, game.GetCurrentState());
 		Assert.Equal(1f, Time.timeScale);

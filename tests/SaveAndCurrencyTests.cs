@@ -162,9 +162,9 @@ public class SaveAndCurrencyTests
 		UISaveGameConflict conflict = MenuScene.Build<UISaveGameConflict>("SaveGameConflict", false);
 		SaveGameManager.instance.syncPanel = sync;
 		SaveGameManager.instance.conflictPanel = conflict;
-		// The profile goes to the cloud (its answer comes on later frames)...
+		// Leaving the app sends the profile to the cloud (its answer comes on later frames)...
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 100);
-		stats.Save(true);
+		EngineLoop.SetApplicationPaused(true);
 		EngineLoop.Run(0.5f);
 		// ...while the device keeps an older save with other progress.
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 400);

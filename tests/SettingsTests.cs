@@ -1,4 +1,7 @@
+using System.IO;
+using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -36,6 +39,19 @@ public class SettingsTests
 		// The cloud login is refused, and the loading screen does not stay up.
 		settings.OnSyncCloudDataButtonClicked();
 		Assert.False(loading.loadingScreen.gameObject.activeSelf);
+
+		// Signed in, the sync reloads the profile from the cloud and reopens the menu.
+		PlayGamesPlatform.TestSignIn();
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 100);
+		PlayerStats.instance.Save(true);
+		MenuScene.Frames(0.5f);
+		File.Delete(Path.Combine(Application.persistentDataPath, "sd.dat"));
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 50);
+		settings.OnSyncCloudDataButtonClicked();
+		MenuScene.Frames(1f);
+		Assert.Equal(100, PlayerStats.instance.currencyMoney);
+		Assert.False(loading.loadingScreen.gameObject.activeSelf);
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
 		settings.OnContactUsButtonClicked();
 		Assert.StartsWith("mailto:", Application.lastOpenedURL);

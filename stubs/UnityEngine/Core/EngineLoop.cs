@@ -80,6 +80,30 @@ namespace UnityEngine
 			Resetting?.Invoke();
 		}
 
+		/// <summary>Sends OnApplicationPause(paused) to the behaviours of the active objects, as the engine does
+		/// when the app goes to the background (true) or comes back (false).</summary>
+		public static void SetApplicationPaused(bool paused)
+		{
+			foreach (MonoBehaviour behaviour in behaviours.ToArray())
+			{
+				if (behaviour.destroyed || !behaviour.awakened || !behaviour.gameObject.live) continue;
+				for (Type t = behaviour.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					MethodInfo method = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
+					if (method == null) continue;
+					try
+					{
+						method.Invoke(behaviour, new object[] { paused });
+					}
+					catch (TargetInvocationException e)
+					{
+						Debug.LogException(e.InnerException);
+					}
+					break;
+				}
+			}
+		}
+
 		/// <summary>A GameObject that is a prefab asset rather than a scene object, as a data asset's prefab
 		/// is: its scripts never run, finds do not see it, scene loads and Reset leave it, and
 		/// Instantiate copies it into the scene. Children put under it leave the scene with it.</summary>
