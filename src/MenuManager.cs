@@ -64,6 +64,13 @@ public class MenuManager : MonoBehaviour
     public UIPrompt prompt;
     public UIReviewGamePanel reviewGamePanel;
 
+    /// <summary>
+    /// The first step of each menu tutorial, off in the scene until its menu shows and its check holds.
+    /// </summary>
+    public GameObject tutorialCampaign;
+    public GameObject tutorialWeaponUpgrade, tutorialScraps;
+    public GameObject tutorialWarehouse, tutorialPremiumCrate, tutorialBlackMarket;
+
     private List<Type> _stack = new List<Type>();
     private List<UIForm> _forms = new List<UIForm>();
 
@@ -120,7 +127,7 @@ public class MenuManager : MonoBehaviour
         }
 
         _stack.Add(type);
-        next.Show(type, false);
+        Show(next, type, false);
     }
 
     /// <summary>
@@ -145,7 +152,7 @@ public class MenuManager : MonoBehaviour
             popped.Hide();
         }
 
-        next.Show(type, true);
+        Show(next, type, true);
     }
 
     /// <summary>
@@ -171,7 +178,7 @@ public class MenuManager : MonoBehaviour
         {
             _stack.Add(type);
         }
-        next.Show(type, false);
+        Show(next, type, false);
     }
 
     public void PushForm(UIForm form)
@@ -206,6 +213,49 @@ public class MenuManager : MonoBehaviour
         PlayerStats.instance.Save();
 
         reviewGamePanel.PushForm();
+    }
+
+    /// <summary>
+    /// Shows the menu, then turns on the first step of the first of its tutorials whose check
+    /// holds: one at a time, as a step takes the screen for itself.
+    /// </summary>
+    private void Show(UIMenu menu, Type type, bool comesFromPopMenu)
+    {
+        menu.Show(type, comesFromPopMenu);
+
+        PlayerStats stats = PlayerStats.instance;
+        switch (type)
+        {
+            case Type.Campaign:
+                StartTutorial(tutorialCampaign, stats.IsTutorialCampaignAvailable);
+                break;
+            case Type.Armory:
+                if (!StartTutorial(tutorialWeaponUpgrade, stats.IsTutorialWeaponUpgradeAvailable))
+                {
+                    StartTutorial(tutorialScraps, stats.isTutorialScrapsAvailable);
+                }
+                break;
+            case Type.Warehouse:
+                if (!StartTutorial(tutorialWarehouse, () => stats.showWarehouseTutorial)
+                    && !StartTutorial(tutorialPremiumCrate, () => stats.showPremiumCrateTutorial))
+                {
+                    StartTutorial(tutorialBlackMarket, () => stats.showBlackMarketTutorial);
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A step the scene does not hand in is skipped without asking its check.
+    /// </summary>
+    private bool StartTutorial(GameObject firstStep, System.Func<bool> check)
+    {
+        if (firstStep == null || !check())
+        {
+            return false;
+        }
+        firstStep.SetActive(true);
+        return true;
     }
 
     private void CloseForms()

@@ -321,7 +321,7 @@ public class PlayerStats
     public int videosViewed;
 
     [SerializeField]
-    public bool showWarehouseTutorial, showPremiumCrateTutorial, showBlackMarketTutorial, showScrapsTutorial;
+    public bool showWarehouseTutorial, showPremiumCrateTutorial, showBlackMarketTutorial, showScrapsTutorial = true;
 
     #endregion
 

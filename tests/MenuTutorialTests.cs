@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// Menu tutorials (job 18): UITutorial with UITutorialCampaignRegion and UITutorialCampaignStage,
-/// UITutorialScrapsScroll and UITutorialWarehouseAskNotifications.
+/// UITutorialScrapsScroll and UITutorialWarehouseAskNotifications; MenuManager starts a first step.
 /// </summary>
 public class MenuTutorialTests : System.IDisposable
 {
@@ -26,18 +26,11 @@ public class MenuTutorialTests : System.IDisposable
 	}
 
 	[Fact]
-	public void EachCampaignStepShowsAndEndsAsThePlayerActs()
+	public void TheCampaignMenuStartsItsTutorialUntilTheSecondStageIsWonAndEachStepEndsAsThePlayerActs()
 	{
-		// The first stage was the in-stage tutorial; the menu tutorial leads to the second.
-		MenuScene.Services().GetStageCampaignProgress(1, 1).mission1Completed = true;
+		PlayerStats stats = MenuScene.Services();
 		UICampaign campaign = MenuScene.Build<UICampaign>("Campaign", false);
 		campaign.regionsScroll.stagePanel = campaign.stageInfo;
-		campaign.gameObject.SetActive(true);
-		MenuScene.Frames(0.5f);
-		UIRegionExpandable region = campaign.regionsScroll.GetRegionExpandable(1);
-		Button regionButton = region.GetRegionButton().button;
-		MenuScene.OnClick(regionButton, region.GetRegionButton().OnClick);
-
 		UITutorial stepRegion = Step<UITutorialCampaignRegion>("StepRegion");
 		UITutorialCampaignRegion regionHelper = stepRegion.GetComponent<UITutorialCampaignRegion>();
 		regionHelper.tutorial = stepRegion;
@@ -47,10 +40,20 @@ public class MenuTutorialTests : System.IDisposable
 		stageHelper.tutorial = stepStage;
 		stageHelper.regionsScroll = campaign.regionsScroll;
 		stepRegion.nextTutorialStep = stepStage.transform;
+		MenuManager manager = MenuScene.MenuCanvas((MenuManager.Type.Campaign, campaign));
+		manager.tutorialCampaign = stepRegion.gameObject;
+
+		// The first stage was the in-stage tutorial; once it is won, showing the menu starts the
+		// tutorial that leads to the second.
+		stats.GetStageCampaignProgress(1, 1).mission1Completed = true;
+		manager.Push(MenuManager.Type.Campaign);
+		Assert.True(stepRegion.gameObject.activeSelf);
+		MenuScene.Frames(0.5f);
+		UIRegionExpandable region = campaign.regionsScroll.GetRegionExpandable(1);
+		Button regionButton = region.GetRegionButton().button;
+		MenuScene.OnClick(regionButton, region.GetRegionButton().OnClick);
 
 		// First step: the region button is pointed at; tapping it ends the step.
-		stepRegion.gameObject.SetActive(true);
-		MenuScene.Frames(0.2f);
 		Assert.True(stepRegion.enabled);
 		Assert.Same(regionButton, stepRegion.buttonHideSender);
 		Assert.True(SaveGameManager.isTutorialActive);
@@ -74,6 +77,12 @@ public class MenuTutorialTests : System.IDisposable
 		Assert.True(stage1.button.interactable);
 		Assert.False(SaveGameManager.isTutorialActive);
 		Assert.True(campaign.stageInfo.gameObject.activeSelf);
+
+		// With the second stage won too, the menu starts it no more.
+		stats.GetStageCampaignProgress(1, 2).mission1Completed = true;
+		manager.Pop();
+		manager.Push(MenuManager.Type.Campaign);
+		Assert.False(stepRegion.gameObject.activeSelf);
 	}
 
 	/// <summary>
