@@ -652,6 +652,7 @@ public class GameManager : MonoBehaviour {
             UIEvents.welcomeEvent = stage.specialEvent.specialEvent;
         }
 
+		ClearAudioAndTimeScale();
 		Loading.LoadNextScene("Menu");
 		yield return null;
 	}

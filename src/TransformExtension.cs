@@ -4,13 +4,16 @@ using UnityEngine;
 public static class TransformExtension
 {
     /// <summary>
-    /// Destroys every child object. Like any Destroy, the children go at the end of the frame.
+    /// Destroys every child object. The children are detached at once, so the count is right
+    /// straight after; like any Destroy, the objects go at the end of the frame.
     /// </summary>
     public static void DestroyChildren(this Transform transform)
     {
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            Object.Destroy(transform.GetChild(i).gameObject);
+            Transform child = transform.GetChild(i);
+            child.SetParent(null);
+            Object.Destroy(child.gameObject);
         }
     }
 

@@ -26,12 +26,20 @@ public class UISpecialEventInfoPanel : UIForm
         UpdateInfo();
         EventManager.instance.onStagePlayNotMetRestrictions.AddListener(OnStagePlayNotMetRestrictions);
         EventManager.instance.onStagePlayNotEnoughDPS.AddListener(OnStagePlayNotEnoughDPS);
+        EventManager.instance.onItemEquipped.AddListener(OnItemEquipped);
     }
 
     void OnDisable()
     {
         EventManager.instance.onStagePlayNotMetRestrictions.RemoveListener(OnStagePlayNotMetRestrictions);
         EventManager.instance.onStagePlayNotEnoughDPS.RemoveListener(OnStagePlayNotEnoughDPS);
+        EventManager.instance.onItemEquipped.RemoveListener(OnItemEquipped);
+    }
+
+    // Equipping from the restrictions popup changes which restrictions are met.
+    void OnItemEquipped(PlayerItemData item)
+    {
+        UpdateInfo();
     }
 
     void UpdateInfo()

@@ -86,6 +86,19 @@ public class CrateTests
 		Assert.Equal(MenuManager.Type.WarehouseCrateShowroomClassic, manager.GetCurrentMenu());
 		Assert.True(showroom.gameObject.activeSelf);
 		Assert.Equal(1f, UIHeader.instance.canvasGroup.alpha);
+
+		// A second crate in the same visit deals its own cards only, and the panel closes once they are turned.
+		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 400);
+		MenuScene.Press(showroom.buyButton.button);
+		EventManager.instance.onCrateAnimationFlash.Invoke();
+		UIBlueprint[] cards = rewards.scroll.content.GetComponentsInChildren<UIBlueprint>();
+		Assert.Equal(classic.numBlueprints, cards.Length);
+		foreach (UIBlueprint card in cards)
+		{
+			MenuScene.Press(card.GetComponent<Button>());
+		}
+		MenuScene.Frames(1.6f);
+		Assert.True(rewards.closeButton.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -61,9 +61,14 @@ public class GameplayTests : System.IDisposable
 		game.Die();
 		Assert.True(game.IsPlayerDead());
 		Assert.Equal(AudioManager.instance.audioClipMusicFail, AudioManager.instance.musicSource.clip);
+		// The body lands (MamboStateOnFootDie says so) and time slows to a stop.
+		game.dieAnimationPlayed = true;
+		EngineLoop.Run(1.5f);
+		Assert.Equal(0f, Time.timeScale);
 		// Six real seconds later the menu opens on the stage just lost.
 		RunUntilScene("Menu");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(MenuManager.Type.Campaign, MenuManager.welcomeMenu);
 		Assert.Equal(stage, UICampaign.welcomeStage);
 		Assert.Equal("", GameScene.Errors());

@@ -74,6 +74,8 @@ public class SpecialEventTests
 		MenuScene.Press(popUp.buttonEquip);
 		Assert.False(popUp.gameObject.activeSelf);
 		Assert.Same(shotgun, stats.equippedWeapon.item);
+		row = info.restrictionsContainer.GetChild(0).GetComponent<UIRestrictionRow>();
+		Assert.False(row.crossIcon.gameObject.activeSelf);
 
 		PressPlay(info.buttonPlayHard);
 		Assert.Equal(energy - tile.data.stageHard.specialEvent.energyCost, stats.currencyEnergy);
