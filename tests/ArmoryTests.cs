@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Armory (job 19): UIArmory with UIArmoryCategoryButton, UIItemsScroll on its ScrollPool and
-/// ScrollRectSnap, UIScrollItem, UIPreview and UIArmoryRestrictions; equipping through
-/// UIRestrictionsPopUp.
+/// ScrollRectSnap, UIScrollItem, UIPreview, UIArmoryRestrictions and UIItemEdit; equipping through
+/// UIRestrictionsPopUp and UIItemEdit.
 /// </summary>
 public class ArmoryTests
 {
@@ -22,7 +22,7 @@ public class ArmoryTests
 		}
 	}
 
-	static UIArmory Armory()
+	internal static UIArmory Armory()
 	{
 		UIArmory armory = MenuScene.Build<UIArmory>("Armory", false);
 		UIItemsScroll items = armory.scroll;
@@ -30,18 +30,26 @@ public class ArmoryTests
 		items.scrollPool.container = items.scroll.content;
 		UIScrollItem itemPrefab = MenuScene.Prefab<UIScrollItem>("ScrollItem");
 		GiveBodySprites(itemPrefab);
+		// An entry's previews show the entry's own item, not the selection.
+		foreach (UIPreview preview in itemPrefab.GetComponentsInChildren<UIPreview>(true))
+		{
+			preview.listenToScroll = false;
+		}
 		items.scrollPool.scrollItemPrefab = itemPrefab.transform;
 		UIPreview bodyPreview = MenuScene.Build<UIPreview>("BodyPreview", false);
 		bodyPreview.transform.SetParent(armory.categoryPanel.fullPreview, false);
 		bodyPreview.gameObject.SetActive(true);
 		GiveBodySprites(armory);
+		UIItemEdit itemEdit = MenuScene.Build<UIItemEdit>("ItemEdit");
+		itemEdit.transform.SetParent(armory.categoryPanel.categoryInfoRoot, false);
+		MenuScene.OnClick(itemEdit.buttonEquip, itemEdit.OnEquipButtonClick);
 		return armory;
 	}
 
 	/// <summary>
 	/// A category button of the armory's list, pressed.
 	/// </summary>
-	static void PressCategory(PlayerItemData.Type type)
+	internal static void PressCategory(PlayerItemData.Type type)
 	{
 		UIArmoryCategoryButton category = MenuScene.Build<UIArmoryCategoryButton>(type + "Category");
 		category.itemType = type;
@@ -110,6 +118,23 @@ public class ArmoryTests
 		Assert.Equal(bandana.skins.Count, bandanaEntries.Length);
 		Assert.Same(bandana.skins[1], bandanaEntries[1].skin);
 		Assert.Equal(bandana.GetLocalizedName(), bandanaEntries[1].textName.text);
+
+		// The item panel follows the selected bandana: a swatch per skin, no equip button for the
+		// worn skin, and one once another swatch is tapped; its button equips item and skin.
+		UIItemEdit itemEdit = armory.GetComponentInChildren<UIItemEdit>(true);
+		Transform swatches = itemEdit.skinButtonsContainer;
+		Assert.Equal(bandana.skins.Count, swatches.childCount);
+		Assert.False(itemEdit.buttonEquip.gameObject.activeSelf);
+		Assert.Equal(Color.yellow, swatches.GetChild(0).GetComponent<UISkinButton>().outline.effectColor);
+		UISkinButton swatch = swatches.GetChild(1).GetComponent<UISkinButton>();
+		MenuScene.OnClick(swatch.gameObject.AddComponent<Button>(), swatch.OnButtonClick);
+		MenuScene.Press(swatch.GetComponent<Button>());
+		Assert.Equal(Color.yellow, swatch.outline.effectColor);
+		MenuScene.Press(itemEdit.buttonEquip);
+		Assert.False(itemEdit.buttonEquip.gameObject.activeSelf);
+		stats.Load();
+		Assert.Same(bandana, stats.equippedBandana.item);
+		Assert.Equal(bandana.skins[1].ident, stats.equippedBandana.skin.ident);
 	}
 
 	[Fact]

@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// Item upgrade and unlock (job 20): UIItemUpgradePanel with its header, stat bars, blueprint
-/// card and upgrade button, and the unlock panel of the pending rewards.
+/// card and upgrade button, opened from the armory's UIUpgradeItemButton, and the unlock panel of
+/// the pending rewards.
 /// </summary>
 public class ItemUpgradeTests
 {
@@ -22,7 +23,6 @@ public class ItemUpgradeTests
 	public void BlueprintsAndMoneyLevelAnItemUp()
 	{
 		PlayerStats stats = MenuScene.Services();
-		MenuScene.Build<UIHeader>("Header");
 		WeaponData pistol = InventoryData.instance.defaultWeapon as WeaponData;
 		PlayerStats.PlayerItemProgress progress = pistol.GetProgress();
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Money, 1000);
@@ -31,9 +31,19 @@ public class ItemUpgradeTests
 		UIItemUpgradePanel panel = MenuScene.Build<UIItemUpgradePanel>("UpgradePanel", false);
 		panel.buttonUpgrade.type = UIFormButton.ButtonType.TextAndPriceVertical;
 		UnityEventTools.AddPersistentListener(panel.buttonUpgrade.spendCallback, panel.OnUpgradeBought);
-		panel.item = pistol;
-		panel.PushForm();
+
+		// The panel opens from the armory: the weapons list selects the equipped pistol, whose
+		// upgrade button the item panel is given.
+		UIArmory armory = ArmoryTests.Armory();
+		UIUpgradeItemButton upgrade = armory.GetComponentInChildren<UIItemEdit>(true).upgradeItemButton;
+		upgrade.upgradePanel = panel;
+		MenuScene.OnClick(upgrade.gameObject.AddComponent<Button>(), upgrade.OnClick);
+		MenuScene.MenuCanvas((MenuManager.Type.Armory, armory)).Push(MenuManager.Type.Armory);
+		ArmoryTests.PressCategory(PlayerItemData.Type.Weapon);
+		MenuScene.Press(upgrade.GetComponent<Button>());
 		MenuScene.Frames(0.1f);
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.Same(pistol, panel.item);
 
 		Assert.True(panel.buttonUpgrade.gameObject.activeSelf);
 		Assert.Equal(200, panel.buttonUpgrade.textAndPriceVerticalPrice.price.quantity);
