@@ -43,6 +43,7 @@ public class ArmoryTests
 		UIItemEdit itemEdit = MenuScene.Build<UIItemEdit>("ItemEdit");
 		itemEdit.transform.SetParent(armory.categoryPanel.categoryInfoRoot, false);
 		MenuScene.OnClick(itemEdit.buttonEquip, itemEdit.OnEquipButtonClick);
+		MenuScene.OnClick(itemEdit.skinButtonPrefab.gameObject.AddComponent<Button>(), itemEdit.skinButtonPrefab.OnButtonClick);
 		return armory;
 	}
 
@@ -127,7 +128,6 @@ public class ArmoryTests
 		Assert.False(itemEdit.buttonEquip.gameObject.activeSelf);
 		Assert.Equal(Color.yellow, swatches.GetChild(0).GetComponent<UISkinButton>().outline.effectColor);
 		UISkinButton swatch = swatches.GetChild(1).GetComponent<UISkinButton>();
-		MenuScene.OnClick(swatch.gameObject.AddComponent<Button>(), swatch.OnButtonClick);
 		MenuScene.Press(swatch.GetComponent<Button>());
 		Assert.Equal(Color.yellow, swatch.outline.effectColor);
 		MenuScene.Press(itemEdit.buttonEquip);
