@@ -9,7 +9,8 @@ public static class PlayerPrefsHelper
 	{
 		Music = 10,
 		Sound = 20,
-		Vibration = 30
+		Vibration = 30,
+		LocalNotification = 40
 	}
 
 	public static bool GetBool(PrefType pref)

@@ -202,6 +202,7 @@ public class CrateTests
 		cards[1].OnClick();
 		Assert.True(cards[1].secretRoot.gameObject.activeSelf);
 		Assert.True(rewards.fastShop.gameObject.activeSelf);
+		Assert.Equal(IAPData.Type.Gold, Assert.Single(rewards.fastShop.iaps).iapType);
 		Assert.Equal(firstPick, stats.currencyMoney);
 
 		CurrencyManager.instance.AddCurrency(CurrencyData.Type.Gold, 20);

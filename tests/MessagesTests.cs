@@ -54,7 +54,14 @@ public class MessagesTests
 
 		Assert.True(NotificationManager.IsRegisteredForNotifications());
 		Assert.False(allow.gameObject.activeSelf);
-		UIPlayerPrefToggleLocalNotification toggle = MenuScene.Build<UIPlayerPrefToggleLocalNotification>("Toggle");
+		UIPlayerPrefToggleLocalNotification toggle = MenuScene.Build<UIPlayerPrefToggleLocalNotification>("Toggle", false);
+		toggle.pref = PlayerPrefsHelper.PrefType.LocalNotification;
+		toggle.gameObject.SetActive(true);
 		Assert.True(toggle.GetComponent<Toggle>().isOn);
+
+		// Turned off, it keeps its own preference and leaves the others.
+		toggle.GetComponent<Toggle>().isOn = false;
+		Assert.False(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.LocalNotification));
+		Assert.True(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.Music));
 	}
 }

@@ -265,6 +265,20 @@ public class PlayerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheLaserBeamSkillFillsTheGrenadeSlotWithTheLaserBeam()
+	{
+		PlayerStats stats = GameScene.NewProfile();
+		GlassesData glasses = MenuScene.Load<GlassesData>("Data/Items/Glasses/GlassesCiclops");
+		stats.Equip(glasses, glasses.GetDefaultSkin());
+		GameScene.Open();
+		MamboBody body = GameScene.player.body;
+		Assert.Same(body.grenadeLaserBeamCiclops, body.grenadeData);
+		Assert.Same(body.grenadeLaserBeamCiclops, body.grenadeSlot.data);
+		Assert.Equal(body.equippedStats.numGrenades.value, body.grenadeSlot.numGrenades);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
 	public void TheArmorsSkillsEnlargeTheMagazineSpeedTheReloadAndGiveAJumpInTheAir()
 	{
 		PlayerStats stats = GameScene.NewProfile();

@@ -12,16 +12,6 @@ public class PowerUpShopTests : System.IDisposable
 		GameScene.Leave();
 	}
 
-	static PowerUpData PowerUp(string key, int gold, MamboBody.MamboBodyPowerUpType type)
-	{
-		PowerUpData powerUp = ScriptableObject.CreateInstance<PowerUpData>();
-		powerUp.keyName = key;
-		powerUp.keyDescription = key;
-		powerUp.price = new CurrencyPrice(CurrencyData.Type.Gold, gold);
-		powerUp.type = type;
-		return powerUp;
-	}
-
 	[Fact]
 	public void APowerUpIsBoughtOnceWithCurrencyAndApplied()
 	{
@@ -31,8 +21,8 @@ public class PowerUpShopTests : System.IDisposable
 		PowerUpShopHUD shop = MenuScene.Build<PowerUpShopHUD>("PowerUpShop", false);
 		shop.powerUps = new System.Collections.Generic.List<PowerUpData>
 		{
-			PowerUp("PowerUpFastShots", 20, MamboBody.MamboBodyPowerUpType.FastShots),
-			PowerUp("PowerUpInfiniteAmmo", 10, MamboBody.MamboBodyPowerUpType.InfiniteAmmo)
+			MenuScene.Load<PowerUpData>("Data/PowerUps/FastShots"),
+			MenuScene.Load<PowerUpData>("Data/PowerUps/InfiniteAmmo")
 		};
 		shop.gameObject.SetActive(true);
 		EngineLoop.Step(1f / 30f);
@@ -41,6 +31,7 @@ public class PowerUpShopTests : System.IDisposable
 		PowerUpShopItem fastShots = shop.powerUpContainer.GetChild(0).GetComponent<PowerUpShopItem>();
 		PowerUpShopItem infiniteAmmo = shop.powerUpContainer.GetChild(1).GetComponent<PowerUpShopItem>();
 		Assert.Equal("Fast shots!", fastShots.itemName.text);
+		Assert.Equal("Your gun fires faster for the whole stage.", fastShots.itemDescription.text);
 		Assert.Equal("20", fastShots.itemPrice.quantityText.text);
 		MamboBody body = GameScene.player.body;
 		int changes = 0;

@@ -32,7 +32,7 @@ public class ShopTests
 		manager.Push(MenuManager.Type.Shop);
 
 		IAPData pack = InventoryData.instance.GetAvailableIAPs().Find(iap => iap.iapType == IAPData.Type.Pack);
-		Assert.Equal(1, shop.scroll.content.childCount);
+		Assert.Equal(InventoryData.instance.GetAvailableIAPs().Count, shop.scroll.content.childCount);
 		UIShopItem tile = shop.scroll.content.GetChild(0).GetComponent<UIShopItem>();
 		Assert.Equal(pack.GetLocalizedName(), tile.textTitle.text);
 		Assert.True(tile.button.interactable);
