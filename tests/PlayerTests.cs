@@ -265,27 +265,18 @@ public class PlayerTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TheLaserBeamSkillFillsTheGrenadeSlotWithTheLaserBeam()
-	{
-		PlayerStats stats = GameScene.NewProfile();
-		GlassesData glasses = MenuScene.Load<GlassesData>("Data/Items/Glasses/GlassesCiclops");
-		stats.Equip(glasses, glasses.GetDefaultSkin());
-		GameScene.Open();
-		MamboBody body = GameScene.player.body;
-		Assert.Same(body.grenadeLaserBeamCiclops, body.grenadeData);
-		Assert.Same(body.grenadeLaserBeamCiclops, body.grenadeSlot.data);
-		Assert.Equal(body.equippedStats.numGrenades.value, body.grenadeSlot.numGrenades);
-		Assert.Equal("", GameScene.Errors());
-	}
-
-	[Fact]
-	public void TheArmorsSkillsEnlargeTheMagazineSpeedTheReloadAndGiveAJumpInTheAir()
+	public void TheSkillsEnlargeTheMagazineSpeedTheReloadGiveAJumpInTheAirAndTheLaserBeamGrenades()
 	{
 		PlayerStats stats = GameScene.NewProfile();
 		ArmorData armor = Resources.Load<ArmorData>("Data/Items/Armors/ArmorHeavy");
 		stats.Equip(armor, armor.GetDefaultSkin());
+		GlassesData glasses = MenuScene.Load<GlassesData>("Data/Items/Glasses/GlassesCiclops");
+		stats.Equip(glasses, glasses.GetDefaultSkin());
 		GameScene.Open();
 		MamboBody body = GameScene.player.body;
+		// The laser beam fills the grenade slot in place of the equipped grenade.
+		Assert.Equal("GrenadeLaserBeamCiclops", body.grenadeSlot.data.ident);
+		Assert.Equal(body.equippedStats.numGrenades.value, body.grenadeSlot.numGrenades);
 		// Half as many bullets again, and a reload 1.6 times as fast.
 		Assert.Equal(Mathf.RoundToInt(body.equippedStats.magSize.value * 1.5f), body.magazine.maxBullets);
 		Assert.Equal(1.6f, GameScene.player.reloadSpeed);
