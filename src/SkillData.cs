@@ -16,16 +16,10 @@ public class SkillData : ScriptableObject
 
     public Type type;
     public string keyName;
-    public string keyDescription;
     public Sprite icon;
 
     public string GetLocalizedName()
     {
         return LanguageManager.Instance.GetTextValue(keyName);
-    }
-
-    public string GetLocalizedDescription()
-    {
-        return LanguageManager.Instance.GetTextValue(keyDescription);
     }
 }

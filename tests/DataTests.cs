@@ -185,7 +185,7 @@ public class DataTests
 		foreach (PlayerItemData.Type type in Enum.GetValues(typeof(PlayerItemData.Type))) texts.Add(PlayerItemData.GetItemTypeLocalizedName(type));
 		var items = inventory.GetAllPlayerItems().Concat(inventory.heads).Concat(inventory.weaponPowerUps).ToList();
 		texts.AddRange(items.Select(i => i.GetLocalizedName()));
-		texts.AddRange(items.SelectMany(i => i.skills).SelectMany(s => new[] { s.data.GetLocalizedName(), s.data.GetLocalizedDescription() }));
+		texts.AddRange(items.SelectMany(i => i.skills).Select(s => s.data.GetLocalizedName()));
 		texts.AddRange(inventory.weapons.Concat(inventory.weaponPowerUps).SelectMany(w => new[] { w.GetFireActionLocalizedName(), w.ammo.GetLocalizedName() }));
 		texts.AddRange(inventory.currencies.Select(c => c.GetLocalizedName()));
 		texts.AddRange(inventory.rarities.Select(r => r.GetLocalizedName()));
