@@ -17,7 +17,6 @@ public class SpriteAnimationManager : MonoBehaviour
     private bool _loop;
     private float _speed = 1f;
     private float _time;
-    private int _frame;
     private bool _playing;
 
     public void SetClips(Dictionary<string, int> clipFrames)
@@ -31,7 +30,6 @@ public class SpriteAnimationManager : MonoBehaviour
         _loop = loop;
         _speed = speed;
         _time = 0f;
-        _frame = 0;
         _playing = true;
     }
 
@@ -42,7 +40,6 @@ public class SpriteAnimationManager : MonoBehaviour
     {
         _animationName = name;
         _loop = false;
-        _frame = Mathf.Clamp(frame, 0, GetNumFrames(name) - 1);
         _playing = false;
     }
 
@@ -83,17 +80,9 @@ public class SpriteAnimationManager : MonoBehaviour
             return;
         }
         _time += Time.deltaTime * _speed * timeScale;
-        int frames = GetNumFrames(_animationName);
-        int frame = Mathf.FloorToInt(_time * framesPerSecond);
-        if (_loop)
+        if (!_loop && Mathf.FloorToInt(_time * framesPerSecond) >= GetNumFrames(_animationName))
         {
-            frame %= frames;
-        }
-        else if (frame >= frames)
-        {
-            frame = frames - 1;
             _playing = false;
         }
-        _frame = frame;
     }
 }
