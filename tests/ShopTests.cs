@@ -11,7 +11,6 @@ public class ShopTests
 	{
 		UIShop shop = MenuScene.Build<UIShop>("Shop", false);
 		shop.currencyShopItemPrefab = MenuScene.Prefab<UIShopItem>("ShopItem").transform;
-		IAPManager.instance.products.Add(new IAPManager.Product { ident = "PackStarter", localizedPrice = "$4.99", isoCurrencyCode = "USD", amount = 499 });
 		return shop;
 	}
 
@@ -24,7 +23,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void PacksAreListedWithPricesAndAnUnpaidPurchaseGrantsNothing()
+	public void PacksAreListedAndAnUnpaidPurchaseGrantsNothing()
 	{
 		PlayerStats stats = MenuScene.Services();
 		UIShop shop = Shop();
@@ -40,7 +39,7 @@ public class ShopTests
 		UIPackShopInfo info = OpenPack(shop);
 		MenuScene.Frames(0.1f);
 		Assert.True(info.gameObject.activeSelf);
-		Assert.Equal("$4.99", info.buyButton.normalText.text);
+		Assert.Equal(string.Empty, info.buyButton.normalText.text);
 		// One row per blueprint, then the gold and the money; a blueprint row explains its item.
 		Assert.Equal(pack.pack.blueprints.Count + 2, info.packRowsContainer.childCount);
 		UIItemBlueprintHelp help = MenuScene.Build<UIItemBlueprintHelp>("BlueprintHelp");

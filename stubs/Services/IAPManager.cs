@@ -4,9 +4,8 @@
 // purchase answers unpaid (success false) and a restore cannot run (RestorePurchases answers false).
 // Only a test's own call, IAPManager.TestApprovePurchases = true, makes purchases succeed.
 // Results go out through the static event PurchaseFinished (EventManager passes them on as
-// onIAPPurchaseEvent). Prices come from the store's product list, `products` (empty: no price known).
+// onIAPPurchaseEvent). With no store, no price is known: prices are empty.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class IAPManager : MonoBehaviour
@@ -24,19 +23,6 @@ public class IAPManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>A product as the store lists it.</summary>
-	[Serializable]
-	public class Product
-	{
-		public string ident;
-		/// <summary>The price as shown to the player, e.g. "$0.99".</summary>
-		public string localizedPrice;
-		/// <summary>ISO 4217 code, e.g. "USD".</summary>
-		public string isoCurrencyCode;
-		/// <summary>The price in the currency's smallest unit (cents).</summary>
-		public int amount;
-	}
-
 	/// <summary>For tests only: while true, purchases succeed. Cleared when the engine stand-in resets.</summary>
 	public static bool TestApprovePurchases;
 
@@ -44,8 +30,6 @@ public class IAPManager : MonoBehaviour
 	public static event Action<IAPPurchase> PurchaseFinished;
 
 	private static IAPManager _instance;
-
-	public List<Product> products = new List<Product>();
 
 	static IAPManager()
 	{
@@ -71,23 +55,16 @@ public class IAPManager : MonoBehaviour
 		}
 	}
 
-	private Product FindProduct(string ident)
-	{
-		return products.Find(product => product.ident == ident);
-	}
-
-	/// <summary>The price the store shows for the product; empty when the store does not list it.</summary>
+	/// <summary>The price the store shows for the product: no store is reached, so empty.</summary>
 	public string GetProductLocalizedPrice(string ident)
 	{
-		Product product = FindProduct(ident);
-		return product != null ? product.localizedPrice : string.Empty;
+		return string.Empty;
 	}
 
-	/// <summary>The product's price for analytics; null when the store does not list it.</summary>
+	/// <summary>The product's price for analytics: no store is reached, so null.</summary>
 	public RealCurrency GetDeltaDNACurrency(string ident)
 	{
-		Product product = FindProduct(ident);
-		return product != null ? new RealCurrency(product.isoCurrencyCode, product.amount) : null;
+		return null;
 	}
 
 	/// <summary>Buys the product: unpaid (fails) unless a test approved purchases. The result goes to PurchaseFinished.</summary>
@@ -115,10 +92,4 @@ public class RealCurrency
 	public string realCurrencyType;
 	/// <summary>In the currency's smallest unit (cents).</summary>
 	public int realCurrencyAmount;
-
-	public RealCurrency(string realCurrencyType, int realCurrencyAmount)
-	{
-		this.realCurrencyType = realCurrencyType;
-		this.realCurrencyAmount = realCurrencyAmount;
-	}
 }
