@@ -3,8 +3,7 @@ using System.Collections.Generic;
 public static class ListExtension
 {
     /// <summary>
-    /// Shuffles the list in place (Fisher-Yates) with UnityEngine.Random, so Random.InitState
-    /// repeats the order.
+    /// Shuffles the list in place (Fisher-Yates) with UnityEngine.Random.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {

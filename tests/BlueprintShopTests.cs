@@ -46,7 +46,7 @@ public class BlueprintShopTests
 		int price = item.blackMarketPrice.quantity * offer.numBlueprints;
 		int blueprints = item.GetProgress().blueprintsCollected;
 		UIBlueprintShopItem tile = market.shopItems[index];
-		UIBlueprint card = tile.blueprintContainer.GetComponentInChildren<UIBlueprint>();
+		UIBlueprint card = tile.blueprintContainer.GetComponentInChildren<UIBlueprint>(false);
 		Assert.Equal(offer.numBlueprints, card.numBlueprints);
 		Assert.Equal(price, card.price.quantity);
 
@@ -100,7 +100,7 @@ public class BlueprintShopTests
 		Assert.False(crafting.gameObject.activeSelf);
 		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
 		Assert.True(rewards.gameObject.activeSelf);
-		rewards.scroll.content.GetComponentInChildren<UIBlueprint>().OnClick();
+		rewards.scroll.content.GetComponentInChildren<UIBlueprint>(false).OnClick();
 		Assert.Equal(quantity, pistol.GetProgress().blueprintsCollected);
 	}
 

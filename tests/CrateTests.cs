@@ -96,9 +96,8 @@ public class CrateTests
 		MenuManager manager = Menus(warehouse);
 		manager.Push(MenuManager.Type.WarehouseCrateShowroomClassic);
 
-		for (int seed = 0; seed < 20; seed++)
+		for (int roll = 0; roll < 20; roll++)
 		{
-			Random.InitState(seed);
 			stats.pendingRewards.Clear();
 			warehouse.crateShowroom.OnBuyCrate();
 

@@ -41,7 +41,7 @@ public class EnemyTests : System.IDisposable
 	{
 		Gun gun = GameScene.GunPrefab(gunName, 0f, false);
 		gun.speed = 0.01f;
-		EnemyWeaponData weapon = ScriptableObject.CreateInstance<EnemyWeaponData>();
+		EnemyWeaponData weapon = (EnemyWeaponData)ScriptableObject.CreateInstance(typeof(EnemyWeaponData));
 		weapon.autoFire = autoFire;
 		weapon.gun = gun.transform;
 		weapon.fireRange = new RangeFloat(0f, 30f);
@@ -168,7 +168,7 @@ public class EnemyTests : System.IDisposable
 	{
 		StageData stage = GameScene.Open();
 		GameScene.Play();
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		EnemyData data = Resources.Load("Data/Enemies/HelicopterApache") as EnemyData;
 		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
 		enemy.transform.position = new Vector3(10f, 8f, 0f);
 		EngineLoop.Step(1f / 30f);
@@ -195,7 +195,7 @@ public class EnemyTests : System.IDisposable
 
 		// The coins pop out, fall back to the ground and are the player's when picked up.
 		EngineLoop.Run(0.5f);
-		Assert.Null(GameObject.Find("Apache(Clone)"));
+		Assert.DoesNotContain(enemy, Object.FindObjectsOfType<Enemy>());
 		foreach (ItemCoin coin in Object.FindObjectsOfType<ItemCoin>())
 		{
 			GameScene.PlayerTouches(coin);
@@ -219,7 +219,7 @@ public class EnemyTests : System.IDisposable
 		bullet.speed = 20f;
 		bullet.canBeDodged = false;
 		bullet.homing = true;
-		EnemyWeaponData weapon = ScriptableObject.CreateInstance<EnemyWeaponData>();
+		EnemyWeaponData weapon = (EnemyWeaponData)ScriptableObject.CreateInstance(typeof(EnemyWeaponData));
 		weapon.autoFire = true;
 		weapon.gun = bullet.transform;
 		weapon.firePower = 2;
@@ -253,7 +253,11 @@ public class EnemyTests : System.IDisposable
 	[Fact]
 	public void RandomSquadronsKeepApartEnemiesWithNoAffinity()
 	{
-		// Helicopters and submarines never go together; each goes well with its own kind.
+		// Helicopters and submarines never go together; each goes well with its own kind. A
+		// squadron's second enemy is the best of ten random tries, so it is of the other kind only
+		// when all ten miss (1 in 1024), and the counts then force one more mixed squadron. Of
+		// twenty squadrons, more than four mix in about one roll in a million; paired at random,
+		// about half of them would.
 		List<StageEnemyGroup> stageGroups = null;
 		int stageSquadrons = 0;
 		StageData stage = GameScene.Open("Data/Stages/Stage2-3", s =>
@@ -262,23 +266,25 @@ public class EnemyTests : System.IDisposable
 			stageSquadrons = s.numRandomSquadrons;
 			s.randomEnemies = new List<StageEnemyGroup>
 			{
-				new StageEnemyGroup { type = Enemy.Type.HelicopterApache, num = 4, length = 8 },
-				new StageEnemyGroup { type = Enemy.Type.SubmarineRocket, num = 4, length = 8 }
+				new StageEnemyGroup { type = Enemy.Type.HelicopterApache, num = 20, length = 8 },
+				new StageEnemyGroup { type = Enemy.Type.SubmarineRocket, num = 20, length = 8 }
 			};
-			s.numRandomSquadrons = 4;
+			s.numRandomSquadrons = 20;
 		});
 		EngineLoop.Step(1f / 30f);
 		stage.randomEnemies = stageGroups;
 		stage.numRandomSquadrons = stageSquadrons;
 
 		List<EnemyManager.EnemyInterval> intervals = GameScene.enemies.enemyIntervals;
-		Assert.Equal(4, GameScene.enemies.numSquadrons);
-		Assert.Equal(8, intervals.Count);
+		Assert.Equal(20, GameScene.enemies.numSquadrons);
+		Assert.Equal(40, intervals.Count);
+		int mixed = 0;
 		for (int i = 0; i < intervals.Count; i += 2)
 		{
 			Assert.True(intervals[i].group.isNewSquadron);
-			Assert.Equal(intervals[i].group.type, intervals[i + 1].group.type);
+			mixed += intervals[i].group.type == intervals[i + 1].group.type ? 0 : 1;
 		}
+		Assert.InRange(mixed, 0, 4);
 	}
 
 	[Fact]
@@ -300,7 +306,7 @@ public class EnemyTests : System.IDisposable
 		{
 			s.autoTargetType = EnemyWeaponSource.AutoTargetType.None;
 			s.spriteRenderer = s.gameObject.AddComponent<SpriteRenderer>();
-			s.sprites = new List<Sprite> { Resources.Load<Sprite>("Down"), Resources.Load<Sprite>("DownLeft"), Resources.Load<Sprite>("Left") };
+			s.sprites = new List<Sprite> { GameScene.Blank<Sprite>("Down"), GameScene.Blank<Sprite>("DownLeft"), GameScene.Blank<Sprite>("Left") };
 			s.fromAngle = 90f;
 			s.toAngle = 180f;
 			s.burstOffsets = new List<Vector2> { new Vector2(0f, -1f), new Vector2(-0.7f, -0.7f), new Vector2(-1f, 0f) };
@@ -387,7 +393,7 @@ public class EnemyTests : System.IDisposable
 	{
 		GameScene.Open("Data/Stages/Event1Easy");
 		GameScene.Play();
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		EnemyData data = Resources.Load("Data/Enemies/HelicopterApache") as EnemyData;
 		Enemy killed = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
 		Enemy scenery = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Scenery", data));
 		scenery.countAsKill = false;
@@ -414,12 +420,15 @@ public class EnemyTests : System.IDisposable
 	/// </summary>
 	static T Boss<T>(string name, Vector3 position) where T : Enemy
 	{
-		GameObject go = new GameObject(name, typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(Animator));
+		GameObject go = new GameObject(name);
+		go.AddComponent<Collider2D>();
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<Animator>();
 		go.SetActive(false);
 		go.tag = "Enemy";
 		go.transform.position = position;
 		T boss = go.AddComponent<T>();
-		boss.data = Resources.Load<EnemyData>("Data/Enemies/BossTank");
+		boss.data = Resources.Load("Data/Enemies/BossTank") as EnemyData;
 		boss.autoTargetColliderOffset = false;
 		return boss;
 	}
@@ -436,7 +445,7 @@ public class EnemyTests : System.IDisposable
 		droid.footFrontNode = GameScene.Child<Transform>(droid.transform, "FootFront");
 		droid.footBackNode = GameScene.Child<Transform>(droid.transform, "FootBack");
 		droid.footFrontAudioSource = GameScene.Child<AudioSource>(droid.transform, "StepFront");
-		droid.footFrontAudioSource.clip = Resources.Load<AudioClip>("DroidStep");
+		droid.footFrontAudioSource.clip = GameScene.Blank<AudioClip>("DroidStep");
 		droid.footBackAudioSource = GameScene.Child<AudioSource>(droid.transform, "StepBack");
 		droid.weaponSourceMachineGun = Source<EnemyWeaponSourceFixedDouble>(droid.transform, droid.transform.position, Weapon("DroidGun", 3, 100f, false));
 		droid.weaponSourceMortar = Source<EnemyWeaponSourceFixed>(droid.transform, droid.transform.position, Weapon("DroidMortar", 1, 100f, false));

@@ -76,7 +76,7 @@ public class GameplayTests : System.IDisposable
 		game.StartTutorial();
 		Assert.True(game.IsPlayingTutorial());
 		Assert.False(EnemyManager.instance.enabled);
-		Assert.NotNull(GameScene.hud.GetComponentInChildren<TutorialHUD>());
+		Assert.NotNull(GameScene.hud.GetComponentInChildren<TutorialHUD>(false));
 
 		// The tutorial's end starts the game, which lets the enemies come.
 		EventManager.instance.onTutorialFinish.Invoke();
@@ -101,7 +101,8 @@ public class GameplayTests : System.IDisposable
 		GameManager game = GameScene.game;
 		GameScene.Play();
 		EnemyKill kill = new EnemyKill(Enemy.Type.SoldierPistol, VehicleData.Type.OnFoot, false);
-		GameObject comboObject = new GameObject("Combo", typeof(RectTransform));
+		GameObject comboObject = new GameObject("Combo");
+		comboObject.AddComponent<RectTransform>();
 		comboObject.SetActive(false);
 		ComboHUD comboHUD = comboObject.AddComponent<ComboHUD>();
 		comboHUD.comboText = GameScene.Child<UnityEngine.UI.Text>(comboObject.transform, "Combo");

@@ -24,7 +24,8 @@ public class HUDTests : System.IDisposable
 
 	static T Container<T>(string name) where T : ItemContainerHUD
 	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
 		go.SetActive(false);
 		go.transform.SetParent(GameScene.hud.transform, false);
 		((RectTransform)go.transform).sizeDelta = new Vector2(400f, 40f);
@@ -56,12 +57,14 @@ public class HUDTests : System.IDisposable
 		health.gameObject.SetActive(true);
 		AmmoContainerHUD ammo = Container<AmmoContainerHUD>("Ammo");
 		ammo.gameObject.SetActive(true);
-		GameObject reloadObject = new GameObject("Reload", typeof(RectTransform));
+		GameObject reloadObject = new GameObject("Reload");
+		reloadObject.AddComponent<RectTransform>();
 		reloadObject.SetActive(false);
 		ReloadTextHUD reload = reloadObject.AddComponent<ReloadTextHUD>();
 		reload.text = GameScene.Child<Text>(reloadObject.transform, "Text");
 		reloadObject.SetActive(true);
-		GameObject grenadeObject = new GameObject("Grenade", typeof(RectTransform));
+		GameObject grenadeObject = new GameObject("Grenade");
+		grenadeObject.AddComponent<RectTransform>();
 		grenadeObject.SetActive(false);
 		GrenadeButtonHUD grenade = grenadeObject.AddComponent<GrenadeButtonHUD>();
 		grenade.button = GameScene.Child<Button>(grenadeObject.transform, "Button");
@@ -133,8 +136,8 @@ public class HUDTests : System.IDisposable
 		// The Ciclops special action on the player, firing a laser that strikes where it is aimed.
 		MamboSpecialActionCiclops action = GameScene.player.gameObject.AddComponent<MamboSpecialActionCiclops>();
 		action.laserBeamPrefab = GameScene.GunPrefab("Laser", 0.5f, false);
-		action.buttonIcon = Resources.Load<Sprite>("CiclopsIcon");
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/HelicopterApache");
+		action.buttonIcon = GameScene.Blank<Sprite>("CiclopsIcon");
+		EnemyData data = Resources.Load("Data/Enemies/HelicopterApache") as EnemyData;
 		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
 		enemy.transform.position = GameScene.player.transform.position + new Vector3(3f, 1f, 0f);
 		EngineLoop.Step(1f / 30f);

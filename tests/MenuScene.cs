@@ -82,7 +82,8 @@ static class MenuScene
 	/// </summary>
 	public static T Build<T>(string name, bool active = true) where T : Component
 	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
 		go.SetActive(false);
 		T component = (T)AddOrGet(go, typeof(T));
 		Wire(component, null, 0);
@@ -175,7 +176,7 @@ static class MenuScene
 			}
 
 			Component value;
-			Component own = field.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(field.FieldType) ? null : component.GetComponent(field.FieldType);
+			Component own = field.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(field.FieldType) ? null : component.gameObject.GetComponent(field.FieldType);
 			if (own != null && own != component)
 			{
 				value = own;
@@ -196,7 +197,8 @@ static class MenuScene
 
 	static Component Child(Component parent, string name, Type type, GameObject prefab, int depth)
 	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
 		go.SetActive(false);
 		Component value = AddOrGet(go, type);
 		go.transform.SetParent(parent.transform, false);

@@ -19,7 +19,7 @@ public class MissionTests : System.IDisposable
 	static T Add<T>(int arg1, int arg2 = 0) where T : Mission
 	{
 		T mission = GameScene.game.gameObject.AddComponent<T>();
-		mission.data = Resources.Load<MissionData>("Data/Missions/" + typeof(T).Name);
+		mission.data = Resources.Load("Data/Missions/" + typeof(T).Name) as MissionData;
 		mission.arg1 = arg1;
 		mission.arg2 = arg2;
 		return mission;
@@ -29,7 +29,7 @@ public class MissionTests : System.IDisposable
 	public void TheStageMissionsCountProgressAndSubMissionsKeepTheirSavedState()
 	{
 		GameScene.NewProfile();
-		StageData stage = Resources.Load<StageData>("Data/Stages/Stage1-1");
+		StageData stage = Resources.Load("Data/Stages/Stage1-1") as StageData;
 		PlayerStats.StageCampaignProgress progress = stage.GetCampaignProgress();
 		progress.mission1Completed = true;
 		progress.mission2Completed = true;
@@ -153,7 +153,7 @@ public class MissionTests : System.IDisposable
 		GameScene.Play();
 
 		// A helicopter brought down by a grenade on foot.
-		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", Resources.Load<EnemyData>("Data/Enemies/HelicopterApache")));
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", Resources.Load("Data/Enemies/HelicopterApache") as EnemyData));
 		EngineLoop.Step(1f / 30f);
 		Gun grenade = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
 		grenade.firePower = enemy.healthBar.maxHealth;

@@ -30,14 +30,14 @@ public class PickupTests : System.IDisposable
 		health.health -= 3;
 
 		// A box holding two points of health.
-		EnemyData boxData = Resources.Load<EnemyData>("Data/Enemies/SurpriseBoxWood");
+		EnemyData boxData = Resources.Load("Data/Enemies/SurpriseBoxWood") as EnemyData;
 		EnemySurpriseBox box = Object.Instantiate(GameScene.EnemyPrefab<EnemySurpriseBox>("Box", boxData));
 		box.extraData = new Enemy.ExtraData { type = Enemy.ExtraData.Type.ItemHealth, value = "2" };
 		EngineLoop.Step(1f / 30f);
 		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
 		gun.firePower = 1000;
 		box.GunHit(gun);
-		ItemHealth healthItem = Object.FindObjectOfType<ItemHealth>();
+		ItemHealth healthItem = Object.FindObjectsOfType<ItemHealth>()[0];
 		Assert.Equal(2, healthItem.quantity);
 		Assert.Equal(box.transform.position, healthItem.transform.position);
 		EngineLoop.Step(1f / 30f);
@@ -71,7 +71,7 @@ public class PickupTests : System.IDisposable
 		GameScene.onFoot.isAutoMovementXEnabled = false;
 		MamboBody body = GameScene.player.body;
 		WeaponData pistol = body.weaponData;
-		WeaponPowerUpData flameThrower = Resources.Load<WeaponPowerUpData>("Data/Items/WeaponPowerUps/WeaponPowerUpFlameThrower");
+		WeaponPowerUpData flameThrower = Resources.Load("Data/Items/WeaponPowerUps/WeaponPowerUpFlameThrower") as WeaponPowerUpData;
 		int changes = 0;
 		EventManager.instance.onWeaponChange.AddListener(() => changes++);
 
@@ -87,7 +87,7 @@ public class PickupTests : System.IDisposable
 		Assert.Equal(flameThrower.GetLocalizedName(), GameScene.hud.messageEntry.labelDescription.text);
 
 		// Shooting at an enemy until the power-up weapon is empty brings back the equipped one.
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/BossTank");
+		EnemyData data = Resources.Load("Data/Enemies/BossTank") as EnemyData;
 		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Tank", data));
 		enemy.transform.position = GameScene.player.transform.position + new Vector3(2f, 0f, 0f);
 		EngineLoop.Run(0.1f);
@@ -137,7 +137,7 @@ public class PickupTests : System.IDisposable
 	public void FastShotsDoubleTheRateOfFireAndTheMagnetDrawsNearItemsIn()
 	{
 		PlayerStats stats = GameScene.NewProfile();
-		GlassesData glasses = Resources.Load<GlassesData>("Data/Items/Glasses/GlassesCiclops");
+		GlassesData glasses = Resources.Load("Data/Items/Glasses/GlassesCiclops") as GlassesData;
 		stats.Equip(glasses, glasses.GetDefaultSkin());
 		GameScene.Open();
 		GameScene.Play();
@@ -152,7 +152,7 @@ public class PickupTests : System.IDisposable
 		Assert.Equal(player.transform.position.x + 8f, far.transform.position.x, 3);
 
 		// Fast shots halve the time between shots.
-		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Tank", Resources.Load<EnemyData>("Data/Enemies/BossTank")));
+		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Tank", Resources.Load("Data/Enemies/BossTank") as EnemyData));
 		enemy.transform.position = player.transform.position + new Vector3(2f, 0f, 0f);
 		player.body.magazine.maxBullets = 1000;
 		player.body.magazine.numBullets = 1000;

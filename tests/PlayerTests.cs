@@ -15,7 +15,7 @@ public class PlayerTests : System.IDisposable
 
 	static Enemy EnemyNearPlayer(Vector2 offset, string type = "HelicopterApache")
 	{
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/" + type);
+		EnemyData data = Resources.Load("Data/Enemies/" + type) as EnemyData;
 		Enemy enemy = Object.Instantiate(GameScene.EnemyPrefab<Enemy>("Apache", data));
 		enemy.transform.position = GameScene.player.transform.position + (Vector3)offset;
 		return enemy;
@@ -64,7 +64,8 @@ public class PlayerTests : System.IDisposable
 		int damage = GameScene.game.totalDamage;
 		Assert.InRange(damage, shots * body.equippedStats.firePower.value, shots * body.equippedStats.firePower.value * 2);
 		Assert.Equal(Mathf.Max(0, enemyHealth - damage), enemy.healthBar.health);
-		Assert.True(trunk.GetBool("aimTargets"));
+		// It keeps aiming while the target lives (critical hits may have killed it).
+		Assert.Equal(enemy.healthBar.health > 0, trunk.GetBool("aimTargets"));
 
 		// The reload button asks the trunk for a reload, which fills the magazine.
 		EventManager.instance.onReloadButtonClick.Invoke();
@@ -149,11 +150,11 @@ public class PlayerTests : System.IDisposable
 		// Holding a finger down speeds the run up to its top speed.
 		GameScene.player.transform.position = new Vector3(4f, 3f, 0f);
 		onFoot.autoMovementVelocityX = 0f;
-		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.Run(run, animator, 15);
 		Assert.Equal(Mathf.Min(2f, onFoot.autoMovementMaxVelocityX), onFoot.autoMovementVelocityX, 1);
 		// Letting go slows it down again.
-		GameScene.touch.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+		GameScene.touch.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.Run(run, animator, 15);
 		Assert.True(onFoot.autoMovementVelocityX < Mathf.Min(2f, onFoot.autoMovementMaxVelocityX) - 1f);
 		Assert.Equal("", GameScene.Errors());
@@ -268,7 +269,7 @@ public class PlayerTests : System.IDisposable
 	public void TheArmorsSkillsEnlargeTheMagazineSpeedTheReloadAndGiveAJumpInTheAir()
 	{
 		PlayerStats stats = GameScene.NewProfile();
-		ArmorData armor = Resources.Load<ArmorData>("Data/Items/Armors/ArmorHeavy");
+		ArmorData armor = Resources.Load("Data/Items/Armors/ArmorHeavy") as ArmorData;
 		stats.Equip(armor, armor.GetDefaultSkin());
 		GameScene.Open();
 		MamboBody body = GameScene.player.body;

@@ -14,7 +14,7 @@ public class PowerUpShopTests : System.IDisposable
 
 	static PowerUpData PowerUp(string key, int gold, MamboBody.MamboBodyPowerUpType type)
 	{
-		PowerUpData powerUp = ScriptableObject.CreateInstance<PowerUpData>();
+		PowerUpData powerUp = (PowerUpData)ScriptableObject.CreateInstance(typeof(PowerUpData));
 		powerUp.keyName = key;
 		powerUp.keyDescription = key;
 		powerUp.price = new CurrencyPrice(CurrencyData.Type.Gold, gold);

@@ -20,7 +20,8 @@ public class ScrollSnapTests
 		scroll.content.sizeDelta = new Vector2(1000, 200);
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject entry = new GameObject("Entry" + i, typeof(RectTransform));
+			GameObject entry = new GameObject("Entry" + i);
+			entry.AddComponent<RectTransform>();
 			entry.transform.SetParent(scroll.content, false);
 			entry.transform.localPosition = new Vector3(100 + 200 * i, 0, 0);
 			((RectTransform)entry.transform).sizeDelta = new Vector2(200, 200);
@@ -38,7 +39,7 @@ public class ScrollSnapTests
 		int relaxedIndex = -1;
 		snap.onScrollRectSnapRelaxed.AddListener((index, child) => relaxedIndex = index);
 		snap.gameObject.SetActive(true);
-		PointerEventData pointer = new PointerEventData(null);
+		PointerEventData pointer = new PointerEventData();
 
 		// Let go a little past the middle entry: it eases back onto it.
 		snap.OnBeginDrag(pointer);

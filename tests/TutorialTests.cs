@@ -21,6 +21,14 @@ public class TutorialTests : System.IDisposable
 	}
 
 	/// <summary>
+	/// Whether the step of that type is active in the tutorial's copy.
+	/// </summary>
+	static bool Active<T>(Transform tutorial) where T : TutorialStep
+	{
+		return tutorial.GetComponentInChildren<T>(true).gameObject.activeSelf;
+	}
+
+	/// <summary>
 	/// The tutorial prefab: running only, then a buoy to pick up, then a jump over a fence, then the
 	/// end.
 	/// </summary>
@@ -41,7 +49,7 @@ public class TutorialTests : System.IDisposable
 		TutorialStepJump jump = Step<TutorialStepJump>(prefab.transform, "Jump");
 		jump.textRoot = GameScene.Child<RectTransform>(jump.transform, "Text");
 		jump.textRoot.gameObject.SetActive(false);
-		GameObject fence = EngineLoop.CreatePrefab("Fence", typeof(BoxCollider2D), typeof(TutorialPlayerTrigger));
+		GameObject fence = EngineLoop.CreatePrefab("Fence", typeof(Collider2D), typeof(TutorialPlayerTrigger));
 		jump.electricFencePrefab = fence.transform;
 		jump.waitTextPrefab = EngineLoop.CreatePrefab("WaitText", typeof(RectTransform)).transform;
 
@@ -63,30 +71,30 @@ public class TutorialTests : System.IDisposable
 		game.StartTutorial();
 		MamboStateOnFootRun run = GameScene.ComeDown();
 		Animator animator = GameScene.onFoot.animator;
-		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>().transform;
+		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>(false).transform;
 		Assert.True(SaveGameManager.isTutorialActive);
 		Assert.False(GameScene.onFoot.canJump);
 
 		// Running only, for a second.
 		GameScene.Run(run, animator, 35);
-		Assert.False(tutorial.Find("OnlyRun").gameObject.activeSelf);
-		Assert.True(tutorial.Find("Buoy").gameObject.activeSelf);
+		Assert.False(Active<TutorialStepEnableOnFootVehicleParams>(tutorial));
+		Assert.True(Active<TutorialStepTouchScreen>(tutorial));
 
 		// A buoy to pick up; the prompt follows the finger.
-		ItemBuoy buoy = Object.FindObjectOfType<ItemBuoy>();
-		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+		ItemBuoy buoy = Object.FindObjectsOfType<ItemBuoy>()[0];
+		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.Run(run, animator, 1);
-		Assert.True(tutorial.Find("Buoy/Touching").gameObject.activeSelf);
-		GameScene.touch.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+		Assert.True(tutorial.GetComponentInChildren<TutorialStepTouchScreen>(true).touching.gameObject.activeSelf);
+		GameScene.touch.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.PlayerTouches(buoy);
-		Assert.True(tutorial.Find("Jump").gameObject.activeSelf);
+		Assert.True(Active<TutorialStepJump>(tutorial));
 
 		// The fence: reaching it slows time until the player jumps.
 		GameScene.Run(run, animator, 1);
-		TutorialPlayerTrigger fence = Object.FindObjectOfType<TutorialPlayerTrigger>();
+		TutorialPlayerTrigger fence = Object.FindObjectsOfType<TutorialPlayerTrigger>()[0];
 		GameScene.Touch(fence, "OnTriggerEnter2D", GameScene.player.GetComponent<Collider2D>());
 		Assert.True(GameScene.onFoot.canJump);
-		Assert.True(tutorial.Find("Jump/Text").gameObject.activeSelf);
+		Assert.True(tutorial.GetComponentInChildren<TutorialStepJump>(true).textRoot.gameObject.activeSelf);
 		Assert.True(game.IsBulletTimeEnabled());
 		EngineLoop.Run(3.1f);
 		Assert.Equal(0f, Time.timeScale);
@@ -95,13 +103,13 @@ public class TutorialTests : System.IDisposable
 		Assert.False(game.IsBulletTimeEnabled());
 		Assert.Equal(1f, Time.timeScale);
 		EngineLoop.Run(0.6f);
-		Assert.True(tutorial.Find("Finish").gameObject.activeSelf);
+		Assert.True(Active<TutorialStepFinish>(tutorial));
 		Assert.Equal(GameManager.State.Tutorial, game.GetCurrentState());
 
 		// Three seconds later the tutorial ends and the game starts.
 		EngineLoop.Run(3.1f);
 		Assert.Equal(GameManager.State.Play, game.GetCurrentState());
-		Assert.Null(GameScene.hud.GetComponentInChildren<TutorialHUD>());
+		Assert.Null(GameScene.hud.GetComponentInChildren<TutorialHUD>(false));
 		Assert.Equal("", GameScene.Errors());
 	}
 
@@ -110,13 +118,13 @@ public class TutorialTests : System.IDisposable
 	{
 		GameScene.Open();
 		GameManager game = GameScene.game;
-		EnemyData data = Resources.Load<EnemyData>("Data/Enemies/SurpriseBoxWood");
+		EnemyData data = Resources.Load("Data/Enemies/SurpriseBoxWood") as EnemyData;
 		GameObject prefab = EngineLoop.CreatePrefab("Tutorial", typeof(RectTransform), typeof(TutorialHUD));
 		// A bullseye to shoot at the right of the screen.
 		TutorialStepBullseye bullseye = Step<TutorialStepBullseye>(prefab.transform, "Bullseye");
 		bullseye.bullseyePrefab = GameScene.EnemyPrefab<EnemyTutorialBullseye>("Bullseye", data);
 		bullseye.bullseyePrefab.crosshairSR = GameScene.Child<SpriteRenderer>(bullseye.bullseyePrefab.transform, "Crosshair");
-		bullseye.bullseyePrefab.crosshairSR.sprite = Resources.Load<Sprite>("Crosshair");
+		bullseye.bullseyePrefab.crosshairSR.sprite = GameScene.Blank<Sprite>("Crosshair");
 		bullseye.horizontalOffsetType = TutorialStepBullseye.OffsetHorizontalType.ScreenRight;
 		bullseye.offset = new Vector2(3f, 1f);
 		// A truck to blow up with the grenade button.
@@ -133,7 +141,7 @@ public class TutorialTests : System.IDisposable
 		roll.textRoot.gameObject.SetActive(false);
 		EnemyTutorialShooter shooter = EngineLoop.CreatePrefab("Shooter", typeof(EnemyTutorialShooter)).GetComponent<EnemyTutorialShooter>();
 		shooter.gunSource = GameScene.Child<Transform>(shooter.transform, "GunSource");
-		shooter.tutorialGunPrefab = EngineLoop.CreatePrefab("TutorialGun", typeof(BoxCollider2D), typeof(TutorialGun)).transform;
+		shooter.tutorialGunPrefab = EngineLoop.CreatePrefab("TutorialGun", typeof(Collider2D), typeof(TutorialGun)).transform;
 		roll.shooterPrefab = shooter.transform;
 		roll.waitTextPrefab = EngineLoop.CreatePrefab("WaitText", typeof(RectTransform)).transform;
 		TutorialStepFinish finish = Step<TutorialStepFinish>(prefab.transform, "Finish");
@@ -146,14 +154,14 @@ public class TutorialTests : System.IDisposable
 		game.StartTutorial();
 		MamboStateOnFootRun run = GameScene.ComeDown();
 		Animator animator = GameScene.onFoot.animator;
-		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>().transform;
+		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>(false).transform;
 		GameScene.Run(run, animator, 1);
-		EnemyTutorialBullseye target = Object.FindObjectOfType<EnemyTutorialBullseye>();
+		EnemyTutorialBullseye target = Object.FindObjectsOfType<EnemyTutorialBullseye>()[0];
 		Assert.Equal(Camera.main.GetOrtographicSizeWidth() * 2f - 3f, target.transform.position.x, 3);
 		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
 		gun.firePower = 1000;
 		target.GunHit(gun);
-		Assert.True(tutorial.Find("Grenade").gameObject.activeSelf);
+		Assert.True(Active<TutorialStepGrenade>(tutorial));
 
 		// The grenade button shows its hint and rests three seconds after each press.
 		GameScene.Run(run, animator, 1);
@@ -163,24 +171,24 @@ public class TutorialTests : System.IDisposable
 		EngineLoop.Run(3.1f);
 		Assert.True(button.button.interactable);
 		GameScene.player.body.grenadeSlot.numGrenades = 0;
-		Object.FindObjectOfType<EnemyTutorialTruck>().GunHit(gun);
+		Object.FindObjectsOfType<EnemyTutorialTruck>()[0].GunHit(gun);
 		// The step over, the grenades spent in it are given back.
-		Assert.True(tutorial.Find("Roll").gameObject.activeSelf);
+		Assert.True(Active<TutorialStepRoll>(tutorial));
 		Assert.False(button.gameObject.activeSelf);
 		Assert.Equal(GameScene.player.body.grenadeSlot.maxGrenades, GameScene.player.body.grenadeSlot.numGrenades);
 
 		// The shooter fires two seconds in; its shot reaching the player slows time until a roll.
 		GameScene.Run(run, animator, 1);
-		Assert.False(tutorial.Find("Roll/Text").gameObject.activeSelf);
+		Assert.False(tutorial.GetComponentInChildren<TutorialStepRoll>(true).textRoot.gameObject.activeSelf);
 		EngineLoop.Run(2.1f);
-		GameScene.Touch(Object.FindObjectOfType<TutorialGun>(), "OnTriggerEnter2D", GameScene.player.GetComponent<Collider2D>());
-		Assert.True(tutorial.Find("Roll/Text").gameObject.activeSelf);
+		GameScene.Touch(Object.FindObjectsOfType<TutorialGun>()[0], "OnTriggerEnter2D", GameScene.player.GetComponent<Collider2D>());
+		Assert.True(tutorial.GetComponentInChildren<TutorialStepRoll>(true).textRoot.gameObject.activeSelf);
 		Assert.True(game.IsBulletTimeEnabled());
 		GameScene.Swipe(new Vector2(0f, -200f));
 		GameScene.Run(run, animator, 1);
 		Assert.False(game.IsBulletTimeEnabled());
 		EngineLoop.Run(0.8f);
-		Assert.True(tutorial.Find("Finish").gameObject.activeSelf);
+		Assert.True(Active<TutorialStepFinish>(tutorial));
 		EngineLoop.Run(3.1f);
 		Assert.Equal(GameManager.State.Play, game.GetCurrentState());
 		Assert.Equal("", GameScene.Errors());

@@ -25,7 +25,7 @@ public class VehicleTests : System.IDisposable
 		go.SetActive(false);
 		go.transform.SetParent(player.vehicleContainer, false);
 		T vehicle = go.AddComponent<T>();
-		vehicle.data = Resources.Load<VehicleData>("Data/Vehicles/" + dataName);
+		vehicle.data = Resources.Load("Data/Vehicles/" + dataName) as VehicleData;
 		vehicle.player = player;
 		vehicle.secureNavigationHeight = false;
 		vehicle.autoMovementMinVelocityX = -3f;
@@ -63,7 +63,7 @@ public class VehicleTests : System.IDisposable
 		{
 			horse.horse = GameScene.Child<Horse>(horse.transform, "HorseBody");
 			horse.horse.animator = horse.horse.gameObject.AddComponent<Animator>();
-			horse.gunCollider = GameScene.Child<BoxCollider2D>(horse.transform, "GunCollider");
+			horse.gunCollider = GameScene.Child<Collider2D>(horse.transform, "GunCollider");
 			horse.terrainCollider = TerrainCollider(horse);
 		});
 	}
@@ -123,7 +123,7 @@ public class VehicleTests : System.IDisposable
 	public void TheConvoyComesInAndItsLossBlowsUpAroundIt()
 	{
 		GameScene.Open("Data/Stages/Stage2-2");
-		GameObject convoyPrefab = EngineLoop.CreatePrefab("Convoy", typeof(BoxCollider2D), typeof(DamageEffectSpawner), typeof(Convoy));
+		GameObject convoyPrefab = EngineLoop.CreatePrefab("Convoy", typeof(Collider2D), typeof(DamageEffectSpawner), typeof(Convoy));
 		convoyPrefab.layer = LayerMask.NameToLayer("Convoy");
 		Convoy prefab = convoyPrefab.GetComponent<Convoy>();
 		prefab.effectSpawner = convoyPrefab.GetComponent<DamageEffectSpawner>();
@@ -135,7 +135,7 @@ public class VehicleTests : System.IDisposable
 		// The protect-convoy mission brings the convoy in, at the left of the view.
 		EngineLoop.Step(1f / 30f);
 		EngineLoop.Step(1f / 30f);
-		Convoy convoy = Object.FindObjectOfType<Convoy>();
+		Convoy convoy = Object.FindObjectsOfType<Convoy>()[0];
 		Assert.Equal(-4f, convoy.transform.position.x);
 
 		// It waits for the game to start, then comes to the middle of the view in five seconds.
@@ -144,17 +144,17 @@ public class VehicleTests : System.IDisposable
 		GameScene.Play();
 		EngineLoop.Run(6f);
 		Assert.InRange(convoy.transform.position.x, Camera.main.GetOrtographicSizeWidth() - 0.5f, Camera.main.GetOrtographicSizeWidth() + 0.5f);
-		HealthBar bar = GameObject.FindGameObjectWithTag("InGameHUDContainer").GetComponentInChildren<HealthBar>();
+		HealthBar bar = GameObject.FindGameObjectWithTag("InGameHUDContainer").GetComponentInChildren<HealthBar>(false);
 		Assert.Equal(1, bar.maxHealth);
 
 		// An enemy's contact weapon hits the convoy, which has one point of health.
 		GameScene.onFoot.isAutoMovementXEnabled = false;
 		GameScene.player.transform.position = convoy.transform.position + new Vector3(1f, 0f, 0f);
 		EnemyWeaponContact contact = new GameObject("Mine").AddComponent<EnemyWeaponContact>();
-		contact.weapon = ScriptableObject.CreateInstance<EnemyWeaponData>();
+		contact.weapon = (EnemyWeaponData)ScriptableObject.CreateInstance(typeof(EnemyWeaponData));
 		contact.weapon.firePower = 1;
 		int health = GameScene.onFoot.healthBar.health;
-		GameScene.Touch(contact, "OnTriggerEnter2D", convoy.GetComponent<BoxCollider2D>());
+		GameScene.Touch(contact, "OnTriggerEnter2D", convoy.GetComponent<Collider2D>());
 		Assert.Equal(0, bar.health);
 		EngineLoop.Run(0.5f);
 		Assert.True(convoy == null);
@@ -183,13 +183,13 @@ public class VehicleTests : System.IDisposable
 		{
 			j.waterCollider = GameScene.Child<MamboWaterCollider>(j.transform, "WaterCollider");
 			j.waterCollider.rigidBody = player.rigidBody;
-			j.frontCollider = GameScene.Child<BoxCollider2D>(j.transform, "Front");
+			j.frontCollider = GameScene.Child<Collider2D>(j.transform, "Front");
 			j.frontCollider.transform.localPosition = new Vector3(1f, 0f, 0f);
-			j.rearCollider = GameScene.Child<BoxCollider2D>(j.transform, "Rear");
+			j.rearCollider = GameScene.Child<Collider2D>(j.transform, "Rear");
 			j.rearCollider.transform.localPosition = new Vector3(-1f, 0f, 0f);
-			j.gunCollider = GameScene.Child<BoxCollider2D>(j.transform, "GunCollider");
+			j.gunCollider = GameScene.Child<Collider2D>(j.transform, "GunCollider");
 		});
-		Collider2D water = new GameObject("WaterSurface", typeof(BoxCollider2D)).GetComponent<Collider2D>();
+		Collider2D water = new GameObject("WaterSurface").AddComponent<Collider2D>();
 		water.gameObject.tag = "Water";
 		player.rigidBody.freezeRotation = true;
 		float gravity = player.rigidBody.gravityScale;
@@ -247,7 +247,7 @@ public class VehicleTests : System.IDisposable
 			b.terrainCollider = TerrainCollider(b);
 			b.frontWheelRigidBody = GameScene.Child<Rigidbody2D>(b.transform, "FrontWheel");
 			b.frontWheelConstantForce = b.frontWheelRigidBody.gameObject.AddComponent<ConstantForce2D>();
-			b.gunCollider = GameScene.Child<BoxCollider2D>(b.transform, "GunCollider");
+			b.gunCollider = GameScene.Child<Collider2D>(b.transform, "GunCollider");
 		});
 		RideOn(bike);
 		Animator animator = bike.animator;
@@ -269,7 +269,7 @@ public class VehicleTests : System.IDisposable
 
 		// Holding a finger down on the ground pushes the front wheel.
 		Assert.False(bike.frontWheelConstantForce.enabled);
-		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+		GameScene.touch.OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.Run(run, animator, 2);
 		Assert.True(bike.frontWheelConstantForce.enabled);
 		Assert.Equal("", GameScene.Errors());

@@ -40,7 +40,8 @@ public class VictoryTests : System.IDisposable
 	static VictoryCampaignHUD BuildVictoryHUD()
 	{
 		Transform canvas = GameScene.hud.transform;
-		GameObject victoryObject = new GameObject("Victory", typeof(RectTransform));
+		GameObject victoryObject = new GameObject("Victory");
+		victoryObject.AddComponent<RectTransform>();
 		victoryObject.SetActive(false);
 		victoryObject.transform.SetParent(canvas, false);
 		VictoryHUD victory = victoryObject.AddComponent<VictoryHUD>();
@@ -48,7 +49,8 @@ public class VictoryTests : System.IDisposable
 		victory.victoryFlash = GameScene.Child<RectTransform>(victoryObject.transform, "Flash");
 		victory.victorySpecialEventHUD = GameScene.Child<RectTransform>(victoryObject.transform, "SpecialEvent");
 
-		GameObject campaignObject = new GameObject("Campaign", typeof(RectTransform));
+		GameObject campaignObject = new GameObject("Campaign");
+		campaignObject.AddComponent<RectTransform>();
 		campaignObject.SetActive(false);
 		campaignObject.transform.SetParent(victoryObject.transform, false);
 		VictoryCampaignHUD campaign = campaignObject.AddComponent<VictoryCampaignHUD>();
@@ -82,7 +84,8 @@ public class VictoryTests : System.IDisposable
 	/// </summary>
 	static SecondChanceHUD FallToSecondChance()
 	{
-		GameObject secondChanceObject = new GameObject("SecondChance", typeof(RectTransform));
+		GameObject secondChanceObject = new GameObject("SecondChance");
+		secondChanceObject.AddComponent<RectTransform>();
 		secondChanceObject.SetActive(false);
 		secondChanceObject.transform.SetParent(GameScene.hud.transform, false);
 		SecondChanceHUD secondChance = secondChanceObject.AddComponent<SecondChanceHUD>();

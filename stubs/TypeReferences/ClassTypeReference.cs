@@ -16,10 +16,6 @@ namespace TypeReferences
 		[NonSerialized]
 		private Type _type;
 
-		public ClassTypeReference()
-		{
-		}
-
 		public ClassTypeReference(string className)
 		{
 			classRef = className;

@@ -13,18 +13,7 @@ namespace UnityEngine
 		internal bool isPrefabAsset;
 		bool activeValue = true;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, typeof(Transform), true) { }
-
-		public GameObject(string name, params Type[] components)
-			: this(name, components.Any(t => typeof(RectTransform).IsAssignableFrom(t)) ? typeof(RectTransform) : typeof(Transform), true)
-		{
-			foreach (Type type in components)
-			{
-				if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
-			}
-		}
 
 		internal GameObject(string name, Type transformType, bool register)
 		{
@@ -145,8 +134,6 @@ namespace UnityEngine
 			return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
 		/// <summary>Depth first over this object and its children; only active objects unless includeInactive.</summary>
@@ -203,26 +190,6 @@ namespace UnityEngine
 				result.AddRange(t.gameObject.GetComponents(type));
 			}
 			return result.ToArray();
-		}
-
-		/// <summary>An active GameObject by name, or by a path such as "Parent/Child" ("/Root/Child" from a root).</summary>
-		public static GameObject Find(string name)
-		{
-			bool fromRoot = name.StartsWith("/");
-			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject go in EngineLoop.gameObjects)
-			{
-				if (go.destroyed || !go.live) continue;
-				Transform t = go.transform;
-				int i = path.Length - 1;
-				while (i >= 0 && t != null && t.gameObject.name == path[i])
-				{
-					t = t.parentValue;
-					i--;
-				}
-				if (i < 0 && (!fromRoot || t == null)) return go;
-			}
-			return null;
 		}
 
 		/// <summary>The first active GameObject with the tag, or null.</summary>

@@ -1,12 +1,9 @@
-// Stands in for the Unity engine: Random, one seeded generator for the whole game.
+// Stands in for the Unity engine: Random, one generator for the whole game.
 namespace UnityEngine
 {
 	public static class Random
 	{
 		static System.Random generator = new System.Random();
-
-		/// <summary>Seeds the generator so that the numbers that follow repeat.</summary>
-		public static void InitState(int seed) { generator = new System.Random(seed); }
 
 		/// <summary>A float in [minInclusive, maxInclusive].</summary>
 		public static float Range(float minInclusive, float maxInclusive)

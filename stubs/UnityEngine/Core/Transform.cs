@@ -109,23 +109,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		/// <summary>A child by name, or a descendant by a path such as "Panel/Button"; inactive ones too.</summary>
-		public Transform Find(string n)
-		{
-			Transform current = this;
-			foreach (string part in n.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform child in current.children)
-				{
-					if (child.gameObject.name == part) { next = child; break; }
-				}
-				if (next == null) return null;
-				current = next;
-			}
-			return current;
-		}
-
 		public int GetSiblingIndex()
 		{
 			if (parentValue != null) return parentValue.children.IndexOf(this);

@@ -9,8 +9,7 @@
 //   way; one path always gives the same instance, and a missing asset gives null;
 // - a Sprite, Texture, Material, AudioClip, GameObject, Transform or other component field holds a
 //   name and gets a blank placeholder of that type with that name (the last part of the path).
-// Art, sound and prefabs are never written, so Load<T> of such a type with no JSON gives the same
-// placeholder. A placeholder sprite is 100x100 pixels of a blank texture of the same name, pivot
+// A placeholder sprite is 100x100 pixels of a blank texture of the same name, pivot
 // in the centre, 100 pixels per unit; a clip lasts one second; a material uses "Sprites/Default".
 // A GameObject or component placeholder is a prefab: an active GameObject that is not in the scene
 // (no Awake, no Update, not found, never destroyed by a scene load or a reset) holding the asked
@@ -56,16 +55,6 @@ namespace UnityEngine
 				UnitySerializer.ReadFields(instance, root, 0, readMode);
 				return instance;
 			}
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			Object asset = Load(path);
-			if (asset is T)
-				return (T)asset;
-			if (asset == null && HasPlaceholder(typeof(T)))
-				return (T)Placeholder(typeof(T), path);
-			return null;
 		}
 
 		// The file under Resources/ beside the running program or the Game assembly; null if neither has it.

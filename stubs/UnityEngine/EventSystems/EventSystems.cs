@@ -2,19 +2,12 @@
 // interfaces). No input module runs here: a handler runs only when its method is called.
 namespace UnityEngine.EventSystems
 {
-	public class EventSystem : UIBehaviour
-	{
-	}
-
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
 		// The pointer's movement since the last event, in pixels.
 		public Vector2 delta { get; set; }
 

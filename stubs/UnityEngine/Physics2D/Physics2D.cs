@@ -1,5 +1,5 @@
-// Stands in for the Unity engine: 2D physics (Physics2D, Rigidbody2D, Collider2D, BoxCollider2D,
-// Collision2D, ConstantForce2D) and LayerMask. Nothing is simulated: bodies and colliders keep the
+// Stands in for the Unity engine: 2D physics (Physics2D, Rigidbody2D, Collider2D, Collision2D,
+// ConstantForce2D) and LayerMask. Nothing is simulated: bodies and colliders keep the
 // values set on them and never move, collide or raise collision messages by themselves.
 using System.Collections.Generic;
 
@@ -78,19 +78,8 @@ namespace UnityEngine
 	{
 		public Vector2 offset { get; set; }
 
-		// In world space: the shape around its offset from the object's position, scaled.
-		public Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.Scale(ShapeSize(), Abs(transform.lossyScale))); } }
-
-		internal virtual Vector3 ShapeSize() { return Vector3.zero; }
-
-		static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
-	}
-
-	public sealed class BoxCollider2D : Collider2D
-	{
-		public Vector2 size { get; set; } = Vector2.one;
-
-		internal override Vector3 ShapeSize() { return size; }
+		// In world space: no shape, at its offset from the object's position.
+		public Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.zero); } }
 	}
 
 	public class Collision2D
