@@ -6,9 +6,8 @@
 // - Open gives an open snapshot of the game (an empty one for a name never committed; it is listed only
 //   once committed). Read needs an open snapshot and gives the data it was opened with.
 // - Commit needs an open snapshot and closes it; it stores the data with the updated description and
-//   played time and stamps the time (UTC). Committing a snapshot opened before someone else's commit is
-//   a conflict: both versions are kept until the next open, which settles it the way that open asks
-//   (UseLongestPlaytime: the version with the longer played time stays).
+//   played time and stamps the time (UTC). The game's calls come from one device: a commit replaces
+//   the stored version, and no conflict is kept for a later open to settle.
 using System;
 using System.Collections.Generic;
 
@@ -61,7 +60,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	{
 		internal string description;
 		internal TimeSpan? playedTime;
-		internal byte[] pngCoverImage;
 
 		public struct Builder
 		{
@@ -79,9 +77,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				return this;
 			}
 
+			// No cover image is kept: nothing reads it.
 			public Builder WithUpdatedPngCoverImage(byte[] pngCoverImage)
 			{
-				_update.pngCoverImage = pngCoverImage;
 				return this;
 			}
 
@@ -110,9 +108,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public bool IsOpen { get; set; }
 		public TimeSpan TotalTimePlayed;
 		public byte[] data = new byte[0];
-		public byte[] coverImage;
-		/// <summary>Counts the commits; an open snapshot remembers the one it was opened at.</summary>
-		public int version;
 
 		public SavedGameMetadata Copy(bool open)
 		{
@@ -130,16 +125,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	/// <summary>The cloud's saved games, kept in memory.</summary>
 	internal class SavedGameClient : ISavedGameClient
 	{
-		private class Stored
-		{
-			public SavedGameMetadata current;
-			/// <summary>A version committed over a stale snapshot, waiting for the next open.</summary>
-			public SavedGameMetadata unmerged;
-		}
-
-		private readonly Dictionary<string, Stored> _games = new Dictionary<string, Stored>();
+		private readonly Dictionary<string, SavedGameMetadata> _games = new Dictionary<string, SavedGameMetadata>();
 		private readonly Func<bool> _isAuthenticated;
-		private DateTime _lastTimestamp = DateTime.MinValue;
 
 		public SavedGameClient(Func<bool> isAuthenticated)
 		{
@@ -156,13 +143,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			PlayGamesHelperObject.RunOnGameThread(() => callback(status, result));
 		}
 
-		private DateTime NextTimestamp()
-		{
-			DateTime now = DateTime.UtcNow;
-			_lastTimestamp = now > _lastTimestamp ? now : _lastTimestamp.AddTicks(1);
-			return _lastTimestamp;
-		}
-
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
 			if (!_isAuthenticated())
@@ -176,24 +156,14 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				return;
 			}
 
-			Stored stored;
+			SavedGameMetadata stored;
 			if (!_games.TryGetValue(filename, out stored))
 			{
 				SavedGameMetadata empty = new SavedGameMetadata { Filename = filename, Description = string.Empty, IsOpen = true };
 				Answer(callback, SavedGameRequestStatus.Success, (ISavedGameMetadata)empty);
 				return;
 			}
-
-			if (stored.unmerged != null)
-			{
-				// UseLongestPlaytime: the version played longer stays; a tie keeps the original.
-				if (stored.unmerged.TotalTimePlayed > stored.current.TotalTimePlayed)
-				{
-					stored.current = stored.unmerged;
-				}
-				stored.unmerged = null;
-			}
-			Answer(callback, SavedGameRequestStatus.Success, (ISavedGameMetadata)stored.current.Copy(true));
+			Answer(callback, SavedGameRequestStatus.Success, (ISavedGameMetadata)stored.Copy(true));
 		}
 
 		public void FetchAllSavedGames(DataSource source, Action<SavedGameRequestStatus, List<ISavedGameMetadata>> callback)
@@ -204,9 +174,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				Answer(callback, SavedGameRequestStatus.AuthenticationError, games);
 				return;
 			}
-			foreach (Stored stored in _games.Values)
+			foreach (SavedGameMetadata stored in _games.Values)
 			{
-				games.Add(stored.current.Copy(false));
+				games.Add(stored.Copy(false));
 			}
 			Answer(callback, SavedGameRequestStatus.Success, games);
 		}
@@ -252,28 +222,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			{
 				committed.TotalTimePlayed = updateForMetadata.playedTime.Value;
 			}
-			if (updateForMetadata.pngCoverImage != null)
-			{
-				committed.coverImage = updateForMetadata.pngCoverImage;
-			}
-			committed.LastModifiedTimestamp = NextTimestamp();
-
-			Stored stored;
-			if (!_games.TryGetValue(snapshot.Filename, out stored))
-			{
-				stored = new Stored();
-				_games[snapshot.Filename] = stored;
-			}
-			if (stored.current != null && stored.current.version != snapshot.version)
-			{
-				committed.version = stored.current.version + 1;
-				stored.unmerged = committed;
-			}
-			else
-			{
-				committed.version = snapshot.version + 1;
-				stored.current = committed;
-			}
+			committed.LastModifiedTimestamp = DateTime.UtcNow;
+			_games[snapshot.Filename] = committed;
 			Answer(callback, SavedGameRequestStatus.Success, (ISavedGameMetadata)committed.Copy(false));
 		}
 
