@@ -1,8 +1,9 @@
 // Stands in for the Unity engine: Animator, AnimatorStateInfo and StateMachineBehaviour. No
-// animator controller runs here: the Animator keeps the parameters set on it (a trigger reads as a
-// bool, true until reset) and, per layer, the state last played; Update(deltaTime) moves that
-// state's time on. Each state lasts one second, as no clip is loaded. A StateMachineBehaviour's
-// methods run only when they are called.
+// animator controller runs here: the Animator keeps the bool parameters set on it (a trigger reads as
+// a bool, true until reset; nothing reads a float back) and, per layer, the state last played at the
+// time it was played at; time does not move on (the game's one Update call passes no time). Each
+// state lasts one second, as no clip is loaded. A StateMachineBehaviour's methods run only when they
+// are called.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,10 +13,9 @@ namespace UnityEngine
 		internal string stateName;
 		internal float time;
 
-		// True for the state's name, alone or after its layer's name ("Base Layer.Entry").
 		public bool IsName(string name)
 		{
-			return stateName != null && (name == stateName || name == "Base Layer." + stateName);
+			return name == stateName;
 		}
 
 		// Time in the state, in state lengths: 1.5 is half-way through its second loop.
@@ -28,13 +28,12 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
 		public void SetTrigger(string name) { bools[name] = true; }
 		public void ResetTrigger(string name) { bools[name] = false; }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
+		public void SetFloat(string name, float value) { }
 
 		public bool GetBool(string name)
 		{
@@ -42,18 +41,11 @@ namespace UnityEngine
 			return bools.TryGetValue(name, out value) && value;
 		}
 
-		// Without a normalizedTime, a state already playing goes on and another starts at its start.
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			if (layer < 0)
-				layer = 0;
-			AnimatorStateInfo current = GetCurrentAnimatorStateInfo(layer);
 			AnimatorStateInfo next = new AnimatorStateInfo();
 			next.stateName = stateName;
-			if (!float.IsNegativeInfinity(normalizedTime))
-				next.time = normalizedTime * next.length;
-			else if (current.stateName == stateName)
-				next.time = current.time;
+			next.time = normalizedTime * next.length;
 			states[layer] = next;
 		}
 
@@ -66,12 +58,6 @@ namespace UnityEngine
 
 		public void Update(float deltaTime)
 		{
-			foreach (int layer in new List<int>(states.Keys))
-			{
-				AnimatorStateInfo info = states[layer];
-				info.time += deltaTime;
-				states[layer] = info;
-			}
 		}
 	}
 
