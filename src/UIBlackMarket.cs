@@ -22,6 +22,9 @@ public class UIBlackMarket : UIMenu
     void OnEnable()
     {
         EventManager.instance.onBlackMarketBlueprintBoughtEvent.AddListener(OnBlackMarketBlueprintBought);
+        // Opening the black market ends its tutorial.
+        PlayerStats.instance.showBlackMarketTutorial = false;
+        PlayerStats.instance.Save(false);
         UpdateInfo();
     }
 

@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Menu tutorials (job 18): UITutorial with UITutorialCampaignRegion and UITutorialCampaignStage,
-/// UITutorialScrapsScroll and UITutorialWarehouseAskNotifications; MenuManager starts a first step.
+/// UITutorialScrapsScroll and UITutorialWarehouseAskNotifications; MenuManager starts a first step;
+/// opening the black market ends its tutorial.
 /// </summary>
 public class MenuTutorialTests : System.IDisposable
 {
@@ -83,6 +84,32 @@ public class MenuTutorialTests : System.IDisposable
 		manager.Pop();
 		manager.Push(MenuManager.Type.Campaign);
 		Assert.False(stepRegion.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheBlackMarketStepShowsOnTheWarehouseUntilTheBlackMarketIsOpened()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.level = UIBlackMarket.unlockLevel;
+		stats.showBlackMarketTutorial = true;
+		stats.Save();
+		GameObject step = new GameObject("StepBlackMarket");
+		step.SetActive(false);
+		MenuManager manager = MenuScene.MenuCanvas(
+			(MenuManager.Type.Warehouse, MenuScene.Build<UIMenu>("Warehouse", false)),
+			(MenuManager.Type.BlackMarket, MenuScene.Build<UIBlackMarket>("BlackMarket", false)));
+		manager.tutorialBlackMarket = step;
+
+		manager.Push(MenuManager.Type.Warehouse);
+		Assert.True(step.activeSelf);
+
+		// Opening the black market ends the tutorial, in the saved profile too.
+		step.SetActive(false);
+		manager.Push(MenuManager.Type.BlackMarket);
+		stats.Load();
+		Assert.False(stats.showBlackMarketTutorial);
+		manager.Pop();
+		Assert.False(step.activeSelf);
 	}
 
 	/// <summary>
