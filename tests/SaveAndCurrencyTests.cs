@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GooglePlayGames;
+using GooglePlayGames.OurUtils;
+using SaveGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -208,6 +211,81 @@ public class SaveAndCurrencyTests
 		stats.Load();
 		EngineLoop.Run(0.5f);
 		Assert.Equal(kept, stats.currencyMoney);
+	}
+
+	/// <summary>Steps the frame loop until the cloud storage's synchronization leaves SYNC.</summary>
+	static SynchronizationState Finish(IEnumerator<SynchronizationState> sync, float step = 1f / 30f)
+	{
+		for (int i = 0; i < 200 && sync.MoveNext() && sync.Current == SynchronizationState.SYNC; i++)
+		{
+			EngineLoop.Step(step);
+		}
+		return sync.Current;
+	}
+
+	static SynchronizationState SyncByCallback(StorageUtilsImplAndroid cloud)
+	{
+		SynchronizationState result = SynchronizationState.SYNC;
+		cloud.Synchronize(state => result = state);
+		for (int i = 0; i < 200 && result == SynchronizationState.SYNC; i++)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+		return result;
+	}
+
+	[Fact]
+	public void ACloudSaveTheDeviceFailedToStoreIsFetchedAgainAndLaterSyncsSucceed()
+	{
+		FirstScene();
+		PlayGamesPlatform.TestSignIn();
+		Directory.CreateDirectory(Application.persistentDataPath);
+		StorageUtilsImplAndroid otherDevice = new StorageUtilsImplAndroid();
+		otherDevice.Init();
+		bool written = false;
+		otherDevice.FileWritten += (file, ok) => written = ok;
+		otherDevice.WriteAllText(SaveGameManager.FILE, "cloud");
+		for (int i = 0; i < 30 && !written; i++)
+		{
+			EngineLoop.Step(1f / 30f);
+		}
+		// This device's copy cannot be written at first: a folder stands in its place.
+		Application.persistentDataPath = Path.Combine(Application.persistentDataPath, "device");
+		StorageUtilsImplAndroid cloud = new StorageUtilsImplAndroid();
+		cloud.Init();
+		string copy = cloud.BuildPath(SaveGameManager.FILE);
+		Directory.CreateDirectory(copy);
+
+		Assert.Equal(SynchronizationState.FAILED, Finish(cloud.Synchronize()));
+		Directory.Delete(copy);
+		Assert.Equal(SynchronizationState.SUCCEEDED, Finish(cloud.Synchronize()));
+		Assert.Equal("cloud", File.ReadAllText(copy));
+
+		// A failed sync of one kind does not make the next sync of the other kind fail.
+		File.Delete(copy);
+		Directory.CreateDirectory(copy);
+		Assert.Equal(SynchronizationState.FAILED, Finish(cloud.SynchronizeForceNetwork()));
+		Directory.Delete(copy);
+		Assert.Equal(SynchronizationState.SUCCEEDED, SyncByCallback(cloud));
+		File.Delete(copy);
+		Directory.CreateDirectory(copy);
+		Assert.Equal(SynchronizationState.FAILED, SyncByCallback(cloud));
+		Directory.Delete(copy);
+		Assert.Equal(SynchronizationState.SUCCEEDED, Finish(cloud.SynchronizeForceNetwork()));
+	}
+
+	[Fact]
+	public void ASyncWhoseAnswersNeverComeTimesOutAndTheNextOneRuns()
+	{
+		FirstScene();
+		PlayGamesPlatform.TestSignIn();
+		StorageUtilsImplAndroid cloud = new StorageUtilsImplAndroid();
+		cloud.Init();
+		// The connection drops: the service's answers stop coming.
+		UnityEngine.Object.FindObjectsOfType<PlayGamesHelperObject>()[0].enabled = false;
+
+		Assert.Equal(SynchronizationState.TIME_OUT, Finish(cloud.Synchronize(), 1f));
+		Assert.Equal(SynchronizationState.TIME_OUT, Finish(cloud.Synchronize(), 1f));
 	}
 
 	[Fact]

@@ -195,6 +195,8 @@ namespace SaveGame
 		public void Synchronize(System.Action<SynchronizationState> callback)
 		{
 			fetchCallback = callback;
+			fetch_files_failed = 0;
+			fetch_files_success = 0;
 			// This is only a starting value. SaveGamesReceivedForceNetwork replaces it with the
 			// number of cloud saves.
 			fetchPendingDownloads = FILES.Count;
@@ -229,8 +231,6 @@ namespace SaveGame
 
 			float time = TIMEOUT_FETCH_SECONDS;
 
-			// The counters are reset here but not in SynchronizeForceNetwork, so a forced sync
-			// counts failures on top of whatever earlier fetches left behind.
 			fetch_files_failed = 0;
 			fetch_files_success = 0;
 
@@ -244,9 +244,11 @@ namespace SaveGame
 
 				if (time < 0f)
 				{
-					// The time-out is reported every frame but the loop keeps running; a caller
-					// that stops on TIME_OUT leaves fetching true until the callbacks finish.
+					// A fetch whose answers never arrive ends here, so the requests queued behind
+					// it can run.
+					fetching = false;
 					yield return SynchronizationState.TIME_OUT;
+					yield break;
 				}
 				else
 				{
@@ -279,6 +281,8 @@ namespace SaveGame
 			Debug.Log("[StorageUtilsImplAndroid:SynchronizeForceNetwork]");
 
 			float time = TIMEOUT_FETCH_SECONDS;
+			fetch_files_failed = 0;
+			fetch_files_success = 0;
 			
 			(Social.Active as PlayGamesPlatform).SavedGame.FetchAllSavedGames(DataSource.ReadNetworkOnly, SaveGamesReceivedForceNetwork);
 
@@ -288,7 +292,9 @@ namespace SaveGame
 
 				if (time < 0f)
 				{
+					fetching = false;
 					yield return SynchronizationState.TIME_OUT;
+					yield break;
 				}
 				else
 				{
@@ -605,11 +611,14 @@ namespace SaveGame
 					{
 						Debug.Log("New savegame for: " + name);
 
+						ISavedGameMetadata known = metadata[name].gpggame;
 						(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (arg1, arg2) => {
-							// Metadata is replaced only after the read returns, so a failed open
-							// leaves the old timestamp in place for the next comparison.
+							// Metadata is replaced when the read returns; a failed read puts the old
+							// timestamp back for the next comparison.
 							metadata[name].gpggame = game;
 							SavedGameLoaded(arg1, name, arg2);
+							if (!syncFileResult)
+								ForgetFailedRead(name, known);
 						});
 					}
 					else
@@ -632,6 +641,8 @@ namespace SaveGame
 						metadata[name] = new GPGSavedGame();
 						metadata[name].gpggame = game;
 						SavedGameLoaded(arg1, name, arg2);
+						if (!syncFileResult)
+							ForgetFailedRead(name, null);
 					});
 				}
 			}
@@ -655,21 +666,26 @@ namespace SaveGame
 					metadata[game.Filename] = new GPGSavedGame();
 				}
 
+				ISavedGameMetadata known = metadata[game.Filename].gpggame;
 				metadata[game.Filename].gpggame = game;
 
 				string name = game.Filename;
 
 				(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (arg1, arg2) => {
 					Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] Reading..." + name);
+					int failed = fetch_files_failed;
 					FetchSavedGameLoaded(arg1, name, arg2);
+					if (fetch_files_failed > failed)
+						ForgetFailedRead(name, known);
 				});
 			}
 			else
 			{
 				Debug.LogWarning("Fetch Error opening game: " + status);				
 				// A failed open still uses up this file's slot in the pending count, so the fetch
-				// can finish.
+				// can finish, and counts as a failed file.
 				fetchPendingDownloads--;
+				fetch_files_failed++;
 
 				if (fetchPendingDownloads == 0)
 				{
@@ -680,6 +696,18 @@ namespace SaveGame
 						fetchCallback(fetchResult ? SynchronizationState.SUCCEEDED : SynchronizationState.FAILED);
 				}
 			}
+		}
+
+		/// <summary>
+		/// After a failed read the file's metadata is as before the open (none for a file not known
+		/// yet), so the next sync downloads it again.
+		/// </summary>
+		void ForgetFailedRead(string file, ISavedGameMetadata known)
+		{
+			if (known == null)
+				metadata.Remove(file);
+			else
+				metadata[file].gpggame = known;
 		}
 
 		public void CaptureScreenshot()
