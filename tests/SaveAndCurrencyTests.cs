@@ -244,11 +244,16 @@ public class SaveAndCurrencyTests
 		otherDevice.Init();
 		bool written = false;
 		otherDevice.FileWritten += (file, ok) => written = ok;
-		otherDevice.WriteAllText(SaveGameManager.FILE, "cloud");
-		for (int i = 0; i < 30 && !written; i++)
+		void SaveFromOtherDevice(string text)
 		{
-			EngineLoop.Step(1f / 30f);
+			written = false;
+			otherDevice.WriteAllText(SaveGameManager.FILE, text);
+			for (int i = 0; i < 30 && !written; i++)
+			{
+				EngineLoop.Step(1f / 30f);
+			}
 		}
+		SaveFromOtherDevice("cloud");
 		// This device's copy cannot be written at first: a folder stands in its place.
 		Application.persistentDataPath = Path.Combine(Application.persistentDataPath, "device");
 		StorageUtilsImplAndroid cloud = new StorageUtilsImplAndroid();
@@ -272,6 +277,15 @@ public class SaveAndCurrencyTests
 		Assert.Equal(SynchronizationState.FAILED, SyncByCallback(cloud));
 		Directory.Delete(copy);
 		Assert.Equal(SynchronizationState.SUCCEEDED, Finish(cloud.SynchronizeForceNetwork()));
+
+		// The same for a newer save synchronized as a single file.
+		SaveFromOtherDevice("newer");
+		File.Delete(copy);
+		Directory.CreateDirectory(copy);
+		Assert.Equal(SynchronizationState.FAILED, Finish(cloud.SynchronizeFile(SaveGameManager.FILE)));
+		Directory.Delete(copy);
+		Assert.Equal(SynchronizationState.SUCCEEDED, Finish(cloud.SynchronizeFile(SaveGameManager.FILE)));
+		Assert.Equal("newer", File.ReadAllText(copy));
 	}
 
 	[Fact]
