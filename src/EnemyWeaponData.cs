@@ -83,7 +83,7 @@ public class EnemyWeaponData : ScriptableObject
         float df = 1f - difficulty;
         if (autoFire)
         {
-            return burstRate.Lerp(df) * shotsPerBurst.Lerp(difficulty) * firePower;
+            return shotsPerBurst.Lerp(difficulty) * firePower / burstRate.Lerp(df);
         }
         else
         {

@@ -97,6 +97,7 @@ public class EnemyWeaponSource : MonoBehaviour
 
 		// Coroutines
 		StopAllCoroutines();
+		_firingBurst = false;
 
 		// Burst SFX
 		if (_burstSfxLoop != null)
@@ -217,7 +218,7 @@ public class EnemyWeaponSource : MonoBehaviour
 		if (warn && warningDuration > 0 && warningSignal != null)
 		{
             // Both coroutines start together; the fire coroutine waits out warningDuration itself.
-            StartCoroutine("WarningCoroutine", true);            
+            StartCoroutine("WarningCoroutine");            
             StartCoroutine("FireOneBurstCoroutine", true);
 			return warningDuration + weaponData.fireRate * weaponData.GetShotsPerBurst();			
 		}
@@ -310,10 +311,10 @@ public class EnemyWeaponSource : MonoBehaviour
 	        gun.target = Mambo.GetPlayer().transform;
 			if (weaponData.angleDispersion > 0f)
 			{
-				// Adds a rotated copy of the full distance to the target, so the aim point moves
-				// roughly twice as far out.
+				// The distance to the target, turned by up to half the dispersion either way, spreads
+				// the aim point around the target at the same range.
 				Vector2 angleDisp = distance.Rotate(Random.Range(-weaponData.angleDispersion*0.5f, weaponData.angleDispersion*0.5f));
-				gun.targetPosition = _weaponTargetPosition + angleDisp;
+				gun.targetPosition = _weaponStartPosition + angleDisp;
 			}
 			else
 			{

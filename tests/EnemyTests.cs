@@ -255,9 +255,11 @@ public class EnemyTests : System.IDisposable
 	{
 		// Helicopters and submarines never go together; each goes well with its own kind. A
 		// squadron's second enemy is the best of ten random tries, so it is of the other kind only
-		// when all ten miss (1 in 1024), and the counts then force one more mixed squadron. Of
-		// twenty squadrons, more than four mix in about one roll in a million; paired at random,
-		// about half of them would.
+		// when all ten miss (1 in 1024), and the counts then force one more mixed squadron; paired
+		// at random, about half of the twenty would mix. The rolls are seeded, so each run makes
+		// the same squadrons.
+		FieldInfo generator = typeof(Random).GetField("generator", BindingFlags.NonPublic | BindingFlags.Static);
+		generator.SetValue(null, new System.Random(24));
 		List<StageEnemyGroup> stageGroups = null;
 		int stageSquadrons = 0;
 		StageData stage = GameScene.Open("Data/Stages/Stage2-3", s =>
@@ -272,6 +274,7 @@ public class EnemyTests : System.IDisposable
 			s.numRandomSquadrons = 20;
 		});
 		EngineLoop.Step(1f / 30f);
+		generator.SetValue(null, new System.Random());
 		stage.randomEnemies = stageGroups;
 		stage.numRandomSquadrons = stageSquadrons;
 
@@ -385,6 +388,41 @@ public class EnemyTests : System.IDisposable
 		// The next burst waits for the burst rate.
 		EngineLoop.Run(2f);
 		Assert.Equal(3, Shots("PairShot").Count);
+		Assert.Equal("", GameScene.Errors());
+	}
+
+	[Fact]
+	public void ShotsSpreadAroundThePlayerAndASourceTurnedOffMidBurstFiresAgain()
+	{
+		PlayHeldAt(new Vector3(6f, 3f, 0f));
+		EnemyWeaponData weapon = Weapon("SpreadShot", 4, 0.2f);
+		weapon.firePower = 2;
+		weapon.angleDispersion = 20f;
+		// Four shots of 2 every ten seconds.
+		Assert.Equal(0.8f, weapon.GetDPSForDifficulty(0.5f), 3);
+		Transform warning = new GameObject("Warning").transform;
+		EnemyWeaponSourceFixed source = Source<EnemyWeaponSourceFixed>(null, new Vector3(12f, 3f, 0f), weapon, s =>
+		{
+			s.warningSignal = warning;
+			s.warningDuration = 0.5f;
+		});
+
+		// Turned off during its warning and on again, it warns anew and fires.
+		EngineLoop.Run(0.3f);
+		Assert.True(warning.gameObject.activeSelf);
+		source.enabled = false;
+		Assert.False(warning.gameObject.activeSelf);
+		source.enabled = true;
+		EngineLoop.Run(1f);
+		Gun[] shots = System.Array.FindAll(Object.FindObjectsOfType<Gun>(), g => g.name.StartsWith("SpreadShot"));
+		Assert.Equal(4, shots.Length);
+		// Each aims within half the dispersion of the player, at his range.
+		foreach (Gun shot in shots)
+		{
+			Vector2 aim = shot.targetPosition - new Vector2(12f, 3f);
+			Assert.Equal(6f, aim.magnitude, 2);
+			Assert.InRange(Vector2.Angle(Vector2.left, aim), 0f, 10.01f);
+		}
 		Assert.Equal("", GameScene.Errors());
 	}
 

@@ -20,9 +20,10 @@ namespace UnityEngine
 		/// <summary>Starts the IEnumerator method of that name (any visibility) as a coroutine.</summary>
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
+		/// <summary>Given a value, only a method taking one parameter is started, as in Unity.</summary>
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo method = FindMethod(methodName, value == null ? 0 : 1) ?? FindMethod(methodName, value == null ? 1 : 0);
+			MethodInfo method = value == null ? FindMethod(methodName, 0) ?? FindMethod(methodName, 1) : FindMethod(methodName, 1);
 			if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
