@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void ResumeBulletTime() {
-        if (!IsBulletTimeEnabled() && _bulletTimeRemaining > 0.0f) {
+        if (IsBulletTimeEnabled()) {
             // Time scaling
             SetTimeScale(BULLET_TIME_SCALE);
             AudioManager.instance.bulletTimeMixer.TransitionTo(BULLET_TIME_TRANSITION_TIME / 10.0f);

@@ -150,6 +150,11 @@ public class GameplayTests : System.IDisposable
 		game.EnableBulletTime(0.2f);
 		EngineLoop.Run(0.5f);
 		Assert.Equal(0.1f, Time.timeScale);
+		// Paused, it runs at full speed until it resumes.
+		game.PauseBulletTime();
+		Assert.Equal(1f, Time.timeScale);
+		game.ResumeBulletTime();
+		Assert.Equal(0.1f, Time.timeScale);
 		// Counted in real time: it ends after one second although only a tenth has passed in game.
 		EngineLoop.Run(0.6f);
 		Assert.False(game.IsBulletTimeEnabled());
