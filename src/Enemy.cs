@@ -203,8 +203,8 @@ public class Enemy : MonoBehaviour
 
         if (data.boss)
         {
-            // This starts at 100 here, but GunHit later stores a 0 to 1 fraction.
-            EnemyManager.instance.bossHealthPercentage = 100f;
+            // Full health; GunHit later stores the 0 to 1 fraction left.
+            EnemyManager.instance.bossHealthPercentage = 1f;
         }
 
         // The numeric enum value doubles as a sorting order offset, so renumbering a type changes

@@ -32,6 +32,8 @@ public class EnemyBossDroid : Enemy
     private Slot _warningJumpSlot;
     private float _armFrontBoneConstraintDistance;
     private float _lastWalkingAnimationPercentage = 1.0f;
+    private Coroutine _warningAttackCoroutine;
+    private Coroutine _warningJumpCoroutine;
 
     protected override void Start()
     {
@@ -63,19 +65,18 @@ public class EnemyBossDroid : Enemy
 
     void OnDisable()
     {
-        // Stops by name, but the warnings are started from an IEnumerator, so this call does not
-        // stop them.
-        StopCoroutine("WarningSlotCoroutine");
+        if (_warningAttackCoroutine != null) StopCoroutine(_warningAttackCoroutine);
+        if (_warningJumpCoroutine != null) StopCoroutine(_warningJumpCoroutine);
     }
 
     public void WarnAttack()
     {
-        StartCoroutine(WarningSlotCoroutine(_warningAttackSlot, 0.6f, 3));
+        _warningAttackCoroutine = StartCoroutine(WarningSlotCoroutine(_warningAttackSlot, 0.6f, 3));
     }
 
     public void WarnJump()
     {
-        StartCoroutine(WarningSlotCoroutine(_warningJumpSlot, 1.5f, 3));
+        _warningJumpCoroutine = StartCoroutine(WarningSlotCoroutine(_warningJumpSlot, 1.5f, 3));
     }
 
     private IEnumerator WarningSlotCoroutine(Slot slot, float duration, int numWarnings)

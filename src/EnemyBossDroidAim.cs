@@ -42,7 +42,7 @@ public class EnemyBossDroidAim : StateMachineBehaviour
             }
             ++_numBursts;
         }
-        else if (!_warned && _elapsedBurst >= _nextBurst - 1.0f)
+        else if (!_warned && _numBursts < 3 && _elapsedBurst >= _nextBurst - 1.0f)
         {
             _warned = true;
             _droid.WarnAttack();
