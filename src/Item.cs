@@ -77,12 +77,11 @@ public abstract class Item : MonoBehaviour
             if (distanceSqr <= 25f)
             {
                 _isCaughtByMagnet = true;
-                // The followers are used here without the null checks Start applies. Physics is
-                // frozen so only the MoveTowards below moves the item.
+                // Physics is frozen so only the MoveTowards below moves the item.
                 waterCollider.gameObject.SetActive(false);
-                waterFollower.enabled = false;
+                if (waterFollower != null) { waterFollower.enabled = false; }
                 terrainCollider.gameObject.SetActive(false);
-                terrainFollower.enabled = false;
+                if (terrainFollower != null) { terrainFollower.enabled = false; }
                 rigidBody.constraints = RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation;
                 _elapsedMagnet = 0f;
             }

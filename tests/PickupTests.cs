@@ -144,8 +144,11 @@ public class PickupTests : System.IDisposable
 		GameScene.onFoot.isAutoMovementXEnabled = false;
 		Mambo player = GameScene.player;
 
-		// With the magnet, a coin within five units flies to the player; one further off stays.
+		// With the magnet, a coin within five units flies to the player, even one with no water
+		// follower; one further off stays.
 		ItemCoin near = Object.Instantiate(GameScene.entities.itemCoin, player.transform.position + new Vector3(4f, 0f, 0f), Quaternion.identity).GetComponent<ItemCoin>();
+		near.waterFollower.enabled = false;
+		near.waterFollower = null;
 		ItemCoin far = Object.Instantiate(GameScene.entities.itemCoin, player.transform.position + new Vector3(8f, 0f, 0f), Quaternion.identity).GetComponent<ItemCoin>();
 		EngineLoop.Run(1f);
 		Assert.Equal(player.transform.position, near.transform.position);
