@@ -7,12 +7,12 @@ public class TutorialStep : MonoBehaviour
     private bool _bulletTimeEnabled;
     private float _bulletTimeElapsed;
 
-    private void OnEnable()
+    protected virtual void OnEnable()
     {
         SaveGameManager.isTutorialActive = true;
     }
 
-    private void OnDisable()
+    protected virtual void OnDisable()
     {
         SaveGameManager.isTutorialActive = false;
     }

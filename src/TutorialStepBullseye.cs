@@ -97,13 +97,15 @@ public class TutorialStepBullseye : TutorialStep
         }
     }
     
-    private void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         EventManager.instance.onEnemyTutorialBullseyeDestroyed.AddListener (OnEnemyTutorialBullseyeDestroyed);
     }
     
-    private void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         EventManager.instance.onEnemyTutorialBullseyeDestroyed.RemoveListener (OnEnemyTutorialBullseyeDestroyed);
     }
     

@@ -18,14 +18,16 @@ public class TutorialStepGrenade : TutorialStep
         enemy.transform.position = new Vector3(13, Terrain2D.GetTerrain2D().terrainMaxHeight+2, 0);
     }
     
-    private void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         EventManager.instance.onGrenadeButtonClick.AddListener (OnGrenadeButtonClick);
         EventManager.instance.onEnemyTutorialTruckDestroyed.AddListener (OnEnemyTutorialTruckDestroyed);
     }
     
-    private void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         EventManager.instance.onGrenadeButtonClick.RemoveListener (OnGrenadeButtonClick);
         EventManager.instance.onEnemyTutorialTruckDestroyed.RemoveListener (OnEnemyTutorialTruckDestroyed);
 

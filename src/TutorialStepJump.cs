@@ -18,14 +18,16 @@ public class TutorialStepJump : TutorialStep
         _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform) as Transform;
     }
     
-    private void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         EventManager.instance.onTutorialPlayerTriggerEnter.AddListener(OnTutorialPlayerTriggerEnter);
         EventManager.instance.onVehicleJump.AddListener(OnVehicleJump);
     }
 
-    private void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         EventManager.instance.onTutorialPlayerTriggerEnter.RemoveListener(OnTutorialPlayerTriggerEnter);
         EventManager.instance.onVehicleJump.RemoveListener(OnVehicleJump);
     }

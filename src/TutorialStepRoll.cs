@@ -20,14 +20,16 @@ public class TutorialStepRoll : TutorialStep
         _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform) as Transform;
     }
     
-    private void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         EventManager.instance.onTutorialPlayerTriggerEnter.AddListener(OnTutorialPlayerTriggerEnter);
         EventManager.instance.onVehicleRoll.AddListener(OnVehicleRoll);
     }
 
-    private void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         EventManager.instance.onTutorialPlayerTriggerEnter.RemoveListener(OnTutorialPlayerTriggerEnter);
         EventManager.instance.onVehicleRoll.RemoveListener(OnVehicleRoll);
     }

@@ -88,6 +88,7 @@ public class TutorialTests : System.IDisposable
 		GameScene.touch.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
 		GameScene.PlayerTouches(buoy);
 		Assert.True(Active<TutorialStepJump>(tutorial));
+		Assert.True(SaveGameManager.isTutorialActive);
 
 		// The fence: reaching it slows time until the player jumps.
 		GameScene.Run(run, animator, 1);
@@ -157,11 +158,13 @@ public class TutorialTests : System.IDisposable
 		Transform tutorial = GameScene.hud.GetComponentInChildren<TutorialHUD>(false).transform;
 		GameScene.Run(run, animator, 1);
 		EnemyTutorialBullseye target = Object.FindObjectsOfType<EnemyTutorialBullseye>()[0];
+		Assert.True(SaveGameManager.isTutorialActive);
 		Assert.Equal(Camera.main.GetOrtographicSizeWidth() * 2f - 3f, target.transform.position.x, 3);
 		Gun gun = Object.Instantiate(GunManager.instance.gunDummy).GetComponent<Gun>();
 		gun.firePower = 1000;
 		target.GunHit(gun);
 		Assert.True(Active<TutorialStepGrenade>(tutorial));
+		Assert.True(SaveGameManager.isTutorialActive);
 
 		// The grenade button shows its hint and rests three seconds after each press.
 		GameScene.Run(run, animator, 1);
@@ -174,6 +177,7 @@ public class TutorialTests : System.IDisposable
 		Object.FindObjectsOfType<EnemyTutorialTruck>()[0].GunHit(gun);
 		// The step over, the grenades spent in it are given back.
 		Assert.True(Active<TutorialStepRoll>(tutorial));
+		Assert.True(SaveGameManager.isTutorialActive);
 		Assert.False(button.gameObject.activeSelf);
 		Assert.Equal(GameScene.player.body.grenadeSlot.maxGrenades, GameScene.player.body.grenadeSlot.numGrenades);
 
