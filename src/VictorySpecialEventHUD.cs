@@ -11,8 +11,8 @@ public class VictorySpecialEventHUD : MonoBehaviour
 		PlayerStats playerStats = PlayerStats.instance;
 		StageData stage = GameManager.instance.stage;
 		
-		// Picks min(numPrizes, reward count) distinct rewards at random, e.g. 2 of 5, by shuffling
-		// indexes rather than the list itself.
+		// Picks min(numPrizes, pending reward count) distinct rewards at random, e.g. 2 of 5, by
+		// shuffling indexes rather than the list itself.
 		List<int> indexes = new List<int>();
 		playerStats.safeMisteryPendingRewards.Clear();
 		// Both lists are cleared first so rewards from an earlier event never carry over.
@@ -21,8 +21,8 @@ public class VictorySpecialEventHUD : MonoBehaviour
 		{
 			indexes.Add(i);
 			Blueprint blueprint = stage.specialEvent.specialEvent.misteryRewards[i];
-			// Blueprints of any other type get no pending reward, and indexes still counts them,
-			// so an index can fall past the end of misteryPendingRewards.
+			// Blueprints of any other type get no pending reward, so the indexes past the end of
+			// misteryPendingRewards are dropped below.
 			if (blueprint.blueprintType == Blueprint.Type.Currency)
 			{
 				PlayerStats.misteryPendingRewards.Add(PlayerStats.PendingReward.CreateCurrencyReward(blueprint.currency, blueprint.quantity));
@@ -33,7 +33,8 @@ public class VictorySpecialEventHUD : MonoBehaviour
 			}
 		}
 
-		int count = Mathf.Min(stage.specialEvent.numPrizes, stage.specialEvent.specialEvent.misteryRewards.Count);
+		int count = Mathf.Min(stage.specialEvent.numPrizes, PlayerStats.misteryPendingRewards.Count);
+		indexes.RemoveAll(index => index >= PlayerStats.misteryPendingRewards.Count);
 		indexes.Shuffle();
 		for (int i = 0; i < count; i++)
 		{

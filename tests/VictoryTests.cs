@@ -239,6 +239,17 @@ public class VictoryTests : System.IDisposable
 		List<int> quantities = rewards.ConvertAll(r => r.quantity);
 		Assert.Equal(3, new HashSet<int>(quantities).Count);
 		Assert.All(quantities, q => Assert.Contains(stage.specialEvent.specialEvent.misteryRewards, b => b.quantity == q));
+
+		// A reward of neither kind gives nothing: asked for five, the draw gives the four others.
+		List<Blueprint> mystery = stage.specialEvent.specialEvent.misteryRewards;
+		int prizes = stage.specialEvent.numPrizes;
+		mystery.Add(new Blueprint());
+		stage.specialEvent.numPrizes = 5;
+		eventHUD.gameObject.AddComponent<VictorySpecialEventHUD>().pendingRewards = eventHUD.pendingRewards;
+		EngineLoop.Step(1f / 30f);
+		mystery.RemoveAt(mystery.Count - 1);
+		stage.specialEvent.numPrizes = prizes;
+		Assert.Equal(4, new HashSet<int>(rewards.ConvertAll(r => r.quantity)).Count);
 		Assert.Equal("", GameScene.Errors());
 	}
 }
