@@ -89,11 +89,10 @@ public class MamboSpecialActionCiclops : MonoBehaviour
     private void ExecuteSpecialAction() {
         Mambo mambo = Mambo.GetPlayer();
         Enemy enemyTarget = null;
-        // Takes the first target that can be shot. If none can, enemyTarget may end as the last
-        // non-null entry anyway.
+        // Takes the first target that can be shot, if any.
         for(int i = 0; i < mambo.shootingTargets.Count; i++) {
-            enemyTarget = mambo.shootingTargets[i];
-            if(enemyTarget != null && enemyTarget.CanBeShot()) {
+            if(mambo.shootingTargets[i] != null && mambo.shootingTargets[i].CanBeShot()) {
+                enemyTarget = mambo.shootingTargets[i];
                 break;
             }
         }
