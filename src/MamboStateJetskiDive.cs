@@ -44,7 +44,7 @@ public class MamboStateJetskiDive : MamboStateJetskiMachineBehaviour
         // Update rotation based on movement direction
         Vector2 directionM2 = (Vector2)position - _previousPosition;
         // Tilt follows the frame's motion direction, limited to plus or minus 45 degrees.
-        float angle = Mathf.Clamp(-Vector2.one.AngleSigned(directionM2.normalized), -45f, 45f);
+        float angle = Mathf.Clamp(-Vector2.right.AngleSigned(directionM2.normalized), -45f, 45f);
         _player.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
         _previousPosition = position;
 
