@@ -73,6 +73,7 @@ public class MamboTest : MonoBehaviour
 
 	private MamboAnimationHelper _animationManager;
 	private AnimationTest _lastAnimToTest;
+	private Material _defaultMaterial;
 	public AnimationTest animToTest = AnimationTest.Run;
 
 	void OnEnable()
@@ -99,9 +100,10 @@ public class MamboTest : MonoBehaviour
 	{
 		_animationManager.ClearAll();
 
-		// A fresh material is created on every reset; any part whose data has no material of its
-		// own falls back to it.
-		Material defaultMaterial = new Material (Shader.Find ("Sprites/Default"));
+		// One material, created on the first reset and kept; any part whose data has no material of
+		// its own falls back to it.
+		if (_defaultMaterial == null) { _defaultMaterial = new Material (Shader.Find ("Sprites/Default")); }
+		Material defaultMaterial = _defaultMaterial;
 
 		// HEAD
 		if (headData != null)
