@@ -80,6 +80,14 @@ public class ReloadTextHUD : MonoBehaviour
 		EventManager.instance.onVehicleChange.RemoveListener(OnVehicleChanged);
 	}
 
+	private void OnDestroy()
+	{
+		if (_sequence != null)
+		{
+			_sequence.Kill();
+		}
+	}
+
 	//---
 	//EVENTS
 	//---
