@@ -25,13 +25,13 @@ public class ComboHUD : MonoBehaviour
 	void Update()
 	{
 		int combo = GameManager.instance.combo;
-		// A combo below 2 never shows, and each combo value triggers the popup only once.
+		// A combo below 2 never shows, and each combo value triggers the popup only once per combo.
 		if (_lastCombo != combo && combo >= 2)
 		{
-            _lastCombo = combo;
             comboText.text = string.Format("{0}<size=50> {1}</size>", GameManager.instance.combo, LanguageManager.Instance.GetTextValue("HUDCombo"));
             damageText.text = string.Format("{0} {1}", GameManager.instance.comboDamage, LanguageManager.Instance.GetTextValue("HUDComboDamage"));
             fadeAnimation.Play();
 		}
+		_lastCombo = combo;
 	}
 }
