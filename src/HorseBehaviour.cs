@@ -100,9 +100,8 @@ public class HorseStateRun : HorseMachineBehaviour
 
         float repeatedTime = Mathf.Repeat(_elapsed, 1f);
 
-        // The last sprite is reached only when repeatedTime is exactly 1, which Repeat never
-        // returns, so it is rarely or never shown; e.g. 4 sprites, t=0.9 gives floor(2.7)=2.
-        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, (float)(_horse.runSprites.Length - 1), repeatedTime));
+        // Each sprite gets an equal share of the cycle; e.g. 4 sprites, t=0.9 gives floor(3.6)=3.
+        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, (float)_horse.runSprites.Length, repeatedTime));
         selectedIndex = Mathf.Clamp(selectedIndex, 0, _horse.runSprites.Length - 1);
         _horse.spriteRenderer.sprite = _horse.runSprites[selectedIndex];
     }
