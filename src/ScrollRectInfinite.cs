@@ -33,9 +33,10 @@ public class ScrollRectInfinite : MonoBehaviour
                     spacing = layout.spacing;
                 }
 
-                // Past the bottom end: the last child becomes first and the position moves up by
-                // that child's size plus spacing, so the items appear not to jump.
-                if (scroll.normalizedPosition.y < 0f)
+                // Past the top end (normalized y 1 is the top): the last child becomes first and
+                // the position moves down by that child's size plus spacing, so the items appear
+                // not to jump.
+                if (scroll.normalizedPosition.y > 1f)
                 {
                     RectTransform lastChild = scroll.content.GetChild(scroll.content.childCount - 1).GetComponent<RectTransform>();
                     float sizeY = lastChild.rect.size.y;
@@ -45,9 +46,9 @@ public class ScrollRectInfinite : MonoBehaviour
                     // shifts by 0.22.
                     float scrollValue = (sizeY + spacing) / scrollableSize.y;
                     // reset scroll
-                    scroll.normalizedPosition = new Vector2(scroll.normalizedPosition.x, scroll.normalizedPosition.y + scrollValue);
+                    scroll.normalizedPosition = new Vector2(scroll.normalizedPosition.x, scroll.normalizedPosition.y - scrollValue);
                 }
-                else if (scroll.normalizedPosition.y > 1f)
+                else if (scroll.normalizedPosition.y < 0f)
                 {
                     RectTransform firstChild = scroll.content.GetChild(0).GetComponent<RectTransform>();
                     float sizeY = firstChild.rect.size.y;
@@ -55,7 +56,7 @@ public class ScrollRectInfinite : MonoBehaviour
                     firstChild.SetAsLastSibling();
                     float scrollValue = (sizeY + spacing) / scrollableSize.y;
                     // reset scroll
-                    scroll.normalizedPosition = new Vector2(scroll.normalizedPosition.x, scroll.normalizedPosition.y - scrollValue);
+                    scroll.normalizedPosition = new Vector2(scroll.normalizedPosition.x, scroll.normalizedPosition.y + scrollValue);
                 }
             }
             else if (scroll.horizontal && scrollableSize.x > 0f)
@@ -69,7 +70,7 @@ public class ScrollRectInfinite : MonoBehaviour
                     spacing = layout.spacing;
                 }
 
-                // Same wrap as the vertical case, along x.
+                // The same wrap along x, whose normalized 0 shows the first child (y's 1 does).
                 if (scroll.normalizedPosition.x < 0f)
                 {
                     RectTransform lastChild = scroll.content.GetChild(scroll.content.childCount - 1).GetComponent<RectTransform>();

@@ -74,5 +74,17 @@ public class ScrollSnapTests
 		MenuScene.Frames(0.5f);
 		Assert.Equal("Entry0", scroll.content.GetChild(4).name);
 		Assert.Equal(0.95f + 0.5f / 6f - 200f / 600f, scroll.horizontalNormalizedPosition, 2);
+
+		// A column, whose normalized y 1 is its top: past the top the last entry goes first.
+		endless = MenuScene.Build<ScrollRectInfinite>("Column", false);
+		scroll = Strip(endless.scroll);
+		scroll.vertical = true;
+		((RectTransform)scroll.transform).sizeDelta = new Vector2(200, 400);
+		scroll.content.sizeDelta = new Vector2(200, 1000);
+		scroll.verticalNormalizedPosition = 0.95f;
+		endless.gameObject.SetActive(true);
+		MenuScene.Frames(0.5f);
+		Assert.Equal("Entry4", scroll.content.GetChild(0).name);
+		Assert.Equal(0.95f + 0.5f / 6f - 200f / 600f, scroll.verticalNormalizedPosition, 2);
 	}
 }
