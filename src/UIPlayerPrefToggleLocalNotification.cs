@@ -35,11 +35,13 @@ public class UIPlayerPrefToggleLocalNotification : UIPlayerPrefToggle
 
     private void Update()
     {
-        // Polls every frame while a request is outstanding and forces the toggle on once
-        // registration reports success.
+        // Polls every frame while a request is outstanding and, once registration reports
+        // success, forces the toggle on and writes the preference, which also ends the polling
+        // (setting an unchanged isOn raises no event).
         if (_checkPermissions && NotificationManager.IsRegisteredForNotifications())
         {
             _toggle.isOn = true;
+            OnValueChanged(true);
         }
     }
 }

@@ -64,4 +64,22 @@ public class MessagesTests
 		Assert.False(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.LocalNotification));
 		Assert.True(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.Music));
 	}
+
+	[Fact]
+	public void TurningNotificationsOnUnregisteredIsKeptOnceRegistrationSucceeds()
+	{
+		MenuScene.Services();
+		PlayerPrefsHelper.SetBool(PlayerPrefsHelper.PrefType.LocalNotification, false);
+		UIPlayerPrefToggleLocalNotification toggle = MenuScene.Build<UIPlayerPrefToggleLocalNotification>("Toggle", false);
+		toggle.pref = PlayerPrefsHelper.PrefType.LocalNotification;
+		toggle.gameObject.SetActive(true);
+
+		// Switched on, it asks for registration; the device grants it a little later.
+		toggle.GetComponent<Toggle>().isOn = true;
+		Assert.False(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.LocalNotification));
+		NotificationManager.RegisterForNotifications();
+		MenuScene.Frames(0.1f);
+		Assert.True(toggle.GetComponent<Toggle>().isOn);
+		Assert.True(PlayerPrefsHelper.GetBool(PlayerPrefsHelper.PrefType.LocalNotification));
+	}
 }
