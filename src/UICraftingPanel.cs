@@ -35,9 +35,8 @@ public class UICraftingPanel : UIForm
 
     void OnDisable()
     {
-        // StopCoroutine is given a fresh enumerator here, so it does not stop the CloseDelayed
-        // already running.
-        StopCoroutine(CloseDelayed());
+        // Started and stopped by name, so this stops the CloseDelayed already running.
+        StopCoroutine("CloseDelayed");
     }
 
     void UpdatePanel()
@@ -74,7 +73,7 @@ public class UICraftingPanel : UIForm
 
         // Input is locked until the delayed close, so the crafted reward is not added twice.
         canvasGroup.interactable = false;
-        StartCoroutine(CloseDelayed());
+        StartCoroutine("CloseDelayed");
     }
 
     IEnumerator CloseDelayed()
