@@ -67,7 +67,7 @@ public class UIRegionsScroll : MonoBehaviour {
         }
 
         _initialized = true;
-        StartCoroutine(FocusRegionCoroutine());
+        StartCoroutine("FocusRegionCoroutine");
     }
 
     void OnEnable()
@@ -77,7 +77,7 @@ public class UIRegionsScroll : MonoBehaviour {
         // Re-focus on re-enable only when a request came in while the panel was hidden.
         if (_initialized && _regionToFocus != null)
         {
-            StartCoroutine(FocusRegionCoroutine());
+            StartCoroutine("FocusRegionCoroutine");
         }
     }
 
@@ -177,9 +177,9 @@ public class UIRegionsScroll : MonoBehaviour {
 
         if (_initialized)
         {
-            // A fresh enumerator is passed, so this stop does not halt a running focus coroutine.
-            StopCoroutine(FocusRegionCoroutine());
-            StartCoroutine(FocusRegionCoroutine());
+            // Started by name everywhere, so this stops a running focus coroutine first.
+            StopCoroutine("FocusRegionCoroutine");
+            StartCoroutine("FocusRegionCoroutine");
         }
     }
 
