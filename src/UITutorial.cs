@@ -54,7 +54,7 @@ public class UITutorial : MonoBehaviour
     void OnEnable()
     {
         // Reparenting waits in a coroutine because the target may not be active yet.
-        StartCoroutine(TargetInFrontCoroutine());
+        StartCoroutine("TargetInFrontCoroutine");
         
         if (hideOnButtonClick && buttonHideSender != null)
         {
@@ -116,7 +116,7 @@ public class UITutorial : MonoBehaviour
 
     void OnDisable()
     {
-        StopCoroutine(TargetInFrontCoroutine());
+        StopCoroutine("TargetInFrontCoroutine");
 
         SaveGameManager.isTutorialActive = false;
 
