@@ -13,6 +13,7 @@ public class UIPreviewGrenade : MonoBehaviour
     public Material unequippedMaterial;
 
     private PlayerItemData _item;
+    private Sequence _highlightSequence;
 
     private void OnEnable()
     {
@@ -28,6 +29,10 @@ public class UIPreviewGrenade : MonoBehaviour
         EventManager.instance.onItemScrollSelected.RemoveListener(OnItemScrollSelected);
         EventManager.instance.onItemEquipped.RemoveListener(OnItemEquipped);
         EventManager.instance.onPlayerItemUnlockedEvent.RemoveListener(OnPlayerItemUnlocked);
+        if (_highlightSequence != null)
+        {
+            _highlightSequence.Kill();
+        }
     }
 
     private void OnItemScrollSelected(PlayerItemData item)
@@ -67,7 +72,12 @@ public class UIPreviewGrenade : MonoBehaviour
     
     private void CheckEquipAlert()
     {
-        // The old highlight is cleared before a new one may be added, so glows never stack.
+        // The old highlight and its glow are cleared before a new one may be added, so glows
+        // never stack.
+        if (_highlightSequence != null)
+        {
+            _highlightSequence.Kill();
+        }
         icon.transform.DestroyChildren();
         // No skin is passed, so the equipped check is made on the item alone.
         if (glowOnUnequipped && !_item.GetProgress().locked && !PlayerStats.instance.IsEquipped(_item, null))
@@ -82,7 +92,7 @@ public class UIPreviewGrenade : MonoBehaviour
             unequippedHighlight.material = unequippedMaterial;
             unequippedHighlight.color = new Color(1f, 0.85f, 0.5f, 0f);
             
-            DOTween.Sequence()
+            _highlightSequence = DOTween.Sequence()
                 .Append(unequippedHighlight.DOFade(0.3f, 0.8f))
                 .Append(unequippedHighlight.DOFade(0f, 0.8f))
                 .SetLoops(-1);
