@@ -32,4 +32,12 @@ public class UIRenderTextureCamera : MonoBehaviour
         _rt.wrapMode = TextureWrapMode.Clamp;
         cam.targetTexture = _rt;
     }
+
+    void OnDestroy()
+    {
+        if (_rt != null)
+        {
+            _rt.Release();
+        }
+    }
 }

@@ -45,6 +45,9 @@ namespace UnityEngine
 
 		public bool autoGenerateMips { get; set; } = true;
 		public bool useMipMap { get; set; }
+
+		// Nothing is drawn, so there is no hardware texture to release.
+		public void Release() { }
 	}
 
 	public sealed class Shader : Object
