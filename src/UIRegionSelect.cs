@@ -26,7 +26,7 @@ public class UIRegionSelect : MonoBehaviour
 
         // With no next campaign stage to complete, focus falls on the last region; otherwise on
         // the region of that stage.
-        int target = regionsData.Count - 1;
+        int target = regionsData.Count;
         if (stageCampaignToComplete != null)
         {
             target = stageCampaignToComplete.campaign.region;
