@@ -240,6 +240,7 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
             if (child == scroll.content.GetChild(i).transform)
             {
                 scroll.StopMovement();
+                StopAllCoroutines();
                 StartCoroutine(Relax(i, animate));
                 break;
             }
