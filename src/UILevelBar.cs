@@ -40,6 +40,14 @@ public class UILevelBar : MonoBehaviour
 		UpdateInfo();
 	}
 
+	void OnDestroy()
+	{
+		if (_sequence != null)
+		{
+			_sequence.Kill();
+		}
+	}
+
 
 
 	void UpdateInfo()
