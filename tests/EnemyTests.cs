@@ -255,11 +255,9 @@ public class EnemyTests : System.IDisposable
 	{
 		// Helicopters and submarines never go together; each goes well with its own kind. A
 		// squadron's second enemy is the best of ten random tries, so it is of the other kind only
-		// when all ten miss (1 in 1024), and the counts then force one more mixed squadron; paired
-		// at random, about half of the twenty would mix. The rolls are seeded, so each run makes
-		// the same squadrons.
-		FieldInfo generator = typeof(Random).GetField("generator", BindingFlags.NonPublic | BindingFlags.Static);
-		generator.SetValue(null, new System.Random(24));
+		// when all ten miss (1 in 1024), and the counts then force one more mixed squadron. Of
+		// twenty squadrons, more than four mix in about one roll in a million; paired at random,
+		// about half of them would.
 		List<StageEnemyGroup> stageGroups = null;
 		int stageSquadrons = 0;
 		StageData stage = GameScene.Open("Data/Stages/Stage2-3", s =>
@@ -274,7 +272,6 @@ public class EnemyTests : System.IDisposable
 			s.numRandomSquadrons = 20;
 		});
 		EngineLoop.Step(1f / 30f);
-		generator.SetValue(null, new System.Random());
 		stage.randomEnemies = stageGroups;
 		stage.numRandomSquadrons = stageSquadrons;
 
