@@ -195,7 +195,7 @@ public class UIBlueprintRewardPanel : MonoBehaviour
                                 quantityUpgraded = remainingBlueprintsPerItem[playerItemData];
                             }
                             //NOTE: some weird code that justs gives safe blueprints if player was to receive multiple blueprints, where one of them is item's upgrade
-							numSafeBlueprintsGenerated = Mathf.Clamp(finalQuantity - (numRemainingBluprintsForMaxUpgrade - quantityUpgraded), 0, quantityUpgraded);
+							numSafeBlueprintsGenerated = Mathf.Clamp(finalQuantity - (numRemainingBluprintsForMaxUpgrade - quantityUpgraded), 0, Mathf.Min(quantityUpgraded, finalQuantity));
 
 							finalQuantity -= numSafeBlueprintsGenerated;
                         }

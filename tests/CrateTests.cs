@@ -210,4 +210,24 @@ public class CrateTests
 		Assert.Equal(0, stats.currencyGold);
 		Assert.Equal(firstPick + cards[1].blueprint.quantity, stats.currencyMoney);
 	}
+
+	[Fact]
+	public void TwoRewardsForAnItemGiveNoMoreBlueprintsThanTheyHold()
+	{
+		PlayerStats stats = MenuScene.Services();
+		PlayerItemData pistol = InventoryData.instance.defaultWeapon;
+		int remaining = pistol.GetRemainingBlueprintsForMaxUpgrade();
+		stats.pendingRewards.Add(PlayerStats.PendingReward.CreateBlueprintReward(pistol.ident, remaining + 5));
+		stats.pendingRewards.Add(PlayerStats.PendingReward.CreateBlueprintReward(pistol.ident, 3));
+
+		// The first reward already passes max level, so the second one goes to scraps whole.
+		MenuScene.MenuCanvas();
+		UIBlueprintRewardPanel rewards = UIPendingRewards.instance.blueprintRewardPanel;
+		Assert.True(rewards.gameObject.activeSelf);
+		UIBlueprint[] cards = rewards.scroll.content.GetComponentsInChildren<UIBlueprint>();
+		Assert.Equal(2, cards.Length);
+		Assert.Equal(remaining + 5, cards[0].blueprint.quantity);
+		Assert.Equal(3, cards[1].blueprint.quantity);
+		Assert.True(cards[1].blueprint.forceCollectScaps);
+	}
 }
