@@ -37,6 +37,7 @@ public class UIItemStats : MonoBehaviour
 	private void OnDisable()
 	{
 		audioSourceUpgrade.Stop();
+		isRunningAnimation = false;
 	}
 
 	private void UpdateStats()

@@ -99,6 +99,25 @@ public class ItemUpgradeTests
 	}
 
 	[Fact]
+	public void APanelClosedDuringTheUpgradeAnimationShowsTheNextItemItIsOpenedFor()
+	{
+		MenuScene.Services();
+		PlayerItemData pistol = InventoryData.instance.defaultWeapon;
+		PlayerItemData shotgun = InventoryData.instance.GetItemByIdent("WeaponShotgun");
+		UIItemUpgradePanel panel = MenuScene.Build<UIItemUpgradePanel>("UpgradePanel", false);
+		panel.item = pistol;
+		panel.PushForm();
+		pistol.GetProgress().level = 2;
+		panel.stats.RunUpgradeAnimation(2f);
+		MenuScene.Frames(0.5f);
+		panel.PopForm();
+
+		panel.item = shotgun;
+		panel.PushForm();
+		Assert.Same(shotgun, panel.stats.item);
+	}
+
+	[Fact]
 	public void EnoughBlueprintsUnlockALockedItemWhenClaimed()
 	{
 		PlayerStats stats = MenuScene.Services();
