@@ -44,7 +44,7 @@ public class UILevelExperienceRewardPanel : MonoBehaviour
         this.audioSourceUpgrade.enabled = false;
         this.rangeGlow.gameObject.SetActive(false);
         UpdateInfo();
-        // With nothing pending there is no animation, so the close button stays and continue is
+        // With nothing pending there is no animation, so the close button shows and continue is
         // hidden.
         if (PlayerStats.instance.GetCurrencyPendingRewards(CurrencyData.Type.Experience).Count > 0)
         {
@@ -52,6 +52,7 @@ public class UILevelExperienceRewardPanel : MonoBehaviour
         }
         else
         {
+            this.buttonClose.gameObject.SetActive(true);
             this.buttonContinue.gameObject.SetActive(false);
         }
     }

@@ -56,4 +56,19 @@ public class LevelRewardTests
 		Assert.Equal(reward, stats.currencyMoney);
 		Assert.Equal(30, stats.currencyExperience);
 	}
+
+	[Fact]
+	public void ThePanelOpenedAgainWithNothingPendingCanBeClosed()
+	{
+		PlayerStats stats = MenuScene.Services();
+		stats.pendingRewards.Add(PlayerStats.PendingReward.CreateExperienceReward(10));
+		UILevelExperienceRewardPanel panel = MenuScene.Build<UILevelExperienceRewardPanel>("LevelPanel");
+		MenuScene.Frames(3f);
+		Assert.True(panel.buttonContinue.gameObject.activeSelf);
+		panel.OnButtonContinueClick();
+
+		panel.gameObject.SetActive(true);
+		Assert.True(panel.buttonClose.gameObject.activeSelf);
+		Assert.False(panel.buttonContinue.gameObject.activeSelf);
+	}
 }
