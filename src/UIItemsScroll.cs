@@ -103,14 +103,16 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 		// The first relaxed snap after enabling is the initial centring, so it must not play the
 		// selection sound.
 		_firstItemRelaxed = false;
-    scrollSnap.onScrollRectSnapRelaxed.AddListener(OnScrollRectSnapRelaxed);
+    if (scrollSnap != null)
+      scrollSnap.onScrollRectSnapRelaxed.AddListener(OnScrollRectSnapRelaxed);
   }
 
 
   public void OnDisable()
 	{
 		EventManager.instance.onItemScrollClicked.RemoveListener(OnItemScrollClickedEvent);
-    scrollSnap.onScrollRectSnapRelaxed.RemoveListener(OnScrollRectSnapRelaxed);
+    if (scrollSnap != null)
+      scrollSnap.onScrollRectSnapRelaxed.RemoveListener(OnScrollRectSnapRelaxed);
 
     // Stops Animate and SelectItemNextFrame so no coroutine outlives the disabled list.
     base.StopAllCoroutines();
@@ -119,7 +121,8 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 
 	private void OnItemScrollClickedEvent(UIScrollItem item)
 	{
-		scrollSnap.ScrollToChild(item.transform, true);
+		if (scrollSnap != null)
+			scrollSnap.ScrollToChild(item.transform, true);
 	}
 
 
@@ -140,7 +143,15 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 
   private int GetNumActiveScrollItems()
 	{
-    return scrollSnap.GetNumActiveChildren();
+    if (scrollSnap != null)
+      return scrollSnap.GetNumActiveChildren();
+    int numActive = 0;
+    for (int i = 0; i < scroll.content.childCount; i++)
+    {
+      if (scroll.content.GetChild(i).gameObject.activeSelf)
+        numActive++;
+    }
+    return numActive;
   }
 
   public void CenterToItem(PlayerItemData item, bool animate = true)
@@ -188,20 +199,23 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 						if (scroll.horizontal)
 						{
 							scroll.horizontalNormalizedPosition = targetH;
-							// Jumps to the target, then shifts the content by half a viewport so
-							// Animate has a visible slide back to the target.
-							scroll.content.position += (Vector3.right) * scroll.viewport.rect.size.x * 0.5f;
+							// Jumps to the target; when animated, shifts the content by half a
+							// viewport so Animate has a visible slide back to the target.
+							if (animate)
+								scroll.content.position += (Vector3.right) * scroll.viewport.rect.size.x * 0.5f;
 						}
 						else
 						{
 							scroll.verticalNormalizedPosition = targetV;
-							scroll.content.position += (Vector3.down) * scroll.viewport.rect.size.y * 0.5f;
+							if (animate)
+								scroll.content.position += (Vector3.down) * scroll.viewport.rect.size.y * 0.5f;
 						}
 
 						// The string forms of StopCoroutine and StartCoroutine are used so that
 						// this call can stop a running Animate by name.
 						base.StopCoroutine("Animate");
-						base.StartCoroutine("Animate", new Vector2(targetH, targetV));
+						if (animate)
+							base.StartCoroutine("Animate", new Vector2(targetH, targetV));
 
 						base.StartCoroutine("SelectItemNextFrame", scrollItem.item); // Se llama un frame más tarde para que el itemedit tenga actualizados sus botones
 
