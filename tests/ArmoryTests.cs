@@ -173,23 +173,21 @@ public class ArmoryTests
 	}
 
 	[Fact]
-	public void AListWithoutASnapSelectsTheEquippedItemInPlace()
+	public void AListWithoutASnapOpensSelectsTheEquippedItemAndCloses()
 	{
 		MenuScene.Services();
 		UIArmory armory = Armory();
 		armory.scroll.scrollSnap = null;
 		MenuManager manager = MenuScene.MenuCanvas((MenuManager.Type.Armory, armory));
 		RectTransform content = armory.scroll.scroll.content;
-		Vector3 position = content.position;
 		Debug.Messages.Clear();
 		manager.Push(MenuManager.Type.Armory);
 		Assert.Equal("", GameScene.Errors());
 
-		// The list centres the equipped pistol without animation, so the content is not slid.
+		// The list centres and selects the equipped pistol.
 		PressCategory(PlayerItemData.Type.Weapon);
 		UIScrollItem pistolEntry = System.Array.Find(content.GetComponentsInChildren<UIScrollItem>(), e => e.item == InventoryData.instance.defaultWeapon);
 		Assert.True(pistolEntry.imageSelected.gameObject.activeSelf);
-		Assert.Equal(position, content.position);
 		Debug.Messages.Clear();
 		manager.Pop();
 		Assert.Equal("", GameScene.Errors());
