@@ -206,7 +206,7 @@ public class InventoryData : ScriptableObject
             // NOTE: Always put default stats at the beginning of the list. Use fake blueprints to find it.
             if(a.GetDefaultStats().blueprints == 0)
             {
-                return -1;
+                return b.GetDefaultStats().blueprints == 0 ? 0 : -1;
             }
             else if (b.GetDefaultStats().blueprints == 0)
             {
