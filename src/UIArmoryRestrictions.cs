@@ -71,8 +71,8 @@ public class UIArmoryRestrictions : MonoBehaviour
             if (index >= 0)
             {
                 equippedItems.RemoveAt(index);
-                equippedItems.Add(_selectedItem);
             }
+            equippedItems.Add(_selectedItem);
         }
 
         for (int i = 0; i < restrictionsContainer.childCount; ++i)
