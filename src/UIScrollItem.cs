@@ -184,6 +184,8 @@ public class UIScrollItem : MonoBehaviour
 			if (_item.GetItemType() == PlayerItemData.Type.Weapon)
 			{
 				WeaponData weapon = (WeaponData)_item;
+				textAmmo.enabled = true;
+				imageAmmo.enabled = true;
 				textAmmo.text = weapon.ammo.GetLocalizedName();
 				imageAmmo.sprite = weapon.ammo.icon;
 				textSubtype.text = weapon.GetFireActionLocalizedName();
@@ -195,8 +197,6 @@ public class UIScrollItem : MonoBehaviour
 			}
 			else
 			{
-				// These are disabled only here; the weapon branch never re-enables them, so a
-				// reused row switching back to a weapon keeps them hidden.
 				textAmmo.enabled = false;
 				imageAmmo.enabled = false;
 				dps.gameObject.SetActive(false);
@@ -246,7 +246,7 @@ public class UIScrollItem : MonoBehaviour
 
 			textName.text = _item.GetLocalizedName();
 			imageEquiped.gameObject.SetActive(equipped);
-			imageCanEquip.gameObject.SetActive(equipped);
+			imageCanEquip.gameObject.SetActive(!equipped && !progress.locked);
 
 			levelContainer.item = _item;
 			levelBars.item = _item;
