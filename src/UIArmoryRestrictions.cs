@@ -45,7 +45,7 @@ public class UIArmoryRestrictions : MonoBehaviour
         restrictionsContainer.DestroyChildren();
         for (int i = 0; i < restrictions.Count; ++i)
         {
-            UIRestrictionRow restrictionRow = (UIRestrictionRow)Instantiate(restrictionRowPrefab);
+            UIRestrictionRow restrictionRow = Instantiate(restrictionRowPrefab);
             restrictionRow.restriction = restrictions[i];
             restrictionRow.transform.SetParent(restrictionsContainer, false);
         }
