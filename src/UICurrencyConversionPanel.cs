@@ -39,13 +39,11 @@ public class UICurrencyConversionPanel : MonoBehaviour
 
     public void OnAcceptButtonClick()
     {
-        CurrencyManager instance = CurrencyManager.instance;
-
         // The check uses the source currency, while TradeCurrency is passed the target type with
         // the source quantity.
         if (CurrencyManager.instance.IsEnoughCurrencyAvailable(currencyFromType, currencyFromQuantity))
         {
-            instance.TradeCurrency(currencyToType, currencyFromQuantity);
+            CurrencyManager.instance.TradeCurrency(currencyToType, currencyFromQuantity);
             gameObject.SetActive(false);
             EventManager.instance.onCurrencyConversionPanelClosedEvent.Invoke(true);
 
