@@ -73,8 +73,7 @@ public class UIDps : MonoBehaviour
 		{
 			// In current-DPS mode the equipped weapon always overrides any weapon that was
 			// assigned.
-			WeaponData currentWeapon = (WeaponData)PlayerStats.instance.equippedWeapon.item;
-			_weapon = currentWeapon;
+			_weapon = (WeaponData)PlayerStats.instance.equippedWeapon.item;
 		}
 
 		if (_weapon != null)
