@@ -303,9 +303,9 @@ public class UIItemUpgradePanel : UIForm
 
 		UIHeader.instance.UpdateMessages();
 
-    Transform transform = Object.Instantiate(itemUpgradedTextPrefab);
-    transform.SetParent(itemUpgradedContainer, false);
-    transform.localPosition = Vector3.zero;
+    Transform upgradedText = Object.Instantiate(itemUpgradedTextPrefab);
+    upgradedText.SetParent(itemUpgradedContainer, false);
+    upgradedText.localPosition = Vector3.zero;
 
     // Raised last, after the save and the animation start; the handler here refreshes the panel.
     EventManager.instance.onItemUpgraded.Invoke(item);
