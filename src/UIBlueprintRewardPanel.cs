@@ -49,8 +49,8 @@ public class UIBlueprintRewardPanel : MonoBehaviour
 	/// </summary>
 	public static bool IsRewardPending()
 	{
-		PlayerStats instance = PlayerStats.instance;
-		return _isRewardPendingBecauseBoughtIAP || instance.GetBlueprintPendingRewards().Count > 0 || instance.safeMisteryPendingRewards.Count > 0;
+		PlayerStats playerStats = PlayerStats.instance;
+		return _isRewardPendingBecauseBoughtIAP || playerStats.GetBlueprintPendingRewards().Count > 0 || playerStats.safeMisteryPendingRewards.Count > 0;
 	}
 
     void OnEnable()
