@@ -43,7 +43,7 @@ public class UIFastShop : MonoBehaviour
 	{
 		// The layout is rebuilt first and the position is set a frame later, after the content
 		// size is final; 0 is the left edge.
-		LayoutRebuilder.ForceRebuildLayoutImmediate((scroll.content.GetComponent<RectTransform>()));
+		LayoutRebuilder.ForceRebuildLayoutImmediate(scroll.content.GetComponent<RectTransform>());
 		yield return null;
 		scroll.horizontalNormalizedPosition = 0;
 		yield return null;
