@@ -159,18 +159,18 @@ public class UILevelExperienceRewardPanel : MonoBehaviour
 
                 for (int i = 0; i < range.currencyRewards.Count; i++)
                 {
-                    CurrencyPrice ident = range.currencyRewards[i];
+                    CurrencyPrice reward = range.currencyRewards[i];
                     // Rank rewards go to pending rewards, not straight to the balance; money and
                     // gold are also summed for the analytics event.
-                    stats.pendingRewards.Add(PlayerStats.PendingReward.CreateCurrencyReward(ident.currency, ident.quantity));
+                    stats.pendingRewards.Add(PlayerStats.PendingReward.CreateCurrencyReward(reward.currency, reward.quantity));
 
-                    switch (ident.currency)
+                    switch (reward.currency)
                     {
                         case CurrencyData.Type.Money:
-                            money += ident.quantity;
+                            money += reward.quantity;
                             break;
                         case CurrencyData.Type.Gold:
-                            gold += ident.quantity;
+                            gold += reward.quantity;
                             break;
                     }
                 }
