@@ -90,7 +90,7 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 		{
 			if(PlayerStats.instance.IsEquipped(items[i]))
 			{
-				_itemToBeCentered = (PlayerItemData)items[i];
+				_itemToBeCentered = items[i];
 			}
 		}
 	}
