@@ -63,8 +63,8 @@ public class UIPreviewGrenade : MonoBehaviour
         // A null item leaves the previous icon in place.
         if (_item != null)
         {
-            icon.sprite = (_item).cardSprite;
-            icon.material = (_item).cardMaterial;
+            icon.sprite = _item.cardSprite;
+            icon.material = _item.cardMaterial;
             icon.SetNativeSize();
             CheckEquipAlert();
         }
