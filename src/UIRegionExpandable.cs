@@ -16,9 +16,9 @@ public class UIRegionExpandable : MonoBehaviour
     
     private void Start()
     {
-        UIRegionButton regionObj = Instantiate(regionButtonPrefab);
-        regionObj.data = region;
-        regionObj.transform.SetParent(regionContainer, false);
+        UIRegionButton regionButton = Instantiate(regionButtonPrefab);
+        regionButton.data = region;
+        regionButton.transform.SetParent(regionContainer, false);
 
         if (region != null)
         {
@@ -34,23 +34,23 @@ public class UIRegionExpandable : MonoBehaviour
             }
 
             // Stage orders start at 1. The first missing order ends the list.
-            int stageIdx = 1;
+            int stageOrder = 1;
             while (true)
             {
-                StageData stageData = region.GetStageByOrder(stageIdx);
+                StageData stageData = region.GetStageByOrder(stageOrder);
                 if (stageData == null)
                     break;
 
-                UIStageButton stageObj = Instantiate(stageButtonPrefab);
-                stageObj.stage = stageData;
-                stageObj.locked = locked;
-                stageObj.transform.SetParent(stagesContainer, false);
+                UIStageButton stageButton = Instantiate(stageButtonPrefab);
+                stageButton.stage = stageData;
+                stageButton.locked = locked;
+                stageButton.transform.SetParent(stagesContainer, false);
 
                 // Locking is applied after the button is made, so the first stage without mission
                 // 1 completed stays open and every later one is locked.
                 locked |= !stageData.GetCampaignProgress().mission1Completed;
 
-                stageIdx++;
+                stageOrder++;
             }
 
             // Layout is rebuilt while the container is still active, so sizes are final before it
