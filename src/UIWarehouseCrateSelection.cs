@@ -41,7 +41,6 @@ public class UIWarehouseCrateSelection : MonoBehaviour
     private IEnumerator RemainingTimeCoroutine()
     {
         CrateData crate = InventoryData.instance.GetCrateByType(crateType);
-        PlayerStats stats = PlayerStats.instance;
         while (true)
         {
             // Runs on every tick, before any timer is read.
@@ -52,8 +51,8 @@ public class UIWarehouseCrateSelection : MonoBehaviour
             // stay hidden.
             if (unlocked && crate.freeCrateIntervalInMinutes > 0)
             {
-                TimeSpan t = crate.GetRemainingTimeForNextFreeCrate();
-                if (t.TotalSeconds <= 0.0)
+                TimeSpan remainingFree = crate.GetRemainingTimeForNextFreeCrate();
+                if (remainingFree.TotalSeconds <= 0.0)
                 {
                     freeCrate = true;
                 }
@@ -70,7 +69,7 @@ public class UIWarehouseCrateSelection : MonoBehaviour
                     nextFreeRoot.gameObject.SetActive(true);
                     freeRoot.gameObject.SetActive(false);
                     // Only hours, minutes and seconds are kept, so 1 day 2 hours reads "02:00:00".
-                    nextFreeText.text = LanguageManager.Instance.GetTextValue("CrateNextFree") + ": " + new TimeSpan(t.Hours, t.Minutes, t.Seconds);
+                    nextFreeText.text = LanguageManager.Instance.GetTextValue("CrateNextFree") + ": " + new TimeSpan(remainingFree.Hours, remainingFree.Minutes, remainingFree.Seconds);
                     price.price = crate.price;
                 }
             }
@@ -84,8 +83,8 @@ public class UIWarehouseCrateSelection : MonoBehaviour
             if (unlocked && crate.videoCrateIntervalInMinutes > 0 && !freeCrate)
             {
                 bool videoCrate = false;
-                TimeSpan t2 = crate.GetRemainingTimeForNextVideoCrate();
-                if (t2.TotalSeconds <= 0.0)
+                TimeSpan remainingVideo = crate.GetRemainingTimeForNextVideoCrate();
+                if (remainingVideo.TotalSeconds <= 0.0)
                 {
                     videoCrate = true;
                 }
@@ -99,7 +98,7 @@ public class UIWarehouseCrateSelection : MonoBehaviour
                     nextVideoRoot.gameObject.SetActive(true);
                     videoRoot.gameObject.SetActive(false);
                     // Days are dropped here as well.
-                    nextVideoText.text = LanguageManager.Instance.GetTextValue("CrateNextVideo") + ": " + new TimeSpan(t2.Hours, t2.Minutes, t2.Seconds);
+                    nextVideoText.text = LanguageManager.Instance.GetTextValue("CrateNextVideo") + ": " + new TimeSpan(remainingVideo.Hours, remainingVideo.Minutes, remainingVideo.Seconds);
                 }
             }
             else
