@@ -24,7 +24,6 @@ public class UIRegionStarsText : MonoBehaviour
     {
         if (data != null)
         {
-            PlayerStats stats = PlayerStats.instance;
             var stages = data.stages;
 
             int starsConsegided = 0;

@@ -107,7 +107,6 @@ public class UIUnlockItemPanel : MonoBehaviour
 
     void ShowNextUnlockedItem()
     {
-        PlayerStats playerStats = PlayerStats.instance;
         // Order of the branches sets the popup order; each claim removes the head of one list.
         if (_readyToUnlockItems.Count > 0)
         {
