@@ -261,33 +261,33 @@ public class GameManager : MonoBehaviour {
     }
 
     public int GetNumKillsByEnemyType(Enemy.Type type) {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < _kills.Count; i++) {
             if (_kills[i].enemyType == type) {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 	
 	public int GetNumKillsByVehicleType(VehicleData.Type type) {
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < _kills.Count; i++) {
 			if (_kills[i].vehicleType == type) {
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
     public int GetNumKillsByGrenade() {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < _kills.Count; i++) {
             if (_kills[i].isGrenadeGun) {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     // Stores a kill and computes combo/streak/etc values
