@@ -34,7 +34,7 @@ public class GrenadeContainerHUD : ItemContainerHUD
         {
             Transform itemTransform = transform.GetChild(i);
             
-            Transform pin = Instantiate(pinPrefab) as Transform;
+            Transform pin = Instantiate(pinPrefab);
             pin.SetParent(pinContainer, false);
             pin.position = new Vector3(itemTransform.transform.position.x, pinContainer.transform.position.y, 0f);
         }

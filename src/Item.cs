@@ -54,7 +54,7 @@ public abstract class Item : MonoBehaviour
 
 		if (trailParticles)
 		{
-			Transform particles = (Transform)Instantiate(SfxManager.instance.particlesStar);
+			Transform particles = Instantiate(SfxManager.instance.particlesStar);
 			particles.SetParent(transform, false);
 			particles.localPosition = Vector3.zero;
 		}
@@ -100,16 +100,16 @@ public abstract class Item : MonoBehaviour
 	{
 		if (pickUpEffect)
 		{
-			Transform halo = (Transform)Instantiate(SfxManager.instance.sfxHaloPick);
+			Transform halo = Instantiate(SfxManager.instance.sfxHaloPick);
 			halo.position = this.transform.position;
 			
-			Transform sparks = (Transform)Instantiate(SfxManager.instance.sfxPickCoin);
+			Transform sparks = Instantiate(SfxManager.instance.sfxPickCoin);
 			sparks.position = this.transform.position;
 		}
 		
 		if (pickUpParticles)
 		{
-			Transform particles = (Transform)Instantiate(SfxManager.instance.particlesPickUp);
+			Transform particles = Instantiate(SfxManager.instance.particlesPickUp);
 			particles.position = this.transform.position;
 		}
 	}

@@ -30,7 +30,7 @@ public class TutorialStepBullseye : TutorialStep
     {
         _tutorialCount++;
 
-        EnemyTutorialBullseye bullseye = Instantiate(bullseyePrefab) as EnemyTutorialBullseye;
+        EnemyTutorialBullseye bullseye = Instantiate(bullseyePrefab);
         float x = 0;
         float y = 0;
 

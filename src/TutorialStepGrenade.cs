@@ -13,7 +13,7 @@ public class TutorialStepGrenade : TutorialStep
         _grenadeButton.gameObject.SetActive(true);
         _grenadeButton.tutorial.gameObject.SetActive(true);
 
-        EnemyTutorialTruck enemy = Instantiate(enemyPrefab) as EnemyTutorialTruck;
+        EnemyTutorialTruck enemy = Instantiate(enemyPrefab);
         // The truck spawns at x 13, two units above the terrain's highest point.
         enemy.transform.position = new Vector3(13, Terrain2D.GetTerrain2D().terrainMaxHeight+2, 0);
     }

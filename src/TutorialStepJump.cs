@@ -15,7 +15,7 @@ public class TutorialStepJump : TutorialStep
     private void Start()
     {
         Instantiate(electricFencePrefab);
-        _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform) as Transform;
+        _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform);
     }
     
     protected override void OnEnable()

@@ -14,10 +14,10 @@ public class TutorialStepRoll : TutorialStep
 
     private void Start()
     {
-        Transform shooter = Instantiate(shooterPrefab) as Transform;
+        Transform shooter = Instantiate(shooterPrefab);
         // The shooter spawns at x 10, three units above the terrain's highest point.
         shooter.position = new Vector3(10, Terrain2D.GetTerrain2D().terrainMaxHeight+3.0f, 0);
-        _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform) as Transform;
+        _waitText = Instantiate(waitTextPrefab, CanvasHUD.GetHUD().transform);
     }
     
     protected override void OnEnable()
