@@ -52,7 +52,7 @@ public abstract class ItemContainerHUD : MonoBehaviour
         // Local size from the corners: x from bottom-left to top-right, y from bottom-left to
         // top-left.
         Vector2 size = new Vector2(corners[2].x - corners[0].x, corners[1].y - corners[0].y);
-        Vector2 size2;
+        Vector2 itemSize;
         float scale;
         float itemWidth;
         float itemFinalWidth;
@@ -61,17 +61,17 @@ public abstract class ItemContainerHUD : MonoBehaviour
         {
             // Expanding fills the width; e.g. width 300, padding 10, 3 items gives (300-20)/3 ≈
             // 93.3 per item.
-            size2 = new Vector2((size.x - (padding * (numItems - 1))) / numItems, size.y);
+            itemSize = new Vector2((size.x - (padding * (numItems - 1))) / numItems, size.y);
             scale = 1f;
-            itemWidth = size2.x * scale;
+            itemWidth = itemSize.x * scale;
             itemFinalWidth = itemWidth + padding;
         }
         else
         {
-            size2 = itemSprite.rect.size;
+            itemSize = itemSprite.rect.size;
             // The sprite is shrunk to fit the height and never enlarged.
-            scale = Mathf.Min(1f, size.y / size2.y);
-            itemWidth = size2.x * scale;
+            scale = Mathf.Min(1f, size.y / itemSize.y);
+            itemWidth = itemSize.x * scale;
             // With one item the divisor is zero, so the float result is infinity and Min keeps
             // itemWidth + padding.
             float expandWidth = (size.x - itemWidth) / (numItems - 1);
@@ -82,7 +82,7 @@ public abstract class ItemContainerHUD : MonoBehaviour
         
         for (int i = 0; i < numItems; i++)
         {
-            ItemHUD item = Instantiate(itemPrefab) as ItemHUD;
+            ItemHUD item = Instantiate(itemPrefab);
             item.transform.SetParent(transform);
             _items[i] = item;
 
@@ -93,8 +93,8 @@ public abstract class ItemContainerHUD : MonoBehaviour
 
             item.background.sprite = itemSprite;
             item.foreground.sprite = itemSprite;
-            item.background.rectTransform.sizeDelta = size2;
-            item.foreground.rectTransform.sizeDelta = size2;
+            item.background.rectTransform.sizeDelta = itemSize;
+            item.foreground.rectTransform.sizeDelta = itemSize;
 
             if (!IsItemAvailable(i))
             {
