@@ -61,8 +61,8 @@ public class CanvasHUD : MonoBehaviour
 
     public void CreateTutorial(TutorialHUD tutorialPrefab)
     {
-        TutorialHUD t = Instantiate(tutorialPrefab) as TutorialHUD;
-        t.transform.SetParent(transform, false);
+        TutorialHUD tutorial = Instantiate(tutorialPrefab);
+        tutorial.transform.SetParent(transform, false);
     }
 
     void OnEnable()

@@ -39,8 +39,8 @@ public class TutorialStepTouchScreen : TutorialStep
         }
         }
         
-        Transform buoyo = Instantiate(buoyPrefab) as Transform;
-        buoyo.transform.position = new Vector3(x, y, 0f);
+        Transform buoy = Instantiate(buoyPrefab);
+        buoy.position = new Vector3(x, y, 0f);
     }
 
     private void Update()
