@@ -10,10 +10,10 @@ public class CreateInGameHUDObject : MonoBehaviour
 
 	void Start()
     {
-        Transform transform = Instantiate<Transform>(objectPrefab);
-        transform.transform.SetParent(GameObject.FindGameObjectWithTag("InGameHUDContainer").transform);
+        Transform hudObject = Instantiate<Transform>(objectPrefab);
+        hudObject.SetParent(GameObject.FindGameObjectWithTag("InGameHUDContainer").transform);
 
         // The cast needs the prefab root to be a RectTransform, otherwise it throws.
-        UITools.WorldToScreenSpace((RectTransform) transform.transform, this.transform.position);
+        UITools.WorldToScreenSpace((RectTransform) hudObject, this.transform.position);
     }
 }
