@@ -29,22 +29,22 @@ public class MissionTimeAttack : Mission
     {
         GameManager gameManager = GameManager.instance;
         // Remaining seconds, clamped at zero. With a 60 s limit after 45.2 s played, it shows 15.
-        float timeSpent = Mathf.Max(0f, _seconds-gameManager.elapsedPlayedTime);
+        float remainingTime = Mathf.Max(0f, _seconds-gameManager.elapsedPlayedTime);
         
-        isFailed |= timeSpent <= 0f;
+        isFailed |= remainingTime <= 0f;
 
-        string s = SmartLocalization.LanguageManager.Instance.GetTextValue("TimeSeconds");
+        string secondsUnit = SmartLocalization.LanguageManager.Instance.GetTextValue("TimeSeconds");
 
-        if(s != null && s.Length > 0)
+        if(secondsUnit != null && secondsUnit.Length > 0)
         {
             // Only the first letter of the localized seconds word is shown as the unit.
-            s = s.Substring(0, 1);
+            secondsUnit = secondsUnit.Substring(0, 1);
         }
         else
         {
-            s = string.Empty;
+            secondsUnit = string.Empty;
         }
 
-        _progressionText = string.Format(": {0}{1}", (int)Mathf.Ceil(timeSpent), s);
+        _progressionText = string.Format(": {0}{1}", (int)Mathf.Ceil(remainingTime), secondsUnit);
     }
 }
