@@ -23,7 +23,7 @@ public class MissionStartPanelHUD : MonoBehaviour
     {
         // The panel is shown for every campaign stage except the first stage of region 1 before
         // its main mission is done; non-campaign stages never show it.
-        bool solvePanel = false;
+        bool showPanel = false;
         
         StageData stage = GameManager.instance.stage;
 		if (stage.IsCampaign())
@@ -54,13 +54,13 @@ public class MissionStartPanelHUD : MonoBehaviour
 
 			if (stage.campaign.region != 1 || stage.campaign.order != 1 || progress.mission1Completed)
 			{
-				solvePanel = true;
+				showPanel = true;
 			}
 		}
 
         panel.gameObject.SetActive(false);
 
-        StartCoroutine(EnableGameStarterCoroutine(solvePanel));
+        StartCoroutine(EnableGameStarterCoroutine(showPanel));
     }
 
     /// <summary>

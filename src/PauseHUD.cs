@@ -41,8 +41,8 @@ public class PauseHUD : MonoBehaviour
 		// for the rest of the scene.
 		if (canvasHUD.GetComponent<CanvasGroup>() == null)
 		{
-			var comp = canvasHUD.gameObject.AddComponent(typeof(CanvasGroup)) as CanvasGroup;
-			comp.alpha = 0;
+			var canvasGroup = canvasHUD.gameObject.AddComponent(typeof(CanvasGroup)) as CanvasGroup;
+			canvasGroup.alpha = 0;
 		}
 	}
 }

@@ -31,14 +31,14 @@ public class SpecialActionButtonHUD : MonoBehaviour
 
 	private IEnumerator CooldownCorroutine()
 	{
-		float _elapsed = 0;
-		while (_elapsed < cooldownDuration)
+		float elapsed = 0;
+		while (elapsed < cooldownDuration)
 		{
 			// Fill grows from 0 toward 1; for a 3 s cooldown, 1.5 s elapsed gives 0.5.
-			cooldownImage.fillAmount = (_elapsed/cooldownDuration);
+			cooldownImage.fillAmount = (elapsed/cooldownDuration);
 			yield return null;
 			// Uses scaled time, so the cooldown stops while timeScale is 0.
-			_elapsed += Time.deltaTime;
+			elapsed += Time.deltaTime;
 		}
 
 		cooldownImage.fillAmount = 1;

@@ -40,10 +40,10 @@ public class StageHeaderHUD : MonoBehaviour
 	{
 		// Requires a main mission when the game starts.
 		StageData stageData = GameManager.instance.stage;
-		Mission missionData = GameManager.instance.mainMission;
+		Mission mainMission = GameManager.instance.mainMission;
 
 		textTitle.text = SmartLocalization.LanguageManager.Instance.GetTextValue("Mission");
-		textDescription.text = missionData.GetBaseString();
+		textDescription.text = mainMission.GetBaseString();
 		icon.sprite = stageData.GetMainMission().data.icon;
 
 		// Only one of the two audio objects is active, so enabling one plays that cue; a fail
