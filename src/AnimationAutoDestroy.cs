@@ -14,7 +14,7 @@ public class AnimationAutoDestroy : MonoBehaviour
         }
         else
         {
-            go = base.gameObject;
+            go = gameObject;
         }
         // Lifetime is the length of the current layer-0 state plus delay, read once. This needs an
         // Animator here, and a parent when destroyParentInstead is set.

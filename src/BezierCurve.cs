@@ -9,19 +9,19 @@ public class BezierCurve : MonoBehaviour
 
     public Vector3 GetPoint(float t)
     {
-        return base.transform.TransformPoint(Bezier.GetPoint(this.points[0], this.points[1], this.points[2], this.points[3], t));
+        return transform.TransformPoint(Bezier.GetPoint(points[0], points[1], points[2], points[3], t));
     }
 
     public Vector3 GetVelocity(float t)
     {
         // Subtracting the world position turns the transformed derivative into a direction,
         // keeping rotation and scale but not translation.
-        return base.transform.TransformPoint(Bezier.GetFirstDerivative(this.points[0], this.points[1], this.points[2], this.points[3], t)) - base.transform.position;
+        return transform.TransformPoint(Bezier.GetFirstDerivative(points[0], points[1], points[2], points[3], t)) - transform.position;
     }
 
     public Vector3 GetDirection(float t)
     {
-        return this.GetVelocity(t).normalized;
+        return GetVelocity(t).normalized;
     }
 
     /// <summary>
@@ -29,7 +29,7 @@ public class BezierCurve : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        this.points = new Vector3[4]
+        points = new Vector3[]
         {
             new Vector3(1f, 0f, 0f),
             new Vector3(2f, 0f, 0f),
