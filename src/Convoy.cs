@@ -123,15 +123,13 @@ public class Convoy : PlayerExtension
             {
                 foreach (Transform effect in onDestroyEffectPrefabs)
                 {
-                    // The local name hides the component's own transform, so the convoy position
-                    // is read through this.transform.
-                    Transform transform = Instantiate<Transform>(effect);
-                    transform.position = this.transform.position;
+                    Transform destroyEffect = Instantiate<Transform>(effect);
+                    destroyEffect.position = this.transform.position;
                 }
 
-                Gun gun2 = Instantiate<Gun>(onDestroyGunPrefab, this.transform.position, Quaternion.identity);
+                Gun destroyGun = Instantiate<Gun>(onDestroyGunPrefab, this.transform.position, Quaternion.identity);
                 // The dropped gun is flagged as an enemy gun before the convoy is destroyed.
-                gun2.enemyGun = true;
+                destroyGun.enemyGun = true;
                 Destroy(this.gameObject);
             }
         }
