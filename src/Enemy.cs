@@ -210,8 +210,8 @@ public class Enemy : MonoBehaviour
         // The numeric enum value doubles as a sorting order offset, so renumbering a type changes
         // how its sprites layer against other enemies.
         int sortingOrderOffset = (int)data.type;
-        SpriteRenderer[] list = transform.GetComponentsInChildren<SpriteRenderer>(true);
-        foreach (SpriteRenderer spr in list)
+        SpriteRenderer[] spriteRenderers = transform.GetComponentsInChildren<SpriteRenderer>(true);
+        foreach (SpriteRenderer spr in spriteRenderers)
         {
             if (spr != null)
             {
@@ -219,8 +219,8 @@ public class Enemy : MonoBehaviour
             }
         }
 
-        MeshRenderer[] list2 = transform.GetComponentsInChildren<MeshRenderer>(true);
-        foreach (MeshRenderer spr in list2)
+        MeshRenderer[] meshRenderers = transform.GetComponentsInChildren<MeshRenderer>(true);
+        foreach (MeshRenderer spr in meshRenderers)
         {
             if (spr != null)
             {
@@ -278,7 +278,7 @@ public class Enemy : MonoBehaviour
             GameManager.instance.AddDamage(damage);
 
             if (data.boss)
-                EnemyManager.instance.bossHealthPercentage = (float)healthBar.health / (float)healthBar.maxHealth;
+                EnemyManager.instance.bossHealthPercentage = (float)healthBar.health / healthBar.maxHealth;
 
             Vector3 position = transform.position + (Vector3)targetOffset;
             
@@ -386,8 +386,7 @@ public class Enemy : MonoBehaviour
                                 Bounds bounds = colliders[0].bounds;
                                 for (int i = 1; i < colliders.Length; i++)
                                 {
-                                    Bounds b = colliders[i].bounds;
-                                    bounds.Encapsulate(b);
+                                    bounds.Encapsulate(colliders[i].bounds);
                                 }                                
 
                                 GameObject soundHolder = new GameObject("sfxDelay");
