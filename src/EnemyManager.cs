@@ -214,20 +214,20 @@ public class EnemyManager : MonoBehaviour
                     // from worst to best. Ties go to the later try, and Always ends the search.
                     for (int k = 0; k < 10; k++)
                     {
-                        StageEnemyGroup khCandidate = squadronGroup_1_basic[Random.Range(0, squadronGroup_1_basic.Count)];
-                        EnemyAffinityMatrixData.Affinity khAffinity = EnemyAffinityMatrixData.Affinity.Always;
-                        EnemyData enemyData = InventoryData.instance.GetEnemyByType(khCandidate.type);
+                        StageEnemyGroup candidate = squadronGroup_1_basic[Random.Range(0, squadronGroup_1_basic.Count)];
+                        EnemyAffinityMatrixData.Affinity candidateAffinity = EnemyAffinityMatrixData.Affinity.Always;
+                        EnemyData enemyData = InventoryData.instance.GetEnemyByType(candidate.type);
                         for (int l = 0; l < enemyDatasAlreadyInSquadron.Count; l++)
                         {
                             EnemyData enemyDataInSquadron = enemyDatasAlreadyInSquadron[l];
                             EnemyAffinityMatrixData.Affinity affinityInSquadron = aff.GetAffinity(enemyDataInSquadron.group, enemyData.group);
-                            khAffinity = (EnemyAffinityMatrixData.Affinity)Mathf.Min((int)khAffinity, (int)affinityInSquadron);
+                            candidateAffinity = (EnemyAffinityMatrixData.Affinity)Mathf.Min((int)candidateAffinity, (int)affinityInSquadron);
                         }
 
-                        if (currentCandidate == null || khAffinity >= currentAffinity)
+                        if (currentCandidate == null || candidateAffinity >= currentAffinity)
                         {
-                            currentCandidate = khCandidate;
-                            currentAffinity = khAffinity;
+                            currentCandidate = candidate;
+                            currentAffinity = candidateAffinity;
                             if (currentAffinity == EnemyAffinityMatrixData.Affinity.Always)
                             {
                                 break;
@@ -304,8 +304,7 @@ public class EnemyManager : MonoBehaviour
             {
                 // Copied before num is overridden, so the stage's group keeps its count.
                 StageEnemyGroup newGroup = new StageEnemyGroup(group);
-                int num = enemyData.multipleInstanceByDifficultyLerpRange.LerpByGameDifficulty();
-                newGroup.num = num;
+                newGroup.num = enemyData.multipleInstanceByDifficultyLerpRange.LerpByGameDifficulty();
                 interval.group = newGroup;
             }
             else
@@ -414,13 +413,13 @@ public class EnemyManager : MonoBehaviour
     /// </summary>
     public int GetNumRemainingEnemies()
     {
-        int num = 0;
+        int numRemaining = 0;
         for (int i = 0; i < _enemyIntervals.Count; i++)
         {
             EnemyInterval interval = _enemyIntervals[i];
-            num += (interval.group.num - interval.currentIndex);
+            numRemaining += (interval.group.num - interval.currentIndex);
         }
-        return num;
+        return numRemaining;
     }
 
     /// <summary>
