@@ -106,9 +106,9 @@ public class Mambo : MonoBehaviour
 				}
 			}
 			// Targets are sorted nearest first.
-			foreach (KeyValuePair<Enemy, float> respawnIter in shootingTargetsCandidates.OrderBy(key => key.Value))
+			foreach (KeyValuePair<Enemy, float> candidate in shootingTargetsCandidates.OrderBy(key => key.Value))
 			{
-				shootingTargets.Add(respawnIter.Key);
+				shootingTargets.Add(candidate.Key);
 			}
 		}
 	}
