@@ -49,7 +49,7 @@ public class EnemyWeaponSourceAim : EnemyWeaponSource
         // Keeps the distance to the target but points the target straight out from the pivot
         // through the muzzle.
         float targetDistance = (_weaponTargetPosition - _weaponStartPosition).magnitude;
-		Vector2 normal = ((Vector2)_weaponStartPosition - (Vector2)transform.position).normalized;
+		Vector2 normal = (_weaponStartPosition - (Vector2)transform.position).normalized;
         _weaponTargetPosition = _weaponStartPosition + normal*targetDistance;
     }
 

@@ -68,7 +68,7 @@ public class HorseStateJump : HorseMachineBehaviour
         // s and then holds there.
         float repeatedTime = _elapsed * time;
 
-        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, (float)(_horse.jumpSprites.Length - 1), repeatedTime));
+        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, _horse.jumpSprites.Length - 1, repeatedTime));
         // Clamp keeps the index in range once repeatedTime goes past 1, where Lerp already
         // saturates.
         selectedIndex = Mathf.Clamp(selectedIndex, 0, _horse.jumpSprites.Length - 1);
@@ -101,7 +101,7 @@ public class HorseStateRun : HorseMachineBehaviour
         float repeatedTime = Mathf.Repeat(_elapsed, 1f);
 
         // Each sprite gets an equal share of the cycle; e.g. 4 sprites, t=0.9 gives floor(3.6)=3.
-        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, (float)_horse.runSprites.Length, repeatedTime));
+        int selectedIndex = Mathf.FloorToInt(Mathf.Lerp(0f, _horse.runSprites.Length, repeatedTime));
         selectedIndex = Mathf.Clamp(selectedIndex, 0, _horse.runSprites.Length - 1);
         _horse.spriteRenderer.sprite = _horse.runSprites[selectedIndex];
     }
