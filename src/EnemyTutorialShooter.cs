@@ -31,8 +31,8 @@ public class EnemyTutorialShooter : MonoBehaviour
 
         gunSource.gameObject.SetActive(true);
 
-        Transform it = Instantiate(tutorialGunPrefab);
-        it.position = gunSource.position;
+        Transform tutorialGun = Instantiate(tutorialGunPrefab);
+        tutorialGun.position = gunSource.position;
 
         yield return new WaitForSeconds(2.0f);
 
