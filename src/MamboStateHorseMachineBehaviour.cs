@@ -46,7 +46,7 @@ public class MamboStateHorseRun : MamboStateHorseMachineBehaviour
                 AudioManager.PlayOneShotRandom(_vehicle.audioClipsJump);
                 AudioManager.PlayOneShotRandom(_vehicle.audioClipsNeigh);
 
-                Transform sfxJump = (Transform)GameObject.Instantiate(SfxManager.instance.sfxJump);
+                Transform sfxJump = GameObject.Instantiate(SfxManager.instance.sfxJump);
                 float terrainPositionY = Terrain2D.GetTerrain2D().GetHeight(_player.transform.position.x);
                 sfxJump.position = new Vector3(_player.transform.position.x - 0.5f, terrainPositionY + 1f, 0f);
 

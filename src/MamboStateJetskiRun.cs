@@ -30,7 +30,7 @@ public class MamboStateJetskiRun : MamboStateJetskiMachineBehaviour
                 _player.rigidBody.angularVelocity = 30f;
                 AudioManager.instance.gameSource.PlayOneShot(_vehicle.audioClipJump);
 
-                Transform splashInstance = Instantiate(SfxManager.instance.compositeWaterSplashSmall) as Transform;
+                Transform splashInstance = Instantiate(SfxManager.instance.compositeWaterSplashSmall);
                 float height = Water2D.GetWater2D().GetHeight(_player.transform.position.x);
                 splashInstance.position = new Vector3(_player.transform.position.x - 0.5f, height, 0f);
 

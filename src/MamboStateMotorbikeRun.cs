@@ -28,7 +28,7 @@ public class MamboStateMotorbikeRun : MamboStateMotorbikeMachineBehaviour
 
             AudioManager.instance.gameSource.PlayOneShot(_vehicle.audioClipJump);
 
-            Transform sfxInstance = Instantiate(SfxManager.instance.sfxJump) as Transform;
+            Transform sfxInstance = Instantiate(SfxManager.instance.sfxJump);
             float height = Terrain2D.GetTerrain2D().GetHeight(_player.transform.position.x);
             sfxInstance.position = new Vector3(_player.transform.position.x - 0.5f, height + 1f, 0f);
 

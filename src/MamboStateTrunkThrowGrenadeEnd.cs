@@ -15,7 +15,7 @@ public class MamboStateTrunkThrowGrenadeEnd : MamboTrunkStateMachineBehaviour
 			// Grenade power is scaled by the stage's enemy health multiplier for the equipped DPS,
 			// read as a percentage. For example, power 50 with multiplier 200 gives 100.
 			int firePower = Mathf.RoundToInt(_player.body.equippedStats.grenadePower.value*GameManager.instance.stage.GetEnemyHealthMultiplier(PlayerStats.instance.GetEquippedDPS())/100.0f);
-            Gun gun = Instantiate(_player.body.grenadeData.gun) as Gun;
+            Gun gun = Instantiate(_player.body.grenadeData.gun);
             _player.body.SetGrenadeGunTransform(gun.transform);
             gun.enemyGun = false;
             gun.firePower = firePower;
