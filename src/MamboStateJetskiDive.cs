@@ -42,9 +42,9 @@ public class MamboStateJetskiDive : MamboStateJetskiMachineBehaviour
         _player.transform.position = position;
 
         // Update rotation based on movement direction
-        Vector2 directionM2 = (Vector2)position - _previousPosition;
+        Vector2 movement = (Vector2)position - _previousPosition;
         // Tilt follows the frame's motion direction, limited to plus or minus 45 degrees.
-        float angle = Mathf.Clamp(-Vector2.right.AngleSigned(directionM2.normalized), -45f, 45f);
+        float angle = Mathf.Clamp(-Vector2.right.AngleSigned(movement.normalized), -45f, 45f);
         _player.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
         _previousPosition = position;
 
@@ -80,7 +80,7 @@ public class MamboStateJetskiDive : MamboStateJetskiMachineBehaviour
 
     private void Splash()
     {
-        Transform splashInstance = Instantiate(SfxManager.instance.compositeWaterSplashSmall) as Transform;
+        Transform splashInstance = Instantiate(SfxManager.instance.compositeWaterSplashSmall);
         float height = Water2D.GetWater2D().GetHeight(_player.transform.position.x);
         splashInstance.position = new Vector3(_player.transform.position.x, height, 0f);
     }
