@@ -118,15 +118,15 @@ public class MamboStateIronArmorFly : MamboStateIronArmorMachineBehaviour
             float sectionSize = 360f / _vehicle.aimingSprites.Length;
             // Shifts by half a sector so each sprite is centred on its angle. Example: 8 sprites
             // give 45-degree sectors; 20 degrees becomes 42.5, index 0; 30 becomes 52.5, index 1.
-            float localAngle2 = _angle + sectionSize * 0.5f;
-            localAngle2 %= 360f;
-            if (localAngle2 < 0f)
+            float shiftedAngle = _angle + sectionSize * 0.5f;
+            shiftedAngle %= 360f;
+            if (shiftedAngle < 0f)
             {
-                localAngle2 += 360f;
+                shiftedAngle += 360f;
             }
             // spriteIndex also selects the muzzle offset below, so gunOffsets needs at least as
             // many entries as aimingSprites.
-            spriteIndex = Mathf.FloorToInt(localAngle2 / sectionSize);
+            spriteIndex = Mathf.FloorToInt(shiftedAngle / sectionSize);
             _vehicle.bodySpriteRenderer.sprite = _vehicle.aimingSprites[spriteIndex];
         }
 
@@ -151,15 +151,15 @@ public class MamboStateIronArmorFly : MamboStateIronArmorMachineBehaviour
             gun.transform.rotation = rotation;
             gun.enemyGun = false;
             gun.firePower = GameManager.instance.stage.GetEnemyHealthMultiplier(GameManager.instance.stage.dpsRequired);
-            Vector2 targetPosition = Vector2Extension.Rotate(Vector2.right, gun.transform.rotation.eulerAngles.z);
-            gun.targetPosition = (Vector2)gun.transform.position + targetPosition;
+            Vector2 fireDirection = Vector2Extension.Rotate(Vector2.right, gun.transform.rotation.eulerAngles.z);
+            gun.targetPosition = (Vector2)gun.transform.position + fireDirection;
 
-            Transform sfxChargeInstance = Instantiate<Transform>(_vehicle.sfxBurstPrefab);
-            sfxChargeInstance.transform.position = position;
-            sfxChargeInstance.transform.rotation = rotation;
+            Transform sfxBurstInstance = Instantiate<Transform>(_vehicle.sfxBurstPrefab);
+            sfxBurstInstance.transform.position = position;
+            sfxBurstInstance.transform.rotation = rotation;
             // The burst effect is parented so it follows the player; the lighting effect below
             // stays in world space.
-            sfxChargeInstance.SetParent(_player.transform);
+            sfxBurstInstance.SetParent(_player.transform);
 
             Transform sfxInstance = Instantiate<Transform>(SfxManager.instance.sfxGunLightingBlue);
             sfxInstance.position = position;
