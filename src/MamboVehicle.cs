@@ -130,9 +130,9 @@ public abstract class MamboVehicle : MonoBehaviour
 				// Only moves up, never down.
 				if (diffY > 0)
 				{
-					Vector3 vector = mambo.transform.position;
-					vector.y += diffY;
-					mambo.transform.position = vector;
+					Vector3 position = mambo.transform.position;
+					position.y += diffY;
+					mambo.transform.position = position;
 				}
 			}
 		}
@@ -149,11 +149,11 @@ public abstract class MamboVehicle : MonoBehaviour
 
 			// Runs in FixedUpdate, where Time.deltaTime gives the fixed step, so the speed is per
 			// second.
-			float velocityX = this.autoMovementVelocityX * Time.deltaTime;
+			float distanceX = this.autoMovementVelocityX * Time.deltaTime;
 
-			Vector2 position = (Vector2) this.player.transform.position;
+			Vector2 position = this.player.transform.position;
 
-			position.x += velocityX;
+			position.x += distanceX;
 
 			position.x = Mathf.Clamp(position.x, this.minPositionX, this.maxPositionX);
 
@@ -236,7 +236,7 @@ public abstract class MamboVehicle : MonoBehaviour
 			_velocity = ((Vector2) this.transform.position - _previousPosition) / Time.deltaTime;
 		}
 
-		_previousPosition = (Vector2) this.transform.position;
+		_previousPosition = this.transform.position;
 	}
 
 	public abstract HealthBar GetHealthBar();
