@@ -122,12 +122,12 @@ public class MamboVehicleIronArmor : MamboVehicle
                 if (Mathf.Abs(player.transform.position.y - waterHeight) < 2f)
                 {
                     _elapsedSplatter = 0f;
-                    Transform t = (Transform)GameObject.Instantiate(sfxSplatterPrefab);
+                    Transform splatter = GameObject.Instantiate(sfxSplatterPrefab);
                     float positionX = player.transform.position.x - 1f;
-                    t.position = new Vector3(positionX, waterHeight - 0.25f, 0f);
+                    splatter.position = new Vector3(positionX, waterHeight - 0.25f, 0f);
                     // The splash size follows the thruster scale, so a thruster at scale 3 gives
                     // splashes 1.2 to 1.8 times the prefab size.
-                    t.localScale *= scale * UnityEngine.Random.Range(0.4f, 0.6f);
+                    splatter.localScale *= scale * UnityEngine.Random.Range(0.4f, 0.6f);
                 }
             }
         }
@@ -168,12 +168,12 @@ public class MamboVehicleIronArmor : MamboVehicle
 
         laserBeamCharge.gameObject.SetActive(false);
 
-        Gun b = (Gun)GameObject.Instantiate(grenadeSlot.data.gun);
-        b.transform.position = laserBeamCharge.position;
+        Gun laserBeam = GameObject.Instantiate(grenadeSlot.data.gun);
+        laserBeam.transform.position = laserBeamCharge.position;
 
         // Fire power is the grenade power scaled by a percentage multiplier, e.g. power 200 with
         // multiplier 150 gives 300.
-        b.firePower = Mathf.RoundToInt((float)grenadeSlot.data.GetCurrentStats().grenadePower.value * (float)GameManager.instance.stage.GetEnemyHealthMultiplier(PlayerStats.instance.GetEquippedDPS()) / 100f);
+        laserBeam.firePower = Mathf.RoundToInt((float)grenadeSlot.data.GetCurrentStats().grenadePower.value * (float)GameManager.instance.stage.GetEnemyHealthMultiplier(PlayerStats.instance.GetEquippedDPS()) / 100f);
 
         AudioManager.instance.gameSource.PlayOneShot(grenadeSlot.data.audioClipOnFire);
     }
