@@ -75,10 +75,9 @@ public class MamboVehicleJetski : MamboVehicle
 
         // Engine pitch goes from 1 at the left limit to 2 at three quarters of the right limit;
         // for example, halfway through that span gives a pitch of 1.5.
-        float p = Mathf.InverseLerp(player.minPositionX, player.maxPositionX * 0.75f, player.transform.position.x);
+        float positionFactor = Mathf.InverseLerp(player.minPositionX, player.maxPositionX * 0.75f, player.transform.position.x);
 
-        float pitch = Mathf.Lerp(1f, 2f, p);
-        audioSourceEngine.pitch = pitch;
+        audioSourceEngine.pitch = Mathf.Lerp(1f, 2f, positionFactor);
 
         splatterSpawner.gameObject.SetActive(waterCollider.onWater);
         // Splashes loop faster as speed rises, from every 0.2 s at minimum speed to every 0.05 s

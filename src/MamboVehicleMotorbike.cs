@@ -70,10 +70,9 @@ public class MamboVehicleMotorbike : MamboVehicle
 
         // Engine pitch rises from 1 to 2 as the bike moves from the left limit to three quarters
         // of the right limit.
-        float p = Mathf.InverseLerp(player.minPositionX, player.maxPositionX * 0.75f, player.transform.position.x);
+        float positionFactor = Mathf.InverseLerp(player.minPositionX, player.maxPositionX * 0.75f, player.transform.position.x);
 
-        float pitch = Mathf.Lerp(1f, 2f, p);
-        audioSourceEngine.pitch = pitch;
+        audioSourceEngine.pitch = Mathf.Lerp(1f, 2f, positionFactor);
     }
 
     public override HealthBar GetHealthBar()
