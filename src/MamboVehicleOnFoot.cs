@@ -79,8 +79,8 @@ public class MamboVehicleOnFoot : MamboVehicle
 
         // Parallax speed follows where the equipped speed falls among the possible speeds, from 10
         // at the slowest to 14 at the fastest.
-        float p = Mathf.InverseLerp((float)minSpeed.value, (float)maxSpeed.value, (float)player.body.equippedStats.speed.value);
-        autoParallaxSpeed = Mathf.Lerp(10f, 14f, p);
+        float speedFactor = Mathf.InverseLerp(minSpeed.value, maxSpeed.value, player.body.equippedStats.speed.value);
+        autoParallaxSpeed = Mathf.Lerp(10f, 14f, speedFactor);
     }
 
     void OnEnable()
@@ -128,7 +128,7 @@ public class MamboVehicleOnFoot : MamboVehicle
 
         AudioManager.PlayOneShotRandom(audioClipsJump);
 
-        Transform sfxJump = (Transform)GameObject.Instantiate(SfxManager.instance.sfxJump);
+        Transform sfxJump = GameObject.Instantiate(SfxManager.instance.sfxJump);
         sfxJump.position = transform.position;
 
         player.TryBulletTime();
