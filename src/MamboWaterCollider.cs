@@ -27,10 +27,10 @@ public class MamboWaterCollider : MonoBehaviour
                 {
                     if (sfxLanding != null)
                     {
-                        Water2D terrain = Water2D.GetWater2D();
-                        float height = terrain.GetHeight(transform.position.x);
+                        Water2D water = Water2D.GetWater2D();
+                        float height = water.GetHeight(transform.position.x);
 
-                        Transform sfx = (Transform)GameObject.Instantiate(sfxLanding);
+                        Transform sfx = GameObject.Instantiate(sfxLanding);
                         sfx.transform.position = new Vector3(transform.position.x, height, 0);
                     }
 
