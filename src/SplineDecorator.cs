@@ -34,14 +34,14 @@ public class SplineDecorator : MonoBehaviour
         {
             for (int j = 0; j < items.Length; j++)
             {
-                Transform transform = Object.Instantiate(items[j]);
+                Transform item = Object.Instantiate(items[j]);
                 Vector3 point = spline.GetPoint(index * stepSize);
-                transform.transform.localPosition = point;
+                item.transform.localPosition = point;
                 if (lookForward)
                 {
-                    transform.transform.LookAt(point + spline.GetDirection(index * stepSize));
+                    item.transform.LookAt(point + spline.GetDirection(index * stepSize));
                 }
-                transform.parent = base.transform;
+                item.parent = transform;
                 index++;
             }
         }
