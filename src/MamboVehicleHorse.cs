@@ -89,9 +89,9 @@ public class MamboVehicleHorse : MamboVehicle
 
 			// Goes from 0.75 at the left edge to 1.5 at double the screen width, and sets the jog
 			// speed, the horse animation and the footstep pitch.
-			float percent = (0.75f + this.transform.position.x / (CameraExtension.GetOrtographicSizeWidth(Camera.main) * 2f) * 0.75f);
+			float jogSpeed = (0.75f + this.transform.position.x / (CameraExtension.GetOrtographicSizeWidth(Camera.main) * 2f) * 0.75f);
 
-			_bodyJogSequence.timeScale = percent;
+			_bodyJogSequence.timeScale = jogSpeed;
 
 			runningDust1.enabled = true;
 			runningDust2.enabled = true;
@@ -111,8 +111,8 @@ public class MamboVehicleHorse : MamboVehicle
 			}
 
 			// The pitch never goes below 0.8.
-			audioSourceFootSteps.pitch = Mathf.Max(0.8f, percent * 0.8f);
-			this.horse.animationSpeed = percent;
+			audioSourceFootSteps.pitch = Mathf.Max(0.8f, jogSpeed * 0.8f);
+			this.horse.animationSpeed = jogSpeed;
 		}
 		else
 		{
