@@ -13,20 +13,19 @@ public class BuildVersion
     /// </summary>
     public BuildVersion(string version)
     {
-        char[] separator = new char[1] { '.' };
-        string[] array = version.Split(separator);
-        if (array == null || array.Length < 1)
+        string[] parts = version.Split('.');
+        if (parts == null || parts.Length < 1)
         {
             return;
         }
-        int.TryParse(array[0], out majorVersion);
-        if (array.Length >= 2)
+        int.TryParse(parts[0], out majorVersion);
+        if (parts.Length >= 2)
         {
-            int.TryParse(array[1], out midVersion);
+            int.TryParse(parts[1], out midVersion);
         }
-        if (array.Length >= 3)
+        if (parts.Length >= 3)
         {
-            int.TryParse(array[2], out minorVersion);
+            int.TryParse(parts[2], out minorVersion);
         }
     }
 
