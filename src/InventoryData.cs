@@ -368,8 +368,7 @@ public class InventoryData : ScriptableObject
 
         if (_allItems.ContainsKey(ident))
         {
-            var item = _allItems[ident];
-            return item;
+            return _allItems[ident];
         }
         
         return null;
