@@ -406,8 +406,8 @@ public class PlayerStats
         {
             for (int i = 0; i < _json_stagesProgressArray.Length; i++)
             {
-                var levelProgress = _json_stagesProgressArray[i];
-                _stagesCampaignProgress[GetStageCampaignIdent(levelProgress.region, levelProgress.stage)] = levelProgress;
+                var stageProgress = _json_stagesProgressArray[i];
+                _stagesCampaignProgress[GetStageCampaignIdent(stageProgress.region, stageProgress.stage)] = stageProgress;
             }
         }
             
@@ -582,17 +582,17 @@ public class PlayerStats
             }
             else
             {
-                bool black = true;
+                bool allItemsFound = true;
                 for (int i = 0; i < blackMarketBlueprints.Count; i++)
                 {
                     BlackMarketBlueprint bmb = blackMarketBlueprints[i];
                     if (InventoryData.instance.GetItemByIdent(bmb.itemIdent) == null)
                     {
-                        black = false;
+                        allItemsFound = false;
                         break;
                     }
                 }
-                if (!black) RefreshBlackMarketBlueprints();
+                if (!allItemsFound) RefreshBlackMarketBlueprints();
             }
         }
 
@@ -1425,10 +1425,10 @@ public class PlayerStats
         int newScraps = 0;
         foreach (var entry in numBlueprintToClaim)
         {
-            PlayerItemData pi = InventoryData.instance.GetItemByIdent(entry.Key);
-            if (pi != null)
+            PlayerItemData item = InventoryData.instance.GetItemByIdent(entry.Key);
+            if (item != null)
             {
-                int numBlueprintsForUpgrade = pi.GetRemainingBlueprintsForMaxUpgrade();
+                int numBlueprintsForUpgrade = item.GetRemainingBlueprintsForMaxUpgrade();
                 // Only blueprints beyond what the item can still use become scraps. Example: 7
                 // pending with 5 remaining gives 2.
                 newScraps += Mathf.Max(0, entry.Value - numBlueprintsForUpgrade);
