@@ -280,9 +280,9 @@ public class StageData : ScriptableObject
     {
         string category = GetDeltaDNACategory();
         string label = GetDeltaDNALabel();
-        int dificulty = GetDeltaDNADifficulty();
+        int difficulty = GetDeltaDNADifficulty();
         string goalType = GetDeltaDNAGoalType();
-        return string.Format( "{0}_{1}_{2}_{3}_{4}", category, dificulty, previouslyCompleted, goalType, label );
+        return string.Format( "{0}_{1}_{2}_{3}_{4}", category, difficulty, previouslyCompleted, goalType, label );
     }
 
 #endregion
@@ -303,7 +303,7 @@ public class StageData : ScriptableObject
         for ( int i = 0; i < enemies.Count; i++ )
         {
             StageEnemyGroup group = enemies[i];
-            duration += ( (float)group.length / (float)avgSpeed );
+            duration += ( group.length / avgSpeed );
         }
         return (int)duration;
     }
