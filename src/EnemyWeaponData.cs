@@ -58,8 +58,8 @@ public class EnemyWeaponData : ScriptableObject
         if (GameManager.instance.difficulty <= 0)
             return 999999;
 
-        float v = firstBurstRate.LerpByGameDifficultyInverse();
-        return Random.Range(firstBurstRate.min, v);
+        float maxRate = firstBurstRate.LerpByGameDifficultyInverse();
+        return Random.Range(firstBurstRate.min, maxRate);
     }
 
     /// <summary>
