@@ -13,12 +13,12 @@ public abstract class PlayerExtension : MonoBehaviour
 	/// </summary>
 	protected void GunHitTint()
 	{
-		foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>())
+		foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>())
 		{
-			Color oldColor = item.color;
+			Color oldColor = sprite.color;
 			Sequence seq = DOTween.Sequence();
-			seq.Append(item.DOColor(new Color(1f, 0.25f, 0f, oldColor.a), 0.06f));
-			seq.Append(item.DOColor(oldColor, 0.06f));
+			seq.Append(sprite.DOColor(new Color(1f, 0.25f, 0f, oldColor.a), 0.06f));
+			seq.Append(sprite.DOColor(oldColor, 0.06f));
 		}
 	}
 }
