@@ -612,11 +612,11 @@ namespace SaveGame
 						Debug.Log("New savegame for: " + name);
 
 						ISavedGameMetadata known = metadata[name].gpggame;
-						(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (arg1, arg2) => {
+						(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (readStatus, data) => {
 							// Metadata is replaced when the read returns; a failed read puts the old
 							// timestamp back for the next comparison.
 							metadata[name].gpggame = game;
-							SavedGameLoaded(arg1, name, arg2);
+							SavedGameLoaded(readStatus, name, data);
 							if (!syncFileResult)
 								ForgetFailedRead(name, known);
 						});
@@ -635,12 +635,12 @@ namespace SaveGame
 				{
 					Debug.Log("New savegame for: " + name);
 
-					(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (arg1, arg2) => {
+					(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (readStatus, data) => {
 						// The entry is created inside the read callback. SavedGameLoaded then
 						// indexes metadata[file], which must exist by that point.
 						metadata[name] = new GPGSavedGame();
 						metadata[name].gpggame = game;
-						SavedGameLoaded(arg1, name, arg2);
+						SavedGameLoaded(readStatus, name, data);
 						if (!syncFileResult)
 							ForgetFailedRead(name, null);
 					});
@@ -671,10 +671,10 @@ namespace SaveGame
 
 				string name = game.Filename;
 
-				(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (arg1, arg2) => {
+				(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(game, (readStatus, data) => {
 					Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] Reading..." + name);
 					int failed = fetch_files_failed;
-					FetchSavedGameLoaded(arg1, name, arg2);
+					FetchSavedGameLoaded(readStatus, name, data);
 					if (fetch_files_failed > failed)
 						ForgetFailedRead(name, known);
 				});
@@ -730,10 +730,9 @@ namespace SaveGame
 					// handle reading or writing of saved game.
 					for(int i = 0; i < saves.Count; i++)
 					{
-						int _i = i;
-						string name = saves[_i].Filename;
+						string name = saves[i].Filename;
 
-						ISavedGameMetadata _game = saves[_i];
+						ISavedGameMetadata game = saves[i];
 
 						// A file with no metadata entry is always downloaded.
 						bool fetchFromCloud = true;
@@ -743,7 +742,7 @@ namespace SaveGame
 							fetchFromCloud = false;
 							// Only a cloud copy with a later modified time than the stored
 							// metadata is downloaded. Equal or older copies are skipped.
-							if(_game.LastModifiedTimestamp > metadata[name].gpggame.LastModifiedTimestamp)
+							if(game.LastModifiedTimestamp > metadata[name].gpggame.LastModifiedTimestamp)
 							{
 								Debug.Log("New savegame for: " + name);
 								fetchFromCloud = true;
@@ -756,7 +755,7 @@ namespace SaveGame
 
 						if(fetchFromCloud)
 						{
-							if(!_game.IsOpen)
+							if(!game.IsOpen)
 							{
 								Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] " + name + " is not opened");
 
@@ -769,10 +768,10 @@ namespace SaveGame
 							else
 							{
 								(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(
-									_game,
-									(arg1, arg2)=> {
+									game,
+									(readStatus, data)=> {
 									Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] Reading..." + name);
-									FetchSavedGameLoaded(arg1, name, arg2);							
+									FetchSavedGameLoaded(readStatus, name, data);							
 								});
 							}
 						}
@@ -828,14 +827,13 @@ namespace SaveGame
 					// handle reading or writing of saved game.
 					for(int i = 0; i < saves.Count; i++)
 					{
-						int _i = i;
-						string name = saves[_i].Filename;
+						string name = saves[i].Filename;
 
-						ISavedGameMetadata _game = saves[_i];
+						ISavedGameMetadata game = saves[i];
 
 						// A closed save is opened first, and its data is read in
 						// FetchSavedGameOpened. An open save is read straight away.
-						if(!_game.IsOpen)
+						if(!game.IsOpen)
 						{
 							Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] " + name + " is not opened");
 
@@ -848,10 +846,10 @@ namespace SaveGame
 						else
 						{
 							(Social.Active as PlayGamesPlatform).SavedGame.ReadBinaryData(
-								_game,
-								(arg1, arg2)=> {
+								game,
+								(readStatus, data)=> {
 								Debug.Log("[StorageUtilsImplAndroid:SaveGamesReceived] Reading..." + name);
-								FetchSavedGameLoaded(arg1, name, arg2);							
+								FetchSavedGameLoaded(readStatus, name, data);							
 							});
 						}
 					}
