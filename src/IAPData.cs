@@ -36,15 +36,14 @@ public class IAPData : ScriptableObject
 
     public Type iapType;
     /// <summary>
-    /// Value and bonus apply only to Money (5) and Gold (10) offers; the numbers are the enum
-    /// values.
+    /// Value and bonus apply only to Money and Gold offers.
     /// </summary>
-    [ConditionalHide("iapType", 10, 5, true)] // Money & Gold
+    [ConditionalHide("iapType", (int)Type.Gold, (int)Type.Money, true)] // Money & Gold
     public int value;
-    [ConditionalHide("iapType", 10, 5, true)] // Money & Gold
+    [ConditionalHide("iapType", (int)Type.Gold, (int)Type.Money, true)] // Money & Gold
     public int oneTimeBonusValue;
     public bool canBePurchasedMultipleTimes = true;
-    [ConditionalHide("iapType", 20, true)] // Pack
+    [ConditionalHide("iapType", (int)Type.Pack, true)] // Pack
     public Pack pack = new Pack();
 
     public string GetLocalizedName()
