@@ -310,16 +310,16 @@ public class StageData : ScriptableObject
 
     public int GetNumEnemiesByType( Enemy.Type type )
     {
-        int num = 0;
+        int count = 0;
         for ( int i = 0; i < enemies.Count; i++ )
         {
             StageEnemyGroup group = enemies[i];
             if ( group.type == type )
             {
-                num += group.num;
+                count += group.num;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -386,12 +386,12 @@ public class StageData : ScriptableObject
 
     public int GetTotalEnemies()
     {
-        int num = 0;
+        int count = 0;
         for ( int i = 0; i < enemies.Count; i++ )
         {
-            num += enemies[ i ].num;
+            count += enemies[ i ].num;
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -404,16 +404,16 @@ public class StageData : ScriptableObject
         if ( generateRandomSquadrons )
             return numRandomSquadrons;
 
-        int num = 1;
+        int count = 1;
         // Starts at index 1 because group 0 is already counted as the first squadron.
         for ( int i = 1; i < enemies.Count; i++ )
         {
             if ( enemies[i].isNewSquadron )
             {
-                ++num;
+                ++count;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
