@@ -62,14 +62,14 @@ public class Convoy : PlayerExtension
         float duration = 5.0f;
 
         // Move intro
-        float _elapsed = 0.0f;
-        while (_elapsed < duration)
+        float elapsed = 0.0f;
+        while (elapsed < duration)
         {
             yield return null;
 
             // Clamping to duration makes the last frame land exactly on toX.
-            _elapsed = Mathf.Min(_elapsed + Time.deltaTime, duration);
-            float t = Easing.Sinusoidal.Out(_elapsed / duration);
+            elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
+            float t = Easing.Sinusoidal.Out(elapsed / duration);
             Vector3 pos = transform.position;
             pos.x = Mathf.Lerp(fromX, toX, t);
             transform.position = pos;
@@ -91,13 +91,13 @@ public class Convoy : PlayerExtension
             float toX = _randomGen.Next(2, (int) (CameraExtension.GetOrtographicSizeWidth(GameCamera.instance.GetCamera()) * 2.0f) - 3);
             float duration = 8.0f;
 
-            float _elapsed = 0.0f;
-            while (_elapsed < duration)
+            float elapsed = 0.0f;
+            while (elapsed < duration)
             {
                 yield return null;
 
-                _elapsed = Mathf.Min(_elapsed + Time.deltaTime, duration);
-                float t = Easing.Sinusoidal.InOut(_elapsed / duration);
+                elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
+                float t = Easing.Sinusoidal.InOut(elapsed / duration);
                 Vector3 pos = transform.position;
                 pos.x = Mathf.Lerp(fromX, toX, t);
                 transform.position = pos;

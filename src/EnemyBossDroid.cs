@@ -87,21 +87,21 @@ public class EnemyBossDroid : Enemy
         float halfLoopDuration = loopDuration * 0.5f;
         for (int i = 0; i < numWarnings; ++i)
         {
-            float _elapsed = 0.0f;
-            while (_elapsed < loopDuration)
+            float elapsed = 0.0f;
+            while (elapsed < loopDuration)
             {
-                _elapsed = Mathf.Min(_elapsed + Time.deltaTime, loopDuration);
-                float _alpha;
-                if (_elapsed <= halfLoopDuration)
+                elapsed = Mathf.Min(elapsed + Time.deltaTime, loopDuration);
+                float alpha;
+                if (elapsed <= halfLoopDuration)
                 {
-                    _alpha = (_elapsed / halfLoopDuration);
+                    alpha = (elapsed / halfLoopDuration);
                 }
                 else
                 {
-                    _alpha = (loopDuration - _elapsed) / halfLoopDuration;
+                    alpha = (loopDuration - elapsed) / halfLoopDuration;
                 }
 
-                slot.SetColor(new Color(1.0f, 1.0f, 1.0f, _alpha));
+                slot.SetColor(new Color(1.0f, 1.0f, 1.0f, alpha));
 
                 yield return null;
             }

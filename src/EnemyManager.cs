@@ -294,7 +294,7 @@ public class EnemyManager : MonoBehaviour
         _numSquadrons = 0;
         // Intervals sit back to back from startOffset. With startOffset 20 and length 8: 20 to 28,
         // then 28 to 36.
-        int _fromDistance = stage.startOffset;
+        int fromDistance = stage.startOffset;
         for (int i = 0; i < squadronGroup_1.Count; i++)
         {
             StageEnemyGroup group = squadronGroup_1[i];
@@ -311,10 +311,10 @@ public class EnemyManager : MonoBehaviour
             {
                 interval.group = group;
             }
-            interval.fromDistance = _fromDistance;
-            interval.toDistance = _fromDistance + group.length;
+            interval.fromDistance = fromDistance;
+            interval.toDistance = fromDistance + group.length;
             _enemyIntervals.Add(interval);
-            _fromDistance = interval.toDistance;
+            fromDistance = interval.toDistance;
 
             // The first group always opens a squadron, flagged or not.
             if (i == 0 || group.isNewSquadron)
