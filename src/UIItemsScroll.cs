@@ -115,7 +115,7 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
       scrollSnap.onScrollRectSnapRelaxed.RemoveListener(OnScrollRectSnapRelaxed);
 
     // Stops Animate and SelectItemNextFrame so no coroutine outlives the disabled list.
-    base.StopAllCoroutines();
+    StopAllCoroutines();
 	}
 
 
@@ -213,11 +213,11 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 
 						// The string forms of StopCoroutine and StartCoroutine are used so that
 						// this call can stop a running Animate by name.
-						base.StopCoroutine("Animate");
+						StopCoroutine("Animate");
 						if (animate)
-							base.StartCoroutine("Animate", new Vector2(targetH, targetV));
+							StartCoroutine("Animate", new Vector2(targetH, targetV));
 
-						base.StartCoroutine("SelectItemNextFrame", scrollItem.item); // Se llama un frame más tarde para que el itemedit tenga actualizados sus botones
+						StartCoroutine("SelectItemNextFrame", scrollItem.item); // Se llama un frame más tarde para que el itemedit tenga actualizados sus botones
 
 						break;
 					}
@@ -296,6 +296,6 @@ public class UIItemsScroll : MonoBehaviour, IBeginDragHandler
 	
 	public void OnBeginDrag(PointerEventData data)
 	{
-		base.StopCoroutine("Animate");
+		StopCoroutine("Animate");
 	}
 }
